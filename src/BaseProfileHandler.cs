@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class BaseProfileHandler : MonoBehaviour
+{
+    public abstract void HandleBaseProfile(BaseProfile profile);
+}

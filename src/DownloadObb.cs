@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Runtime.CompilerServices;
+
+public class DownloadObb:MonoBehaviour
+{
+    void Start() {
+        Application.LoadLevel("Bootloader");
+    }
+}

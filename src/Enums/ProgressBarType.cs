@@ -1,0 +1,12 @@
+namespace Enums
+{
+    public enum ProgressBarType
+    {
+        /// <summary>
+        /// What a progress bar tracks.
+        /// </summary>
+        PatchItem,
+        PatchOverall,
+        LoadingLevel
+    }
+}

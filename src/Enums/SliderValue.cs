@@ -1,0 +1,12 @@
+namespace Enums
+{
+    public enum SliderValue
+    {
+        /// <summary>
+        /// Setting a slider controls.
+        /// </summary>
+        SoundVolume,
+        MusicVolume,
+        Sensitivity
+    }
+}

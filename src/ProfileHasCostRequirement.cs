@@ -1,0 +1,7 @@
+public class ProfileHasCostRequirement : ProfileRequirement
+{
+    protected override bool MeetsRequirement(BaseProfile profile)
+    {
+        return profile.Cost != null && profile.HasCost;
+    }
+}

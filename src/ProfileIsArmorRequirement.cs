@@ -1,0 +1,7 @@
+public class ProfileIsArmorRequirement : ProfileRequirement
+{
+    protected override bool MeetsRequirement(BaseProfile profile)
+    {
+        return profile is ArmorProfile;
+    }
+}

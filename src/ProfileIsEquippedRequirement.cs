@@ -1,0 +1,7 @@
+public class ProfileIsEquippedRequirement : ProfileRequirement
+{
+    protected override bool MeetsRequirement(BaseProfile profile)
+    {
+        return LoadoutManager.Instance.ProfileIsEquipped(profile);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIFacebookLoginOnClickHandler : UILoginOnClickHandler
+{
+    protected override void Login()
+    {
+        LoginManager.LoginWithFacebook();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UIGoogleLoginOnClickHandler : UILoginOnClickHandler
+{
+    protected override void Login()
+    {
+    }
+}

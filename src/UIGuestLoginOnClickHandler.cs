@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class UIGuestLoginOnClickHandler : UILoginOnClickHandler
+{
+    protected override void Login()
+    {
+	    LoginManager.LoginSeamlessly();
+    }
+}
