@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ObmeLor.Common;
 using ObmeLor.Common.Enums;
-using ObmeLor.Common.Utils;
 
 
 /// <summary>

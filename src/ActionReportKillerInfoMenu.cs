@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Enums = ProtoData.Enums;
 
 public class ActionReportKillerInfoMenu : MonoBehaviour
 {

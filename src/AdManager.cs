@@ -142,6 +142,11 @@ public static class AdManager
         }
     }
 
+    public static void CheckForRewards()
+    {
+        CheckForRewards(null);
+    }
+
     /// <summary>
     /// Checks for rewards the player may receive.
     /// </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using ObmeLor.Common;
-using Enums = BlackBelt.Enums;
 
 /// <summary>
 /// A class that contains the logic to determine if an ad from the AdManager is valid to be displayed

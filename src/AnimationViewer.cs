@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enums = BlackBelt.Enums;
 
 /// <summary>
 /// A quick and dirty script to see the animations in the Animation Viewer
@@ -64,7 +63,7 @@ public class AnimationViewer : MonoBehaviour
     {
         if (GUILayout.Button(type.ToString()))
         {
-            _currentAnimationComponent.PlayAnimation(type, listType, extrapolate: false);
+            _currentAnimationComponent.PlayAnimation(type, listType);
         }
     }
 }

@@ -219,10 +219,10 @@ public class AnnouncerManager : MonoBehaviour
 
     public void AnnounceGameStart()
     {
-        // The red team is announced as TeamOneLocal and any other color as TeamTwoLocal.
+        // The red team is announced as RedTeam and any other color as BlueTeam.
         Enums.AnnouncerEvents teamColorAnnouncement = 
             GameObjectManager.Instance.LocalPlayerComponent.CurrentTeamColor == Color.red
-            ? Enums.AnnouncerEvents.TeamOneLocal : Enums.AnnouncerEvents.TeamTwoLocal;
+            ? Enums.AnnouncerEvents.RedTeam : Enums.AnnouncerEvents.BlueTeam;
         _eventsQueue.EnqueueEvent(new AnnouncerQueue.AnnouncerEventPriority( 5000, new Enums.AnnouncerEvents[] { Enums.AnnouncerEvents.MatchStart, Enums.AnnouncerEvents.TeamID, teamColorAnnouncement }));
     }
 
@@ -319,9 +319,9 @@ public class AnnouncerManager : MonoBehaviour
         }
         else
         {
-            // Team Two winning is announced as TeamOneLocal and any other winner as TeamTwoLocal.
+            // Team Two winning is announced as RedTeam and any other winner as BlueTeam.
             Enums.AnnouncerEvents teamColorAnnouncement =
-                winningTeam == Enums.TeamNumbers.Two ? Enums.AnnouncerEvents.TeamOneLocal : Enums.AnnouncerEvents.TeamTwoLocal;
+                winningTeam == Enums.TeamNumbers.Two ? Enums.AnnouncerEvents.RedTeam : Enums.AnnouncerEvents.BlueTeam;
             _eventsQueue.EnqueueEvent(new AnnouncerQueue.AnnouncerEventPriority(4002, new Enums.AnnouncerEvents[] { teamColorAnnouncement, Enums.AnnouncerEvents.Victory }));
         }
     }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Enums = ProtoData.Enums;
 
 public static class ArmorProfileExtensions
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Enums = BlackBelt.Enums;
 
 public class AugmentStatCombinationUtil {
 

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ObmeLor.Common.Statistics;
-using ObmeLor.Common.Statistics.Post.Events;
-using ObmeLor.BBL;
 using ObmeLorEngine.Core;
 using ExitGames.Client.Photon;
 using Hashtable = ExitGames.Client.Photon.Hashtable;

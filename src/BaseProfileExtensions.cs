@@ -1,6 +1,4 @@
 using UnityEngine;
-using Enums = ProtoData.Enums;
-using UniLinq;
 
 public static class BaseProfileExtensions
 {

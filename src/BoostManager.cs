@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObmeLor.Common.Primitives;
 
 /// <summary>
 /// Singleton holding the boosts the player has loaded or activated, keyed by boost label, and

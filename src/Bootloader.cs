@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Enums = BlackBelt.Enums;
 
 /// <summary>
 /// Class for bootstrapping all the networking and producation code we need to see debug info.
@@ -211,7 +210,7 @@ public class Bootloader : MonoBehaviour
 	private void SetOfflineModeAndLoadInitialArena()
 	{
 		PhotonConnectionManager.Instance.SetOfflineMode(true);
-		GameMode newMode = BBLGameManager.Instance.CreateGameMode(1, Enums.GameModeType.Horde);
+		GameMode newMode = BBLGameManager.Instance.CreateGameMode(1, Enums.GameModeType.Horde, false);
 
         // Unsubscribes so a later disconnect does not reload the arena.
         PhotonConnectionManager.Instance.OnDisconnectedFromPhotonEvent -= SetOfflineModeAndLoadInitialArena;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ObmeLor.Common.Assertions;
 using UnityEngine;
 
 

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Collections;
-using Enums = ObmeLor.BB.AppDomain.Enums;
-using Logger = ObmeLor.BB.AppDomain.Logger;
+using Logger = ObmeLor.Common.Logger;
 using ObmeLorEngine.Core;
-using ObmeLor.BB.Data;
 using LanvaVia;
 using UnityEngine;
 using ExitGames.Client.Photon;
-using ObmeLor.BB.AppDomain;
 
 public class ChallengeMode : GameMode
 {
@@ -279,7 +276,7 @@ public class ChallengeMode : GameMode
         }
         else
         {
-            EndMatchRPC((int)Enums.TeamNumbers.Neutral);
+            EndMatchRPC((int)Enums.TeamNumbers.Spectator);
         }
     }
 
@@ -382,13 +379,13 @@ public class ChallengeMode : GameMode
 
     private void HandleChallengeFailed()
     {
-        EndMatchRPC((int)Enums.TeamNumbers.Team2);
+        EndMatchRPC((int)Enums.TeamNumbers.Two);
     }
 
     private void HandlePlayerDied(DamageInfo info)
     {
         this._didDie = true;
-        EndMatchRPC((int)Enums.TeamNumbers.Team2);
+        EndMatchRPC((int)Enums.TeamNumbers.Two);
     }
 
     public override void LeaveGame()
@@ -403,7 +400,7 @@ public class ChallengeMode : GameMode
 
     protected override void EndMatchRPC(int winningTeam)
     {
-        if (winningTeam > (int)Enums.TeamNumbers.Team2)
+        if (winningTeam > (int)Enums.TeamNumbers.Two)
         {
             AchievementManager.Instance.CheckChallengeAchievements();
         }

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Enums = ProtoData.Enums;
-using UniLinq;
 
 public static class ChampionProfileExtensions
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObmeLor.Common.Primitives;
-using ObmeLorEngine.Core.Controller.CloudController;
 using UnityEngine;
 
 /// <summary>

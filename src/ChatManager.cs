@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon.Chat;
-using ObmeLor.Common.Assertions;
 using UnityEngine;
 
 /// <summary>

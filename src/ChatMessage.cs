@@ -1,5 +1,4 @@
 using UnityEngine;
-using CielaSpike;
 
 [System.Serializable]
 public class ChatMessage

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ObmeLor.Common.Primitives;
 
 /// <summary>
 /// Handles one chest type: buying it, claiming the timed free one through cloud script, and opening

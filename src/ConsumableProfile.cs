@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using JsonFx.Json;
 using UnityEngine;
 
 public class ConsumableProfile : BaseProfile

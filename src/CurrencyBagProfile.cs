@@ -1,5 +1,4 @@
 using System;
-using JsonFx.Json;
 
 public class CurrencyBagProfile : BaseProfile
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using BubbleBall;
 
 public class DeathCamera : NoClippingCamera
 {

@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using ObmeLor.Common;
-using ObmeLor.Common.Utilities;
 using ExitGames.Client.Photon;
-using Enums = ObmeLor.BB.AppDomain.Enums;
-using Logger = ObmeLor.BB.AppDomain.Logger;
+using Logger = ObmeLor.Common.Logger;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 using UnityEngine;

@@ -98,7 +98,7 @@ public class DisableAttackAbility : AbilityBase
 
       if (_player.IsVisible)
       {
-        _equipmentController.CurrentWeapon.FadeInWeapon(initial: false, doFirstPersonModel: true);
+        _equipmentController.CurrentWeapon.FadeInWeapon(useIntegrationEffect: false, forceEnable: true);
       }
 
       if (DisableLockOn)

@@ -33,8 +33,8 @@ public class DynamicElementManager : LevelPartObjectManager<DynamicElement>
     {
         GameObject result = base.AddAtPosition(position);
         // The base is taken to append the new piece last; the size is picked at random from Small
-        // through Big inclusive, hence the +1.
-        _objects[_objects.Count - 1].UpdateSize((DynamicElementSize)UnityEngine.Random.Range((int)DynamicElementSize.Small, (int)DynamicElementSize.Big + 1));
+        // through Large inclusive, hence the +1.
+        _objects[_objects.Count - 1].UpdateSize((DynamicElementSize)UnityEngine.Random.Range((int)DynamicElementSize.Small, (int)DynamicElementSize.Large + 1));
         return result;
     }
 

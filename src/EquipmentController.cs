@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 
 /// <summary>
 ///   Script to control the player's weaponry.
@@ -747,7 +746,7 @@ public class EquipmentController : MonoBehaviour
         saveState.AmmoIsFull = CurrentWeapon.AmmoIsFull;
         // For non-normal ammo the special ammo count is stored in the same CurrentAmmo field, and
         // LoadCurrentWeaponState writes it back to CurrentAmmo.
-        saveState.CurrentAmmo = (CurrentWeapon.AmmoType == Enums.AmmoType.Normal) ? CurrentWeapon.CurrentAmmo : CurrentWeapon.SpecialAmmo;
+        saveState.CurrentAmmo = (CurrentWeapon.AmmoType == Enums.AmmoTypes.None) ? CurrentWeapon.CurrentAmmo : CurrentWeapon.SpecialAmmo;
         saveState.CurrentWeaponState = CurrentWeapon.State;
         saveState.ReloadOffSetTime = CurrentWeapon.ReloadOffSetTime;
 

@@ -14,7 +14,7 @@ public class ExplodeAmountAction : ProjectileActionBase
 
 	#region public methods
 
-	public override void SetWeaponProfile (PVP.Data.WeaponProfile profile)
+	public override void SetWeaponProfile (WeaponProfile profile)
 	{	
 		NumberOfExplosions = profile.PenetrationAmount;
 		base.SetWeaponProfile (profile);

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Enums = BubbleBall.Enums;
 
 /// <summary>
 /// Creates and contains a first person camera.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ExitGames.Client.Photon;
-using Enums = ObmeLor.BB.AppDomain.Enums;
-using Logger = ObmeLor.BB.AppDomain.Logger;
+using Logger = ObmeLor.Common.Logger;
 
 public class Flag : MonoBehaviour
 {

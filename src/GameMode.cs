@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using ObmeLor.Common;
-using ObmeLorEngine;
 using ObmeLorEngine.Core;
 /// <summary>
 /// parent class for a gamemode

@@ -34,7 +34,7 @@ public class HealOnTrigger : MonoBehaviour
       Health health = other.GetComponent<Health>();
       if (health != null)
       {
-        health.Heal(_healAmount, triggerEvent: false);
+        health.Heal(_healAmount);
       }
     }
   }

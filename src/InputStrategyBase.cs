@@ -7,6 +7,22 @@ using UnityEngine;
 /// </summary>
 public abstract class InputStrategyBase : MonoBehaviour
 {
+	/// <summary>
+	/// Values for UIButton.Action. They equal Enums.HudButtonAction, which the touch strategy casts
+	/// them back to; Pause is outside that enum, so pressing it sets no input and the button acts
+	/// through its click event.
+	/// </summary>
+	public static class Actions
+	{
+		public const int Fire = (int)Enums.HudButtonAction.Fire;
+		public const int Jump = (int)Enums.HudButtonAction.Jump;
+		public const int Reload = (int)Enums.HudButtonAction.Reload;
+		public const int AbilitySlot1 = (int)Enums.HudButtonAction.AbilitySlot1;
+		public const int AbilitySlot2 = (int)Enums.HudButtonAction.AbilitySlot2;
+		public const int AbilitySlot3 = (int)Enums.HudButtonAction.AbilitySlot3;
+		public const int Pause = -1;
+	}
+
 	public const float DEFAULT_SENSITIVITY = 0.5f;
 
 	private const float SENSITIVITY_THRESHOLD = 1.5f;

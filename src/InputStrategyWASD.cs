@@ -141,4 +141,9 @@ public class InputStrategyWASD : InputStrategyBase
 		_lockCursor = lockCursor;
 		Cursor.lockState = _lockCursor ? CursorLockMode.Locked : CursorLockMode.None;
     }
+
+	public override Vector2 InputPosition(int index)
+	{
+		return Input.mousePosition;
+	}
 }

@@ -15,13 +15,6 @@ public interface ICollisionHandler
 	event Action<Collision> CollisionExit ;
 }
 
-public interface ResourceHandle<T>
-{
-	T Resource { get; }
-	bool isDone { get; }
-	float progress { get; }
-}
-
 public interface IPunObservable
 {
     /// <summary>

@@ -7,6 +7,8 @@ using System.Collections;
 /// </summary>
 public abstract class KillCoinConsumableBase : MonoBehaviour
 {
+    protected const string KILL_COIN_CONSUMABLES = Constants.ResourcesPaths.KILL_COIN_CONSUMABLES;
+
     //Game Objects
     protected GameObject _spawnedObject;
 

@@ -1,4 +1,3 @@
-using PVP.Data;
 using UnityEngine;
 
 public class LaunchAction : ProjectileActionBase
@@ -6,7 +5,7 @@ public class LaunchAction : ProjectileActionBase
 	#region private fields
 
 	private Rigidbody _rigidBody;
-	private PVP.Data.WeaponProfile _profile;
+	private WeaponProfile _profile;
 	#endregion private fields
 
 	#region serialized fields
@@ -48,7 +47,7 @@ public class LaunchAction : ProjectileActionBase
 		}
 	}
 
-	public override void SetWeaponProfile (PVP.Data.WeaponProfile profile)
+	public override void SetWeaponProfile (WeaponProfile profile)
 	{
 		_profile = profile;
 		base.SetWeaponProfile (profile);

@@ -51,9 +51,9 @@ public class LocalNotificationManager
 		}
 
 		// the rest can be statically scheduled
-		ScheduleAndroidNotification(Constants.ONE_WEEK_IN_SECONDS, RETENTION_TITLE, RETENTION_TWO_MESSAGE, string.Empty, string.Empty);
+		ScheduleAndroidNotification(Constants.DurationConstants.ONE_WEEK_IN_SECONDS, RETENTION_TITLE, RETENTION_TWO_MESSAGE, string.Empty, string.Empty);
 		// Third reminder comes three days after the one-week reminder, i.e. ten days out.
-		ScheduleAndroidNotification(Constants.ONE_WEEK_IN_SECONDS + (Constants.ONE_DAY_IN_SECONDS * 3), RETENTION_TITLE, RETENTION_THREE_MESSAGE, string.Empty, string.Empty);
+		ScheduleAndroidNotification(Constants.DurationConstants.ONE_WEEK_IN_SECONDS + (Constants.DurationConstants.TWENTY_FOUR_HOUR_IN_SECONDS * 3), RETENTION_TITLE, RETENTION_THREE_MESSAGE, string.Empty, string.Empty);
 	}
 
 	public static void ScheduleLocalChestNotification(Enums.ChestType chestType)
@@ -62,8 +62,8 @@ public class LocalNotificationManager
 		int seconds = 0;
 		switch (chestType)
 		{
-			case Enums.ChestType.Common: seconds = Constants.ONE_DAY_IN_SECONDS; break;
-			case Enums.ChestType.Premium: seconds = (Constants.ONE_DAY_IN_SECONDS * 2); break;
+			case Enums.ChestType.Common: seconds = Constants.DurationConstants.TWENTY_FOUR_HOUR_IN_SECONDS; break;
+			case Enums.ChestType.Premium: seconds = (Constants.DurationConstants.TWENTY_FOUR_HOUR_IN_SECONDS * 2); break;
 		}
 
 		ScheduleAndroidNotification(seconds, "BB Overclock", CHEST_ALERT_MESSAGE, string.Empty, string.Empty);

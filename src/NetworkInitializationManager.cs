@@ -241,6 +241,11 @@ public static class NetworkInitializationManager
     
     #region Error Callbacks
     
+    private static void InitializationError()
+    {
+        InitializationError(null);
+    }
+
     /// <summary>
     /// Handles all errors for the initialization process
     /// and raises the NetworkInitializationFailed event.

@@ -42,7 +42,7 @@ public static class NewUserSetupManager
             if (accountSetupCompleted == String.Empty || !Boolean.Parse(accountSetupCompleted)) // Value not found or it is false
             {
                 CloudCodeManager.SetupNewUser(); // Run the new user setup script
-                // This handler stays attached until the NewUserSetup script reports success;
+                // This handler stays attached until the SetupNewUser script reports success;
                 // results for other scripts are ignored. The subscription is made after the script
                 // is started, so a synchronous completion would be missed.
                 CloudCodeManager.RunCloudScriptSucceeded += new Action<Enums.CloudCodeFunctionNames, string>(HandleRunCloudScriptSucceeded); // Listen for the setup completion
@@ -62,7 +62,7 @@ public static class NewUserSetupManager
     /// <param name="results">The results from running the script.</param>
     private static void HandleRunCloudScriptSucceeded(Enums.CloudCodeFunctionNames functionName, string results)
     {
-        if (functionName == Enums.CloudCodeFunctionNames.NewUserSetup)
+        if (functionName == Enums.CloudCodeFunctionNames.SetupNewUser)
         {
             CloudCodeManager.RunCloudScriptSucceeded -= new Action<Enums.CloudCodeFunctionNames, string>(HandleRunCloudScriptSucceeded); // Make sure it isnt subscribed twice.
             RaiseUserSetup();

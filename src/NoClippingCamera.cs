@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 
-using Enums = BubbleBall.Enums;
 
 /// <summary>
 /// Core camera class, which contains all collision logic for the camera.

@@ -5,7 +5,6 @@ using System.Collections;
 using ObmeLorEngine.Core;
 using ObmeLorEngine.Core.Data;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
 
 /// <summary>
 /// A global class for managing the downloading, loading, and unpacking of game patches.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Enums = ProtoData.Enums;
 
 public static class PhotonPlayerExtensions
 {

@@ -911,7 +911,7 @@ public class Player : MonoBehaviour {
 
     private void JumpEventHandler() {
         _animationComponent.PlayAnimation(State == Enums.PlayerStateType.SprintingForward ?
-            Enums.AnimationType.JumpForward : Enums.AnimationType.Jump, -1, true);
+            Enums.AnimationType.SprintJump : Enums.AnimationType.Jump, -1, true);
     }
 
     #endregion Movement
@@ -1052,7 +1052,7 @@ public class Player : MonoBehaviour {
         if (_characterMotor.grounded) {
             if (!_wasPreviouslyGrounded) {
                 _animationComponent.PlayAnimation(animationType == Enums.AnimationType.SprintForward ?
-                    Enums.AnimationType.SprintFowardLand : Enums.AnimationType.JumpLand, 
+                    Enums.AnimationType.SprintLand : Enums.AnimationType.Landing, 
                     Enums.AnimationListType.LowerBody);
             } else {
                 _animationComponent.PlayAnimation(animationType, 
@@ -1060,7 +1060,7 @@ public class Player : MonoBehaviour {
             }
         } else {
             _animationComponent.PlayAnimation(animationType == Enums.AnimationType.SprintForward ?
-                    Enums.AnimationType.SprintForwardJump : Enums.AnimationType.RunningJump,
+                    Enums.AnimationType.SprintJump : Enums.AnimationType.Jump,
                 Enums.AnimationListType.LowerBody);
         }
 

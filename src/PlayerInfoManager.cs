@@ -247,7 +247,7 @@ public class PlayerInfoManager
                 }
             }
         }
-        else if (winningTeam != (int)Enums.TeamNumbers.NoTeam)
+        else if (winningTeam != (int)Enums.TeamNumbers.Spectator)
         {
             Instance.LocalPlayerStats.GamesLost++;
             if (isRankedMatch)

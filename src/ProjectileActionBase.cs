@@ -1,4 +1,3 @@
-using PVP.Data;
 using System;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObmeLor.Common.Resources;
 
 /// <summary>
 /// Spawns a satellite above the player that follows the player's aim transform and, for the owner,

@@ -1,4 +1,3 @@
-using ObmeLor.Common.GUI;
 using UnityEngine;
 
 public static class SceneLoader

@@ -32,7 +32,7 @@ public class StatusEffectProfile : BaseProfile
 	/// </summary>
 	public StatusEffectProfile(string parameters)
 	{
-		var dataArray = parameters.Split(Enums.COMMA_SEPARATOR_CHAR);
+		var dataArray = parameters.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
 		var profile = ProfileManager.Instance.GetStatusEffect(dataArray[0]);
 		if (profile != null)
 		{
@@ -70,7 +70,7 @@ public class StatusEffectProfile : BaseProfile
 			{
 				// An entry with no '=' leaves pair[1] out of range and throws. An unknown key name
 				// makes Enum.Parse throw.
-				var pair = values[i].Split(Enums.EQUALS_SEPARATOR_CHAR);
+				var pair = values[i].Split(Constants.PlayFabConstants.TERTIARY_ATTRIBUTE_DELIMITER);
 				var key = (Enums.GameItemAttributeTypes)System.Enum.Parse(typeof(Enums.GameItemAttributeTypes), pair[0]);
 				if (Properties.ContainsKey(key))
 				{

@@ -6,7 +6,7 @@ public class StickyGrenade : ProjectileActionBase
 
 	private Projectile _projectile;
 	private PhotonView _photonView;
-	private PVP.Data.WeaponProfile _profile;
+	private WeaponProfile _profile;
 	#endregion private fields
 
 	#region private methods
@@ -16,7 +16,7 @@ public class StickyGrenade : ProjectileActionBase
 		_photonView = GetComponent<PhotonView>();
 	}
 
-	public override void SetWeaponProfile(PVP.Data.WeaponProfile profile)
+	public override void SetWeaponProfile(WeaponProfile profile)
 	{
 		_profile = profile;
 		base.SetWeaponProfile(profile);
@@ -65,7 +65,7 @@ public class StickyGrenade : ProjectileActionBase
 	[PunRPC]
 	private void SpawnGrenade(Vector3 position, Vector3 rotation, string profileLabel, int viewId, int ownerId, float damageModifier = 1)
 	{		
-		var weaponProfile = PVP.ProfileManager.Instance.GetWeaponProfile(profileLabel);
+		var weaponProfile = ProfileManager.Instance.GetWeaponProfile(profileLabel);
 		if (weaponProfile == null)
 		{
 			return;

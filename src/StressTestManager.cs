@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Enums = BlackBelt.Enums;
 
 public class StressTestManager : MonoBehaviour
 {
@@ -265,8 +264,8 @@ public class StressTestManager : MonoBehaviour
                 animationComponent.PopulateAnimations(weaponScript.AnimationsLabel);
 
                 // set the animation to the shimmy box pose
-                animationComponent.PlayAnimation(Enums.AnimationType.Attack, Enums.AnimationListType.UpperBody, extrapolate: false);
-                animationComponent.PlayAnimation(Enums.AnimationType.Idle,   Enums.AnimationListType.LowerBody, extrapolate: false);
+                animationComponent.PlayAnimation(Enums.AnimationType.Attack, Enums.AnimationListType.UpperBody);
+                animationComponent.PlayAnimation(Enums.AnimationType.Idle,   Enums.AnimationListType.LowerBody);
 
                 AnimationClip fireClip = animationComponent.GetAnimationClip(Enums.AnimationType.Attack, Enums.AnimationListType.UpperBody);
                 if (fireClip == null)
@@ -320,7 +319,7 @@ public class StressTestManager : MonoBehaviour
             yield break;
         }
 		
-		animComponent.PlayAnimation(Enums.AnimationType.Attack, Enums.AnimationListType.UpperBody, animationTime: -1, extrapolate: false);
+		animComponent.PlayAnimation(Enums.AnimationType.Attack, Enums.AnimationListType.UpperBody);
         PlayMuzzleFlash(weaponScript);
 		// Each pass starts a fresh coroutine rather than looping, so the chain only ends via the
 		// null checks or StopAllCoroutines.

@@ -66,7 +66,7 @@ public class TargetPractice : QuantityBasedChallenge
             // count: 5 paths with a count of 3 place 3.
             if (active < _objectivesLeft || _objectivesLeft == 0)
             {
-                GameObject target = SpawningManager.Instance.SpawnEnemyAtPath(_objectPrefabs[UnityEngine.Random.Range(0,_objectPrefabs.Count)], path);
+                SpawningManager.Instance.SpawnEnemyAtPath(_objectPrefabs[UnityEngine.Random.Range(0,_objectPrefabs.Count)], path);
                 active++;
             }
         }

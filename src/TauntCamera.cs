@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using BubbleBall;
 
 /// <summary>
 /// Creates a camera used when a player taunts.

@@ -51,22 +51,22 @@ public class TeamSpawn : LevelPartObject<TeamSpawn>
 		{
 		// Blue team shows red and Red team shows blue here; the colors are swapped on purpose of
 		// this mapping, so editing one case means checking the other.
-		case (int)global::Team.Blue:
+		case (int)Enums.TeamColors.Blue:
             gameObject.GetComponent<Renderer>().sharedMaterial.color = UnityEngine.Color.red;
 			break;
-		case (int)global::Team.Red:
+		case (int)Enums.TeamColors.Red:
             gameObject.GetComponent<Renderer>().sharedMaterial.color = UnityEngine.Color.blue;
 			break;
-		case (int)global::Team.Neutral:
+		case (int)Enums.TeamColors.Neutral:
             gameObject.GetComponent<Renderer>().sharedMaterial.color = UnityEngine.Color.gray;
 			break;
-        case (int)global::Team.Solo:
+        case (int)Enums.TeamColors.Solo:
             gameObject.GetComponent<Renderer>().sharedMaterial.color = UnityEngine.Color.white;
 			break;
-        case (int)global::Team.Green:
+        case (int)Enums.TeamColors.Green:
             gameObject.GetComponent<Renderer>().sharedMaterial.color = UnityEngine.Color.magenta;
 			break;
-        case (int)global::Team.Yellow:
+        case (int)Enums.TeamColors.Yellow:
             gameObject.GetComponent<Renderer>().sharedMaterial.color = UnityEngine.Color.cyan; 
 			break;
         // Any team value not listed is drawn black.

@@ -1,8 +1,6 @@
-using ObmeLor.Common.Collections;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions = ObmeLor.Common.Extensions;
 
 /// <summary>
 /// Event made up of turret parts that fire at players

@@ -58,9 +58,14 @@ public class UIBuyPopupButton : UICostDisplayer
         PurchasingManager.PurchaseGameItem(_itemProfile.GameItemId, _currencyType);
     }
 
+    private void DismissNetworkIndicator()
+    {
+        DismissNetworkIndicator(string.Empty);
+    }
+
     /// <summary>
-    /// The default argument lets one method serve both the success event and the failure event that
-    /// passes an error string.
+    /// Serves the failure event that passes an error string; the overload above serves the
+    /// success event.
     /// </summary>
     private void DismissNetworkIndicator(string error = "")
     {

@@ -14,8 +14,8 @@ public class UIDisplayChampionOwnerIcon : UIProfileSelectedHandler
 
         var championProfile = profile as ChampionSpecificProfile;
 
-        // Items without an owner, or owned by Placeholder, leave the last icon in place.
-        if (championProfile != null && championProfile.ChampionOwner != Enums.ChampionType.Placeholder)
+        // Items without an owner, or owned by None, leave the last icon in place.
+        if (championProfile != null && championProfile.ChampionOwner != Enums.ChampionType.None)
         {
             _icon.sprite = ProfileManager.Instance.ChampionsByChampion[championProfile.ChampionOwner].LoadSprite();
         }

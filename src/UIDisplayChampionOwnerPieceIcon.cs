@@ -14,8 +14,8 @@ public class UIDisplayChampionOwnerPieceIcon : UIProfileSelectedHandler
 
         var championProfile = profile as ChampionSpecificProfile;
 
-        // Placeholder owners have no currency entry, so they are skipped and the old icon stays.
-        if (championProfile != null && championProfile.ChampionOwner != Enums.ChampionType.Placeholder)
+        // None owners have no currency entry, so they are skipped and the old icon stays.
+        if (championProfile != null && championProfile.ChampionOwner != Enums.ChampionType.None)
         {
             var info = CurrencyManager.CURRENCYINFO_BY_CHAMPION[championProfile.ChampionOwner];
             var sprite = ObmeLorResources.Instance.Load<Sprite>(info.iconPath);

@@ -15,7 +15,7 @@ public class UIDisplayCharacterPieceCount : UIProfileSelectedHandler
 
         var championProfile = profile as ChampionSpecificProfile;
 
-        if (championProfile != null && championProfile.ChampionOwner != Enums.ChampionType.Placeholder)
+        if (championProfile != null && championProfile.ChampionOwner != Enums.ChampionType.None)
         {
             var currency = CurrencyManager.CURRENCY_BY_CHAMPION[championProfile.ChampionOwner];
             // Points the linked displayer at the same currency so its later updates track this

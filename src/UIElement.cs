@@ -1,4 +1,3 @@
-using Enums = BBL.Game.Enums;
 
 using UnityEngine;
 

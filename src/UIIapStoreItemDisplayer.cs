@@ -88,8 +88,14 @@ public class UIIapStoreItemDisplayer : UIBaseComponentController
         InAppPurchaseManager.MakePurchase(_storeItem.Profile.GameItemId);
     }
 
+    private void DismissIndicator()
+    {
+        DismissIndicator(null);
+    }
+
     /// <summary>
-    /// The parameter lets one method serve as the handler for both purchase events.
+    /// The parameter fits the success event that passes the item; the overload above fits the
+    /// failure event.
     /// </summary>
     private void DismissIndicator(object notUsed = null)
     {

@@ -1,4 +1,3 @@
-using Enums = BBL.Game.Enums;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using BBL.Game.Enums;
+using Enums;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -67,7 +67,7 @@ public class UIMatchmakingInfo : UIBaseComponentController {
         if (!_matchStarting) {
             _startButton.gameObject.SetActive(false);
             if (PhotonNetwork.room != null) {
-                string privateMatch = (string)PhotonNetwork.room.customProperties[Enums.CustomPlayFabLevelProperties.PrivateMatch.ToString()];
+                string privateMatch = (string)PhotonNetwork.room.customProperties[Constants.ObmeLorPhotonProperties.Room.PRIVATE_MATCH];
 
                 if (!string.IsNullOrEmpty(privateMatch)) {
                     _startButton.gameObject.SetActive(PhotonNetwork.isMasterClient);
@@ -92,10 +92,14 @@ public class UIMatchmakingInfo : UIBaseComponentController {
     private void TryStartGame(object notUsed = null) {
         // The Started property is cast directly, so the room must carry it; the check stops a
         // second start when another player connects later.
-        if (PhotonNetwork.isMasterClient && PhotonNetwork.room.playerCount >= _playerCountToStart && !(bool)PhotonNetwork.room.customProperties[Enums.CustomPlayFabLevelProperties.Started.ToString()]) {
+        if (PhotonNetwork.isMasterClient && PhotonNetwork.room.playerCount >= _playerCountToStart && !(bool)PhotonNetwork.room.customProperties[Constants.ObmeLorPhotonProperties.Room.GAME_STARTED]) {
             BalanceTeamCount();
             BBLGameManager.Instance.StartGame();
         }
+    }
+
+    private void RebuildPlayerPlates() {
+        RebuildPlayerPlates(null);
     }
 
     /// <summary>
@@ -164,21 +168,21 @@ public class UIMatchmakingInfo : UIBaseComponentController {
 
     private void DisplayRoomInfo() {
         ExitGames.Client.Photon.Hashtable hashtable = PhotonNetwork.room.customProperties;
-        if (hashtable.ContainsKey(Enums.CustomPlayFabLevelProperties.Level.ToString())) {
-            string levelName = (string)hashtable[Enums.CustomPlayFabLevelProperties.Level.ToString()];
+        if (hashtable.ContainsKey(Constants.ObmeLorPhotonProperties.Room.LEVEL)) {
+            string levelName = (string)hashtable[Constants.ObmeLorPhotonProperties.Room.LEVEL];
             _roomNameText.text = Regex.Replace(PhotonNetwork.room.name, GUID_REGEX_PATTERN, string.Empty, RegexOptions.IgnoreCase);
             _levelImage.sprite = ObmeLorResources.Instance.Load<Sprite>("GUI/Icons/Arenas/" + levelName);
             _levelImage.enabled = true;
         }
 
-        if (hashtable.ContainsKey(Enums.CustomPlayFabLevelProperties.MatchLength.ToString())) {
+        if (hashtable.ContainsKey(Constants.ObmeLorPhotonProperties.Room.MATCH_LENGTH)) {
             // The stored length is divided by 60 for display, e.g. 300 shows as 5.
-            float matchLength = (float)float.Parse(hashtable[Enums.CustomPlayFabLevelProperties.MatchLength.ToString()].ToString()) / 60f;
+            float matchLength = (float)float.Parse(hashtable[Constants.ObmeLorPhotonProperties.Room.MATCH_LENGTH].ToString()) / 60f;
             _matchTimeLimitText.text = matchLength.ToString();
        }
 
-        if (hashtable.ContainsKey(Enums.CustomPlayFabLevelProperties.MatchEndPoint.ToString())) {
-            _matchPointLimitText.text = hashtable[Enums.CustomPlayFabLevelProperties.MatchEndPoint.ToString()].ToString();
+        if (hashtable.ContainsKey(Constants.ObmeLorPhotonProperties.Room.MATCH_END_POINT)) {
+            _matchPointLimitText.text = hashtable[Constants.ObmeLorPhotonProperties.Room.MATCH_END_POINT].ToString();
        }
     }
 
@@ -200,8 +204,8 @@ public class UIMatchmakingInfo : UIBaseComponentController {
     }
 
     private void Update() {
-        if (PhotonNetwork.room != null && PhotonNetwork.room.customProperties.ContainsKey(Enums.CustomPlayFabLevelProperties.MatchStartTime.ToString())) {
-            double matchStartTime = (double)PhotonNetwork.room.customProperties[Enums.CustomPlayFabLevelProperties.MatchStartTime.ToString()];
+        if (PhotonNetwork.room != null && PhotonNetwork.room.customProperties.ContainsKey(Constants.ObmeLorPhotonProperties.Room.MATCH_START_TIME)) {
+            double matchStartTime = (double)PhotonNetwork.room.customProperties[Constants.ObmeLorPhotonProperties.Room.MATCH_START_TIME];
             UpdateCountDownTimer(matchStartTime);
 
             // Only the master ages the room, once, lowering the player count needed to start.

@@ -1,4 +1,3 @@
-using Enums = BBL.Game.Enums;
 using ObmeLor.Common;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,6 +2,16 @@ using UnityEngine;
 
 public class UIMultiStateSelectableCell : UICellButton
 {
+	/// <summary>
+	/// States for ChangeState, as indices into _highlightActions; the default state 0 is not
+	/// selected.
+	/// </summary>
+	public enum MenuState
+	{
+		NotSelected,
+		Selected
+	}
+
 	[SerializeField] protected int _numberOfStates;
 	[SerializeField] protected MultiStateHighlightActions[] _highlightActions;
 	[SerializeField] string[] _stateDescriptions;

@@ -49,6 +49,11 @@ public class UIPullServerInfoOnboardingStepController : UIOnboardingStepControll
     }
 
 
+    private void UpdateLoadingBar()
+    {
+        UpdateLoadingBar(null);
+    }
+
     /// <summary>
     /// Each of the ten events subscribed in Awake adds 0.1, so after all ten the bar reaches 1.0.
     /// An event that fires twice pushes the value past that.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Enums = BBL.Game.Enums;
 
 /// <summary>
 /// A UI widget displaying information about a server

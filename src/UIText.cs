@@ -1,4 +1,3 @@
-using BBL.Game.Enums;
 using UnityEngine;
 using UnityEngine.UI;
 using Logger = ObmeLor.Common.Logger;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using Enums = BBL.Game.Enums;
 
 /// <summary>
 /// Displays the weapon class at the specified index for the current player

@@ -20,7 +20,7 @@ public class UpsightEventDataConverter
         string jsonString = JSONFormattedString(data);
         Debug.Log("JSON string for event is " + jsonString);
 
-        return MiniJSON.Json.Deserialize(jsonString) as Dictionary<string, object>;
+        return ObmeLor.MiniJSON.Json.Deserialize(jsonString) as Dictionary<string, object>;
     }
 
     /// <summary>

@@ -113,6 +113,11 @@ public static class UserInventoryManager
         FetchUserInventory();
     }
 
+    private static void FetchUserInventory()
+    {
+        FetchUserInventory(null);
+    }
+
     /// <summary>
     /// The parameter only lets this method match event signatures that pass an argument. It is
     /// ignored.

@@ -110,7 +110,7 @@ public static class UserStatisticsManager
     {
         // Only these two functions change statistics, so only they trigger a refetch.
         if (functionName == CloudCodeFunctionNames.MatchCompleted
-            || functionName == CloudCodeFunctionNames.ChestUnlockComplete)
+            || functionName == CloudCodeFunctionNames.UnlockChest)
         {
             FetchUserStatistics();
         }

@@ -1449,7 +1449,7 @@ public class WeaponController : MonoBehaviour
                 
                     if (team2 != null)
                     {
-                        if(_profile.RadialBoostPlayerType == Enums.GeneralPlayerType.Ally)
+                        if(_profile.RadialBoostPlayerType == Enums.GeneralPlayerType.Friendly)
                         {
                             return !(team2.TeamId == teamId);
                         }

@@ -203,7 +203,7 @@ public class WeaponProfile : ChampionSpecificProfile
                     }
                     break;
                 case Enums.GameItemAttributeTypes.ProfileRandomizer:
-                    var array = att.Value.Split(Enums.COMMA_SEPARATOR_CHAR);
+                    var array = att.Value.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
                     ExtraWeaponProfiles = new List<string>(array);
                     break;
                 case Enums.GameItemAttributeTypes.AoeDuration:
@@ -264,7 +264,7 @@ public class WeaponProfile : ChampionSpecificProfile
                     // The expected format is "percentPerUnit,multiplier,maxPercent,unitScale". For
                     // example, "2,1,50,10" gives 2% per unit, a multiplier of 1, at most 50%, and
                     // 10 distance units per step.
-                    string[] values = att.Value.Split(Enums.COMMA_SEPARATOR_CHAR);
+                    string[] values = att.Value.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
                     if (values.Length == 4)
                     {
                         ProjectileDoesFallOffDamaage = true;
@@ -297,14 +297,14 @@ public class WeaponProfile : ChampionSpecificProfile
 				case Enums.GameItemAttributeTypes.Owner:
 					// The owners from the constructor default are kept, and each listed champion
 					// is added after them.
-					string[] owners = att.Value.Split(Enums.COMMA_SEPARATOR_CHAR);
+					string[] owners = att.Value.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
 					for(int owner = 0; owner < owners.Length; owner++)
 					{
 						_championOwners.Add((Enums.ChampionType)(Enum.Parse(typeof(Enums.ChampionType), owners[owner])));
 					}
 					break;
                 case Enums.GameItemAttributeTypes.ModifyMovementSpeed:
-                    string[] projectileModifierValues = att.Value.Split(Enums.COMMA_SEPARATOR_CHAR);
+                    string[] projectileModifierValues = att.Value.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
                     // This only checks that the value splits into two or more fields. The whole
                     // string is still handed to float.Parse.
                     if (projectileModifierValues.Length >= 2)
@@ -571,12 +571,12 @@ public class WeaponProfile : ChampionSpecificProfile
         // are skipped, and a repeated key makes Add throw.
         text = text.Trim();
         Dictionary<int, float> list = new Dictionary<int, float>();
-        var data = text.Split(Enums.COMMA_SEPARATOR_CHAR);
+        var data = text.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
         int? iVal = null;
         float? fVal = null;
         foreach (string item in data)
         {
-            var components = item.Split(Enums.COMMA_SEPARATOR_CHAR);
+            var components = item.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
             if(components.Length != 2)
             {
                 continue;

@@ -1,4 +1,3 @@
-using ObmeLor.Client;
 
 public class WeeklyChallengeProfile
 {

@@ -43,5 +43,6 @@ namespace Enums
         Close,
         MenuSpecial,
         None,
+        Damage,
     }
 }

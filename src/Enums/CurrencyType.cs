@@ -20,7 +20,8 @@ namespace Enums
         GrahamArmorPiece,
         RiggsArmorPiece,
         WillArmorPiece,
-        TitaniumPiece
+        TitaniumPiece,
+        None = 0
 #pragma warning restore 1591
     }
 }

@@ -12,6 +12,8 @@ namespace Enums
         Fire, 
         Cold, 
         Electric,
-        Poison
+        Poison,
+        Smash,
+        Explosion
     }
 }

@@ -11,6 +11,10 @@ namespace Enums
         /// Blue is 0 and Red is 1, as the summary states.
         /// </summary>
         Blue,
-        Red
+        Red,
+        Neutral,
+        Solo,
+        Green,
+        Yellow
     }
 }

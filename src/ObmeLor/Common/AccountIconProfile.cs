@@ -16,7 +16,7 @@ namespace ObmeLor.Common
         {
             GameItemId = DEFAULT_ICON_ID; 
             Name = "Icon";
-            Type = Enums.EntityType.AccountIcon; 	
+            Type = global::Enums.EntityType.AccountIcon; 	
             IconName = DEFAULT_ICON_NAME; 
         }
 

@@ -8,16 +8,16 @@ namespace ObmeLor.Common
 	/// </summary>
 	public class ArmorLoadout
 	{
-		private Dictionary<Enums.ArmorSlots, ArmorProfile> _profilesBySlot;
+		private Dictionary<global::Enums.ArmorSlots, ArmorProfile> _profilesBySlot;
 
 		/// <summary>
 		/// Creates an ArmorLoadout with default ArmorProfiles for each slot.
 		/// </summary>
 		public ArmorLoadout()
 		{
-			_profilesBySlot = new Dictionary<Enums.ArmorSlots, ArmorProfile>();
+			_profilesBySlot = new Dictionary<global::Enums.ArmorSlots, ArmorProfile>();
 			// One default profile per enum value, so every slot is always present.
-			foreach (Enums.ArmorSlots slot in Enum.GetValues(typeof(Enums.ArmorSlots)))
+			foreach (global::Enums.ArmorSlots slot in Enum.GetValues(typeof(global::Enums.ArmorSlots)))
 			{
 				_profilesBySlot.Add(slot, new ArmorProfile(slot));
 			}
@@ -30,7 +30,7 @@ namespace ObmeLor.Common
         {
             // Copies the slot map but shares the profile objects, so changing a profile affects
             // both loadouts.
-            _profilesBySlot = new Dictionary<Enums.ArmorSlots, ArmorProfile>(source._profilesBySlot);
+            _profilesBySlot = new Dictionary<global::Enums.ArmorSlots, ArmorProfile>(source._profilesBySlot);
         }
 
 		/// <summary>
@@ -38,8 +38,8 @@ namespace ObmeLor.Common
 		/// </summary>
 		public ArmorProfile Head
 		{
-			get { return _profilesBySlot[Enums.ArmorSlots.Head]; }
-			set { _profilesBySlot[Enums.ArmorSlots.Head] = value; }
+			get { return _profilesBySlot[global::Enums.ArmorSlots.Head]; }
+			set { _profilesBySlot[global::Enums.ArmorSlots.Head] = value; }
 		}
 
 		/// <summary>
@@ -47,8 +47,8 @@ namespace ObmeLor.Common
 		/// </summary>
 		public ArmorProfile Body
 		{
-			get { return _profilesBySlot[Enums.ArmorSlots.Body]; }
-			set { _profilesBySlot[Enums.ArmorSlots.Body] = value; }
+			get { return _profilesBySlot[global::Enums.ArmorSlots.Body]; }
+			set { _profilesBySlot[global::Enums.ArmorSlots.Body] = value; }
 		}
 
 		/// <summary>
@@ -56,8 +56,8 @@ namespace ObmeLor.Common
 		/// </summary>
 		public ArmorProfile Arms
 		{
-			get { return _profilesBySlot[Enums.ArmorSlots.Arms]; }
-			set { _profilesBySlot[Enums.ArmorSlots.Arms] = value; }
+			get { return _profilesBySlot[global::Enums.ArmorSlots.Arms]; }
+			set { _profilesBySlot[global::Enums.ArmorSlots.Arms] = value; }
 		}
 
 		/// <summary>
@@ -65,8 +65,8 @@ namespace ObmeLor.Common
 		/// </summary>
 		public ArmorProfile Legs
 		{
-			get { return _profilesBySlot[Enums.ArmorSlots.Legs]; }
-			set { _profilesBySlot[Enums.ArmorSlots.Legs] = value; }
+			get { return _profilesBySlot[global::Enums.ArmorSlots.Legs]; }
+			set { _profilesBySlot[global::Enums.ArmorSlots.Legs] = value; }
 		}
 
 		/// <summary>
@@ -80,7 +80,7 @@ namespace ObmeLor.Common
 		/// <summary>
 		/// Gets the ArmorProfile at the given slot in this ArmorLoadout.
 		/// </summary>
-		public ArmorProfile GetArmorAtSlot(Enums.ArmorSlots slot)
+		public ArmorProfile GetArmorAtSlot(global::Enums.ArmorSlots slot)
 		{
 			if (_profilesBySlot.ContainsKey(slot))
 			{

@@ -13,17 +13,17 @@ namespace ObmeLor.Common
         {
             Name =			"None";
             ArmorGroupName =	"None";
-            Type =			Enums.EntityType.Armor;
+            Type =			global::Enums.EntityType.Armor;
             IconName =		DEFAULT_PROFILE_ICON_NAME;
             // Default armor is usable by every champion.
-            _championOwners.Add(Enums.ChampionType.Everyone);
-            Cost = new Dictionary<Enums.CurrencyType, uint>();
+            _championOwners.Add(global::Enums.ChampionType.Everyone);
+            Cost = new Dictionary<global::Enums.CurrencyType, uint>();
 		}
 
 		/// <summary>
 		/// Creates a default profile for a toggled-off armor at the given category.
 		/// </summary> 
-		public ArmorProfile(Enums.ArmorSlots slot) : this()
+		public ArmorProfile(global::Enums.ArmorSlots slot) : this()
 		{ 
 			Slot = slot;
 			// The id is derived from the slot, e.g. "default_Head".
@@ -43,14 +43,14 @@ namespace ObmeLor.Common
 			{
 				switch (gameItemAttribute.GameItemAttributeType)
 				{
-					case Enums.GameItemAttributeTypes.Owner:
-						_championOwners.Add ((Enums.ChampionType)Enum.Parse (typeof (Enums.ChampionType), gameItemAttribute.Value));
+					case global::Enums.GameItemAttributeTypes.Owner:
+						_championOwners.Add ((global::Enums.ChampionType)Enum.Parse (typeof (global::Enums.ChampionType), gameItemAttribute.Value));
 						break;
-					case Enums.GameItemAttributeTypes.ArmorGroup: 
+					case global::Enums.GameItemAttributeTypes.ArmorGroup: 
 		                ArmorGroupName = gameItemAttribute.Value;
 						break;
-					case Enums.GameItemAttributeTypes.ArmorSlot:
-						Slot = (Enums.ArmorSlots)Enum.Parse (typeof (Enums.ArmorSlots), gameItemAttribute.Value); 
+					case global::Enums.GameItemAttributeTypes.ArmorSlot:
+						Slot = (global::Enums.ArmorSlots)Enum.Parse (typeof (global::Enums.ArmorSlots), gameItemAttribute.Value); 
 						break;
 					default:
 						break;
@@ -59,13 +59,13 @@ namespace ObmeLor.Common
 		}
 
 
-        public Enums.ArmorSlots Slot { get; set; }
+        public global::Enums.ArmorSlots Slot { get; set; }
 
         public string ArmorGroupName { get; set; }
 
-        public Dictionary<Enums.GameItemAttributeTypes, ArmorModifier> GetProperties()
+        public Dictionary<global::Enums.GameItemAttributeTypes, ArmorModifier> GetProperties()
         {
-            Dictionary<Enums.GameItemAttributeTypes, ArmorModifier> properties = new Dictionary<Enums.GameItemAttributeTypes, ArmorModifier>();
+            Dictionary<global::Enums.GameItemAttributeTypes, ArmorModifier> properties = new Dictionary<global::Enums.GameItemAttributeTypes, ArmorModifier>();
 
             Dictionary<string, string> itemData = UserInventoryManager.GetInventoryItemData(GameItemId);
 
@@ -80,7 +80,7 @@ namespace ObmeLor.Common
                     if (data.Length >= 2) // name, value
                     {
                         GameItemAttribute att = new GameItemAttribute();
-                        att.GameItemAttributeType = (Enums.GameItemAttributeTypes)Enum.Parse(typeof(Enums.GameItemAttributeTypes), data[0]); // name
+                        att.GameItemAttributeType = (global::Enums.GameItemAttributeTypes)Enum.Parse(typeof(global::Enums.GameItemAttributeTypes), data[0]); // name
                         att.Value = data[1];
 
                         // Dictionary.Add throws if two entries share the same attribute name.

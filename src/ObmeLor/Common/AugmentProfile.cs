@@ -20,10 +20,10 @@ namespace ObmeLor.Common
 		/// <param name="gameItem">ObmeLorEngine.Core.GameItem to use to create a profile.</param>
         public AugmentProfile(GameItem gameItem)
         {
-            Category = Enums.AugmentCategory.General; 
+            Category = global::Enums.AugmentCategory.General; 
             _stats = new List<AugmentStat>(); 
 
-            Type = Enums.EntityType.Augment;
+            Type = global::Enums.EntityType.Augment;
 
             // Base fields are loaded first, so the loop below sees the same attributes that
             // LoadBaseProfile read.
@@ -36,77 +36,77 @@ namespace ObmeLor.Common
 
                 switch (attribute.GameItemAttributeType)
                 {
-                    case Enums.GameItemAttributeTypes.MoveSpeed:
+                    case global::Enums.GameItemAttributeTypes.MoveSpeed:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.MoveSpeed;
+                        stat.AugmentType = global::Enums.AugmentType.MoveSpeed;
                         // float.Parse follows the current culture, so a value like "1.5" depends
                         // on the decimal separator.
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.MaxHealth:
+                    case global::Enums.GameItemAttributeTypes.MaxHealth:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.Health;
+                        stat.AugmentType = global::Enums.AugmentType.Health;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.HealthRegen:
+                    case global::Enums.GameItemAttributeTypes.HealthRegen:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.HealthRegen;
+                        stat.AugmentType = global::Enums.AugmentType.HealthRegen;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.HealthRegenAfterKill:
+                    case global::Enums.GameItemAttributeTypes.HealthRegenAfterKill:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.HealthRegenAfterKill;
+                        stat.AugmentType = global::Enums.AugmentType.HealthRegenAfterKill;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.AbilityPotency:
+                    case global::Enums.GameItemAttributeTypes.AbilityPotency:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.AbilityPotency;
+                        stat.AugmentType = global::Enums.AugmentType.AbilityPotency;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.AbilityCooldown:
+                    case global::Enums.GameItemAttributeTypes.AbilityCooldown:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.AbilityCooldown;
+                        stat.AugmentType = global::Enums.AugmentType.AbilityCooldown;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.Damage:
+                    case global::Enums.GameItemAttributeTypes.Damage:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.Damage;
+                        stat.AugmentType = global::Enums.AugmentType.Damage;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.RateOfFire:
+                    case global::Enums.GameItemAttributeTypes.RateOfFire:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.FireRate;
+                        stat.AugmentType = global::Enums.AugmentType.FireRate;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.MagazineSize:
+                    case global::Enums.GameItemAttributeTypes.MagazineSize:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.AmmoAmount;
+                        stat.AugmentType = global::Enums.AugmentType.AmmoAmount;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.CriticalStrikeChance:
+                    case global::Enums.GameItemAttributeTypes.CriticalStrikeChance:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.CriticalStrike;
+                        stat.AugmentType = global::Enums.AugmentType.CriticalStrike;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
-                    case Enums.GameItemAttributeTypes.ReloadSpeed:
+                    case global::Enums.GameItemAttributeTypes.ReloadSpeed:
                         stat = new AugmentStat();
-                        stat.AugmentType = Enums.AugmentType.ReloadSpeed;
+                        stat.AugmentType = global::Enums.AugmentType.ReloadSpeed;
                         stat.StatIncrease = float.Parse(attribute.Value);
                         break;
 
                     // The level requirement is already taken by LoadBaseProfile, so it is skipped
                     // without a warning.
-                    case Enums.GameItemAttributeTypes.LevelRequirement:
+                    case global::Enums.GameItemAttributeTypes.LevelRequirement:
                         continue;
 
                     default:
@@ -152,7 +152,7 @@ namespace ObmeLor.Common
 		/// <summary>
 		/// Gets the augment's category for organizational and visual-hint purposes.
 		/// </summary>
-		public Enums.AugmentCategory Category { get; set; }
+		public global::Enums.AugmentCategory Category { get; set; }
 
 		/// <summary>
 		/// Gets the augment's list of stats contained within the augment (multiple stats are possible).

@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether an inbox message has been read.
+/// </summary>
+public enum MessageStatus
+{
+    New,
+    Opened
+}

@@ -1,0 +1,12 @@
+namespace ObmeLorEngine.Core.Enums
+{
+    /// <summary>
+    /// Whether a game is played over the network; None when no game runs.
+    /// </summary>
+    public enum GameType
+    {
+        None,
+        Unknown,
+        MultiPlayer
+    }
+}

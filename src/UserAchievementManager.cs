@@ -1,0 +1,29 @@
+/// <summary>
+/// Sets up the player's achievements when the network services start.
+/// </summary>
+public class UserAchievementManager
+{
+    private static UserAchievementManager _instance;
+
+    public static UserAchievementManager Instance
+    {
+        get
+        {
+            if (_instance == null)
+            {
+                _instance = new UserAchievementManager();
+            }
+            return _instance;
+        }
+    }
+
+    /// <summary>
+    /// Creates the achievement tracker so it counts from the first match. The game's server keeps
+    /// no completed achievements (AchievementManager's server calls are empty), so there is
+    /// nothing to fetch.
+    /// </summary>
+    public void Init()
+    {
+        AchievementManager achievementManager = AchievementManager.Instance;
+    }
+}

@@ -1,0 +1,96 @@
+// Stand-in for the NativeX ad SDK's Unity plug-in (NativeX.UnityPlugin; NativeXReward in the global
+// namespace, where CloudCodeManager finds it). There is no ad network here: initializing raises SDKInitialized
+// on the next frame, no ad is ever available and there is no reward to give.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class NativeXReward
+{
+    public string RewardId { get; set; }
+    public string RewardName { get; set; }
+    public double Amount { get; set; }
+    public string ReceiptId { get; set; }
+}
+
+namespace NativeX.UnityPlugin
+{
+    public class NativeXAndroid
+    {
+        public NativeXAndroid(int appId, string publisherUserId)
+        {
+        }
+    }
+
+    public class NativeXiOS
+    {
+        public NativeXiOS(int appId, string publisherUserId)
+        {
+        }
+    }
+
+    public class NativeXAdInfo
+    {
+        public enum AdInfoState
+        {
+            Ad_Status_Not_Fetched,
+            No_Ad_Available,
+            Invalid_Int,
+            Error_Fetching
+        }
+    }
+
+    public static class NativeXPlugin
+    {
+        public static event Action SDKInitialized;
+        public static event Action<NativeXAdInfo> AdConverted;
+        public static event Action<string, bool> AdDismissed;
+
+        public static void Initialize(NativeXAndroid android, NativeXiOS ios)
+        {
+            // The SDK answers asynchronously; the game subscribes right after this call.
+            var answer = new GameObject("NativeXPlugin");
+            UnityEngine.Object.DontDestroyOnLoad(answer);
+            answer.AddComponent<NativeXInitializer>();
+        }
+
+        public static void FetchAdsAutomatically(string[] placements)
+        {
+        }
+
+        public static void ShowAd(string placement, bool showLoadingScreen, Action<string, NativeXAdInfo.AdInfoState> callback = null)
+        {
+            if (callback != null)
+            {
+                callback(placement, NativeXAdInfo.AdInfoState.No_Ad_Available);
+            }
+        }
+
+        public static bool IsRewardAvailable()
+        {
+            return false;
+        }
+
+        public static List<NativeXReward> GetRewards()
+        {
+            return new List<NativeXReward>();
+        }
+
+        internal static void RaiseSDKInitialized()
+        {
+            if (SDKInitialized != null)
+            {
+                SDKInitialized();
+            }
+        }
+    }
+
+    internal class NativeXInitializer : MonoBehaviour
+    {
+        private void Update()
+        {
+            Destroy(gameObject);
+            NativeXPlugin.RaiseSDKInitialized();
+        }
+    }
+}

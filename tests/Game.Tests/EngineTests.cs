@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The project's DelayAction (a projectile action that waits _delayDuration seconds in a nested coroutine
+/// before passing the hit on) driven through the engine stand-in's player loop, alone and as an instantiated copy.
+/// </summary>
+public class EngineTests
+{
+    /// <summary>Records the hits passed on to it.</summary>
+    private class RecordingAction : ProjectileActionBase
+    {
+        public readonly List<GameObject> Hits = new List<GameObject>();
+
+        public override void PerformAction(GameObject objectHit, bool didPierce)
+        {
+            Hits.Add(objectHit);
+        }
+    }
+
+    private static DelayAction CreateChain(GameObject go, float delay, out RecordingAction next)
+    {
+        var child = new GameObject("Next");
+        child.transform.SetParent(go.transform);
+        next = child.AddComponent<RecordingAction>();
+        DelayAction delayAction = go.AddComponent<DelayAction>();
+        typeof(DelayAction).GetField("_delayDuration", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(delayAction, delay);
+        typeof(ProjectileActionBase).GetField("_nextAction", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(delayAction, next);
+        return delayAction;
+    }
+
+    [Fact]
+    public void DelayAction_PassesTheHitOnAfterItsDelay()
+    {
+        EngineHost.Reset();
+        EngineHost.FrameStep = 0.1f;
+        RecordingAction next;
+        DelayAction delayAction = CreateChain(new GameObject("Projectile"), 0.5f, out next);
+        var target = new GameObject("Target");
+        EngineHost.Step();
+
+        delayAction.PerformAction(target, false);
+        EngineHost.RunFor(0.3f);
+        Assert.Empty(next.Hits);
+        Assert.False(delayAction.Satisfied);
+
+        Assert.True(EngineHost.RunUntil(() => next.Hits.Count > 0, 1f));
+        Assert.Equal(target, next.Hits[0]);
+        Assert.True(delayAction.Satisfied);
+        Assert.InRange(Time.time, 0.55f, 0.75f);
+    }
+
+    [Fact]
+    public void InstantiatedDelayAction_PassesTheHitToItsOwnCopy()
+    {
+        EngineHost.Reset();
+        EngineHost.FrameStep = 0.1f;
+        RecordingAction originalNext;
+        var prefab = new GameObject("Projectile");
+        CreateChain(prefab, 0.2f, out originalNext);
+
+        var copy = (GameObject)Object.Instantiate(prefab, new Vector3(1f, 2f, 3f), Quaternion.identity);
+        RecordingAction copyNext = copy.GetComponentInChildren<RecordingAction>();
+        Assert.NotEqual(originalNext, copyNext);
+        Assert.Equal(new Vector3(1f, 2f, 3f), copyNext.transform.position);
+
+        var target = new GameObject("Target");
+        copy.GetComponent<DelayAction>().PerformAction(target, false);
+        Object.Destroy(prefab);
+        Assert.True(EngineHost.RunUntil(() => copyNext.Hits.Count > 0, 1f));
+        Assert.Empty(originalNext.Hits);
+        Assert.True(prefab == null);
+    }
+}

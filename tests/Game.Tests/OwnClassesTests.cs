@@ -1,0 +1,341 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
+using ObmeLor.Common.JsonParser;
+using ObmeLorEngine.Core.Console;
+using ObmeLorEngine.Core.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The project's own classes with rules of their own (ConsoleManager, Parsers, the JSON reader and
+/// writer, ExperienceManager, ObmeLorMath.Modulus, the Persistent values, AchievementProgressData),
+/// each driven through the first-commit code that uses it.
+/// </summary>
+public class OwnClassesTests
+{
+    private const float TIMEOUT_SECONDS = 20f;
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    private static void InvokeStatic(Type type, string method, params object[] args)
+    {
+        type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
+    }
+
+    private static T AddCommand<T>(GameObject go, string name, string info) where T : UnityCommand
+    {
+        T command = go.AddComponent<T>();
+        command.Name = name;
+        command.Info = info;
+        return command;
+    }
+
+    [Fact]
+    public void ConsoleCommandsRegisteredByCommandInitializerRunByName()
+    {
+        EngineHost.Reset();
+        var console = new GameObject("Console");
+        AddCommand<ClearPlayerPrefsConsoleCommand>(console, "ClearPrefs", "clearprefs: deletes every saved setting");
+        AddCommand<InfoCommand>(console, "Info", "info <command>: tells what a command does");
+        AddCommand<AddConsumable>(console, "AddConsumable", "addconsumable <id label> <count>");
+        console.AddComponent<CommandInitializer>();
+
+        PlayerPrefs.SetInt("Sensitivity", 1);
+        Assert.Equal("PlayerPrefs deleted", ConsoleManager.Instance.ExecuteCommand("clearprefs", new string[0]));
+        Assert.False(PlayerPrefs.HasKey("Sensitivity"));
+
+        // InfoCommand passes the name as typed; the lookup does not depend on case.
+        Assert.Equal("clearprefs: deletes every saved setting", ConsoleManager.Instance.ExecuteCommand("info", new[] { "ClearPrefs" }));
+        Assert.StartsWith("ERROR", ConsoleManager.Instance.ExecuteCommand("info", new[] { "nosuchcommand" }));
+        Assert.StartsWith("ERROR", ConsoleManager.Instance.ExecuteCommand("nosuchcommand", new string[0]));
+
+        // The count goes through Parsers.ParseInt: a number is taken, a count under 1 keeps 1, and
+        // a word gives null, whose .Value throws.
+        Assert.Equal("add user consumable potion (3)", ConsoleManager.Instance.ExecuteCommand("addconsumable", new[] { "potion", "3" }));
+        Assert.Equal("add user consumable potion (1)", ConsoleManager.Instance.ExecuteCommand("addconsumable", new[] { "potion", "-2" }));
+        Assert.Throws<InvalidOperationException>(() => ConsoleManager.Instance.ExecuteCommand("addconsumable", new[] { "potion", "three" }));
+
+        // A scene loaded again registers its commands again: the new ones answer.
+        var reloaded = new GameObject("Console");
+        AddCommand<InfoCommand>(reloaded, "Info", "info <command>");
+        AddCommand<ClearPlayerPrefsConsoleCommand>(reloaded, "ClearPrefs", "deletes saved settings");
+        reloaded.AddComponent<CommandInitializer>();
+        Assert.Equal("deletes saved settings", ConsoleManager.Instance.ExecuteCommand("info", new[] { "clearprefs" }));
+    }
+
+    [Fact]
+    public void AdRuleValuesParseWithAPointWhateverTheLanguageAndSkipWords()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            var rule = new AdRule("spender", "HasPurchasedAmount 1.5 & HasMadePurchaseWithinDays 7");
+            DateTime yesterday = DateTime.UtcNow.AddDays(-1);
+            Assert.False(rule.DoesRulePass(yesterday, 1.4f));
+            Assert.True(rule.DoesRulePass(yesterday, 1.5f));
+            Assert.False(rule.DoesRulePass(DateTime.UtcNow.AddDays(-8), 2f));
+
+            // A value that is not a number makes no rule, so nothing blocks.
+            Assert.True(new AdRule("broken", "HasPurchasedAmount lots").DoesRulePass(null, 0f));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
+    public void TeamSpawnWrittenAndReadBackThroughTheJsonParser()
+    {
+        EngineHost.Reset();
+        TeamSpawn spawn = new GameObject("Blue Spawn 1").AddComponent<TeamSpawn>();
+        spawn.transform.position = new Vector3(1.5f, 2f, -3.25f);
+        spawn.transform.eulerAngles = new Vector3(0f, 90f, 0f);
+        spawn.ActionRange = new Vector2(4f, 12.5f);
+        spawn.Team = 2;
+
+        // As LevelPartObjectManager writes each piece.
+        JsonWriter writer = new JsonWriter();
+        writer.WriteObjectStart();
+        spawn.Serialize(writer);
+        writer.WriteObjectEnd();
+        string json = writer.ToString();
+        Assert.Contains("\"name\":\"Blue Spawn 1\"", json);
+        Assert.Contains("\"team\":2", json);
+
+        // As LevelPartObjectManager reads it: the reader stands on the object start.
+        JsonReader reader = new JsonReader(json);
+        Assert.True(reader.Read());
+        Assert.Equal(JsonToken.ObjectStart, reader.Token);
+        TeamSpawn copy = new GameObject("TeamSpawn").AddComponent<TeamSpawn>();
+        Assert.True(copy.Populate(reader));
+
+        Assert.Equal("Blue Spawn 1", copy.gameObject.name);
+        Assert.Equal(new Vector3(1.5f, 2f, -3.25f), copy.transform.position);
+        Assert.Equal(90f, copy.transform.eulerAngles.y, 3);
+        Assert.Equal(new Vector2(4f, 12.5f), copy.ActionRange);
+        Assert.Equal(2, copy.Team);
+        Assert.Equal(JsonToken.ObjectEnd, reader.Token);
+
+        // A reader on any other token is refused.
+        JsonReader arrayReader = new JsonReader("[]");
+        arrayReader.Read();
+        Assert.False(new GameObject("TeamSpawn").AddComponent<TeamSpawn>().Populate(arrayReader));
+    }
+
+    [Fact]
+    public void PatchSetSavedAndLoadedThroughTheJsonParser()
+    {
+        var patchSet = new ObmeLorPatchSet();
+        patchSet.PushServerPatch(new PatchEntity
+        {
+            PatchLocation = "http://patches.local/bbl/Levels_3.unity3d?v=2",
+            PatchSize = 2048,
+            Hash = "3352610595",
+            GameVersion = 1203
+        }, "/data/Patches/");
+
+        JsonWriter writer = new JsonWriter(new System.IO.StringWriter());
+        writer.WriteObjectStart();
+        Assert.False(patchSet.SaveData(writer, DataType.Live));
+        Assert.True(patchSet.SaveData(writer, DataType.Local));
+        writer.WriteObjectEnd();
+        string json = writer.TextWriter.ToString();
+
+        var loaded = new ObmeLorPatchSet();
+        JsonReader reader = new JsonReader(json);
+        while (reader.Read())
+        {
+            if (reader.Token == JsonToken.PropertyName)
+            {
+                Assert.True(loaded.LoadData((string)reader.Value, reader, DataType.Local));
+            }
+        }
+        Assert.True(reader.EndOfJson);
+
+        Assert.Equal(12, loaded.MajorVersion);
+        ObmeLorPatch patch = loaded.Patches["Levels"];
+        Assert.Equal("/data/Patches/Levels_3.unity3d", patch.LocalPath);
+        Assert.Equal("http://patches.local/bbl/Levels_3.unity3d?v=2", patch.DownloadURL);
+        Assert.Equal(2048, patch.FileSize);
+        Assert.Equal(3, patch.Version);
+        Assert.True(patch.NeedsDownload);
+        // The stored checksum is the seeded CRC-32 (seed 31337) of these bytes.
+        Assert.False(patch.HashInvalid(new byte[] { 1, 2, 3 }));
+        Assert.True(patch.HashInvalid(new byte[] { 1, 2, 4 }));
+    }
+
+    [Fact]
+    public void XpBarShowsProgressThroughTheLevelFromTheConfigCurve()
+    {
+        EngineHost.Reset();
+        ExperienceManager.Init();
+        UserStatisticsManager.Init();
+
+        // The worked example in UIProfilePage: with base 100 and growth 1.5 a level spans 100 to
+        // 250, and 160 experience fills 40% of it.
+        InvokeStatic(typeof(ConfigDataManager), "RaiseFetchConfigDataSucceeded", new Dictionary<string, string>
+        {
+            { "accountLevelCap", "4" }, { "accountBaseXP", "100" }, { "accountXPGrowthRate", "1.5" }
+        });
+        InvokeStatic(typeof(UserStatisticsManager), "HandleFetchUserStatisticsSucceeded",
+            new Dictionary<Enums.UserStat, int> { { Enums.UserStat.xp, 160 } });
+
+        var go = new GameObject("XP");
+        go.SetActive(false);
+        UIDisplayXPBar xpBar = go.AddComponent<UIDisplayXPBar>();
+        Slider slider = new GameObject("Slider").AddComponent<Slider>();
+        SetField(xpBar, "_progressBar", slider);
+        go.SetActive(true);
+        EngineHost.Step();
+
+        Assert.Equal(0.4f, slider.value, 3);
+        Assert.Equal(2, ExperienceManager.PlayerCurrentLevel);
+        Assert.Equal(475, ExperienceManager.ExperienceForLevel(4));
+        Assert.Equal(4, ExperienceManager.LevelForExperience(100000));
+        Assert.Equal(1, ExperienceManager.LevelForExperience(99));
+
+        // The next fetch (after a match) keeps the earlier experience for the rewards screen.
+        InvokeStatic(typeof(UserStatisticsManager), "HandleFetchUserStatisticsSucceeded",
+            new Dictionary<Enums.UserStat, int> { { Enums.UserStat.xp, 300 } });
+        Assert.Equal(160, ExperienceManager.PreviousPlayerExperience);
+        Assert.Equal(300, ExperienceManager.PlayerExperience);
+        Assert.Equal(3, ExperienceManager.PlayerCurrentLevel);
+    }
+
+    [Fact]
+    public void GridSnapPicksTheCellWrappingNegativeCounts()
+    {
+        EngineHost.Reset();
+        var go = new GameObject("Grid");
+        go.SetActive(false);
+        UIHorizontalScrollableClickableGrid grid = go.AddComponent<UIHorizontalScrollableClickableGrid>();
+        grid.ScrollablesParent = new GameObject("Scrollables", typeof(RectTransform)).GetComponent<RectTransform>();
+        grid.ScrollMask = new GameObject("Mask", typeof(RectTransform)).GetComponent<RectTransform>();
+        grid.SourceGrid = new GameObject("Grid 0", typeof(RectTransform)).GetComponent<RectTransform>();
+        grid.ScrollMask.sizeDelta = new Vector2(500f, 100f);
+        grid.SourceGrid.sizeDelta = new Vector2(500f, 100f);
+        grid.NumberOfCellsDisplayed = 5;
+        // What SetupGrids sets for five sprites: five cells a grid, the middle one at index 2.
+        SetField(grid, "_cellsPerGrid", 5);
+        SetField(grid, "_middleCellSiblingIndex", 2);
+        go.SetActive(true);
+
+        int selected = -1;
+        grid.CellSelected += index => selected = index;
+
+        // Dragged three cells (of 100) to the right: the middle anchor sits one cell before cell
+        // 0, which wraps to the last cell, 4.
+        grid.ScrollablesParent.UpdateX(300f);
+        grid.OnEndDrag(null);
+        Assert.True(EngineHost.RunUntil(() => selected != -1, 2f));
+        Assert.Equal(4, selected);
+
+        // Nine cells to the right: seven before cell 0 wraps to 3.
+        selected = -1;
+        grid.ScrollablesParent.UpdateX(900f);
+        grid.OnEndDrag(null);
+        Assert.True(EngineHost.RunUntil(() => selected != -1, 2f));
+        Assert.Equal(3, selected);
+    }
+
+    [Fact]
+    public void QualitySettingKeptInPlayerPrefsAcrossStarts()
+    {
+        EngineHost.Reset();
+        UIQualitySettingsController first = CreateQualitySettings();
+        // Nothing stored: the default, High, is applied.
+        Assert.Equal((int)Enums.GameQualitySettings.High, QualitySettings.GetQualityLevel());
+
+        GetToggle(first, "_lowButton").isOn = true;
+        Assert.Equal((int)Enums.GameQualitySettings.Low, PlayerPrefs.GetInt("QualitySettings"));
+
+        // The next start reads the stored value back.
+        QualitySettings.SetQualityLevel((int)Enums.GameQualitySettings.High);
+        CreateQualitySettings();
+        Assert.Equal((int)Enums.GameQualitySettings.Low, QualitySettings.GetQualityLevel());
+    }
+
+    private static UIQualitySettingsController CreateQualitySettings()
+    {
+        var go = new GameObject("Quality");
+        go.SetActive(false);
+        UIQualitySettingsController controller = go.AddComponent<UIQualitySettingsController>();
+        SetField(controller, "_highButton", new GameObject("High").AddComponent<Toggle>());
+        SetField(controller, "_mediumButton", new GameObject("Medium").AddComponent<Toggle>());
+        SetField(controller, "_lowButton", new GameObject("Low").AddComponent<Toggle>());
+        go.SetActive(true);
+        return controller;
+    }
+
+    private static Toggle GetToggle(UIQualitySettingsController controller, string field)
+    {
+        return (Toggle)typeof(UIQualitySettingsController).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+    }
+
+    [Fact]
+    public void LoginMethodStoredUnderTheKeyTheLoginSceneReads()
+    {
+        EngineHost.Reset();
+        PlayFab.Internal.PlayFabBackend.Reset();
+        AddProgressIndicatorPrefabs();
+        Assert.Equal(string.Empty, PlayerPrefs.GetString("LastLoginMethod", string.Empty));
+
+        LoginManager.Init();
+        bool loggedIn = false;
+        Action<string> onLogin = id => loggedIn = true;
+        LoginManager.UserLoginSucceeded += onLogin;
+        LoginManager.LoginSeamlessly();
+        bool done = EngineHost.RunUntil(() => loggedIn, TIMEOUT_SECONDS);
+        LoginManager.UserLoginSucceeded -= onLogin;
+
+        Assert.True(done, "the device login did not succeed");
+        Assert.Equal("DeviceID", PlayerPrefs.GetString("LastLoginMethod", string.Empty));
+    }
+
+    /// <summary>
+    /// The login shows the network progress indicator, a Resources prefab placed on the UIRoot
+    /// prefab's popup canvas; the project ships neither, so the test supplies the bare minimum.
+    /// </summary>
+    private static void AddProgressIndicatorPrefabs()
+    {
+        var uiRoot = new GameObject("UIRoot");
+        new GameObject("MainCanvas", typeof(RectTransform)).transform.SetParent(uiRoot.transform);
+        new GameObject("PopupCanvas", typeof(RectTransform)).transform.SetParent(uiRoot.transform);
+        EngineHost.AddResource("GUI/UIRoot", uiRoot);
+
+        var indicator = new GameObject("UI_NetworkProgressIndicator", typeof(RectTransform));
+        new GameObject("Text").AddComponent<Text>().transform.SetParent(indicator.transform);
+        EngineHost.AddResource("GUI/UI_NetworkProgressIndicator", indicator);
+    }
+
+    [Fact]
+    public void AchievementProgressRoundTripsThroughItsText()
+    {
+        AchievementManager achievements = AchievementManager.Instance;
+        achievements.PopulateUserAchievementData("NumberOfTaunts=4|NumberOfFlagCaptures=2|Unknown=9");
+        string saved = achievements.SerializeUserAchievementData();
+        Assert.Contains("NumberOfTaunts=4", saved);
+        Assert.Contains("NumberOfFlagCaptures=2", saved);
+        Assert.Contains("DoubleKills=0", saved);
+        Assert.DoesNotContain("Unknown", saved);
+
+        // Spending kill coins counts up; loading the saved text restores every count.
+        achievements.CheckKillCoinUseAchievements(-5);
+        Assert.Contains("NumberOfKillCoinsUsed=5", achievements.SerializeUserAchievementData());
+        achievements.PopulateUserAchievementData(saved);
+        Assert.Equal(saved, achievements.SerializeUserAchievementData());
+
+        // A count the text does not hold reads 0.
+        achievements.CheckKillCoinUseAchievements(-5);
+        achievements.PopulateUserAchievementData("NumberOfTaunts=1");
+        Assert.Contains("NumberOfKillCoinsUsed=0", achievements.SerializeUserAchievementData());
+    }
+}
