@@ -443,7 +443,8 @@ namespace PlayFab.Internal
             return new GetCatalogItemsResult { Catalog = catalog != null ? new List<CatalogItem>(catalog) : new List<CatalogItem>() };
         }
 
-        /// <summary>A store lists catalog items at their catalog prices.</summary>
+        /// <summary>A store lists catalog items at their catalog virtual-currency prices, with the
+        /// real-money prices the store names.</summary>
         public static GetStoreItemsResult GetStoreItems(GetStoreItemsRequest request)
         {
             LoadTitle();
@@ -453,12 +454,17 @@ namespace PlayFab.Internal
                 throw new PlayFabException(PlayFabErrorCode.StoreNotFound, "Store not found");
             }
             var items = new List<StoreItem>();
-            foreach (JsonElement itemId in store.EnumerateArray())
+            foreach (JsonElement storeItem in store.EnumerateArray())
             {
-                CatalogItem item = FindCatalogItem(request.CatalogVersion, itemId.GetString());
+                CatalogItem item = FindCatalogItem(request.CatalogVersion, storeItem.GetProperty("ItemId").GetString());
                 if (item != null)
                 {
-                    items.Add(new StoreItem { ItemId = item.ItemId, VirtualCurrencyPrices = item.VirtualCurrencyPrices != null ? new Dictionary<string, uint>(item.VirtualCurrencyPrices) : null });
+                    items.Add(new StoreItem
+                    {
+                        ItemId = item.ItemId,
+                        VirtualCurrencyPrices = item.VirtualCurrencyPrices != null ? new Dictionary<string, uint>(item.VirtualCurrencyPrices) : null,
+                        RealCurrencyPrices = UIntMap(storeItem, "RealCurrencyPrices")
+                    });
                 }
             }
             return new GetStoreItemsResult { Store = items };

@@ -339,7 +339,7 @@ namespace UnityEngine {
             GameObject clone = CopyTree(sourceRoot, map);
             clone.name = sourceRoot.name + "(Clone)";
             foreach (var pair in map)
-                if (pair.Value is Component c && !(c is Transform)) RemapFields(c, map);
+                if (pair.Value is Component c && !(c is Transform)) RemapFields(c, (Component)pair.Key, map);
             clone.transform._localPosition = position ?? sourceRoot.transform.position;
             clone.transform._localRotation = rotation ?? sourceRoot.transform.rotation;
             RegisterTree(clone);
@@ -361,7 +361,9 @@ namespace UnityEngine {
                     tc._localScale = t._localScale;
                     copy = tc;
                 } else {
-                    copy = (Component)c.ShallowCopy();
+                    // Engine components copy their whole state; the game's scripts start anew and get their serialized fields.
+                    copy = c.GetType().Assembly == typeof(Object).Assembly ? (Component)c.ShallowCopy() : (Component)Activator.CreateInstance(c.GetType(), true);
+                    if (copy is Behaviour b) b._enabled = ((Behaviour)c)._enabled;
                     if (copy is MonoBehaviour mb) { mb._awoken = false; mb._onEnableSent = false; mb._started = false; }
                 }
                 copy._gameObject = go;
@@ -383,30 +385,46 @@ namespace UnityEngine {
             foreach (Transform child in go.transform._children) RegisterTree(child.gameObject);
         }
 
-        /// <summary>Points the copy's references into the original hierarchy (also inside arrays and lists) at their copies.
-        /// Arrays, lists, dictionaries and sets are copied so the copy does not share them with the original.</summary>
-        private static void RemapFields(Component copy, Dictionary<Object, Object> map) {
+        /// <summary>Copies the fields as Unity's Instantiate does: an engine component all of its state, a script only its
+        /// serialized fields (public or [SerializeField], not readonly, no delegates). References into the original hierarchy
+        /// point at their copies; arrays, lists and [Serializable] classes are copied, and events start with no listener.</summary>
+        private static void RemapFields(Component copy, Component original, Dictionary<Object, Object> map) {
+            CopyFields(original, copy, map, 0);
+        }
+
+        private static void CopyFields(object source, object copy, Dictionary<Object, Object> map, int depth) {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
+                bool engine = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(flags)) {
-                    object value = f.GetValue(copy);
-                    if (value is Object o) {
-                        if (map.TryGetValue(o, out Object mapped)) f.SetValue(copy, mapped);
-                    } else if (value is Array array) {
-                        var arrayCopy = (Array)array.Clone();
-                        for (int i = 0; i < arrayCopy.Length; i++)
-                            if (arrayCopy.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) arrayCopy.SetValue(m, i);
-                        f.SetValue(copy, arrayCopy);
-                    } else if (value != null && value.GetType().IsGenericType) {
-                        Type generic = value.GetType().GetGenericTypeDefinition();
-                        if (generic != typeof(List<>) && generic != typeof(Dictionary<,>) && generic != typeof(HashSet<>)) continue;
-                        object collection = Activator.CreateInstance(value.GetType(), value);
-                        if (collection is IList list)
-                            for (int i = 0; i < list.Count; i++)
-                                if (list[i] is Object e && map.TryGetValue(e, out Object m)) list[i] = m;
-                        f.SetValue(copy, collection);
-                    }
+                    bool serialized = !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+                    if (engine || serialized) f.SetValue(copy, CopyValue(f.GetValue(source), map, depth));
                 }
+            }
+        }
+
+        private static object CopyValue(object value, Dictionary<Object, Object> map, int depth) {
+            if (value is Object o) return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            if (value is UnityEngine.Events.UnityEventBase) return Activator.CreateInstance(value.GetType());
+            if (value is Array array) {
+                var arrayCopy = (Array)array.Clone();
+                for (int i = 0; i < arrayCopy.Length; i++) arrayCopy.SetValue(CopyValue(array.GetValue(i), map, depth), i);
+                return arrayCopy;
+            }
+            if (value == null || value is string || value is Delegate || value.GetType().IsValueType) return value;
+            Type type = value.GetType();
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) {
+                var list = (IList)Activator.CreateInstance(type);
+                foreach (object e in (IList)value) list.Add(CopyValue(e, map, depth));
+                return list;
+            }
+            if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(Dictionary<,>) || type.GetGenericTypeDefinition() == typeof(HashSet<>)))
+                return Activator.CreateInstance(type, value);
+            if (!type.IsSerializable || type.Assembly == typeof(object).Assembly || depth >= 7) return value;
+            object copy = Activator.CreateInstance(type, true);
+            CopyFields(value, copy, map, depth + 1);
+            return copy;
         }
     }
 

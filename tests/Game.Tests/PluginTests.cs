@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Reflection;
+using PlayFab.ClientModels;
+using PlayFab.Internal;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The plug-in stand-ins as the game's own code meets them: the Google Play billing stand-in answering
+/// unpaid to ObmeLorIAPController's purchase, and the bad-word list refusing a name in NameChecker.
+/// </summary>
+public class PluginTests
+{
+    private const string PRODUCT_ID = "iapGemsSmall";
+
+    [Fact]
+    public void BillingAnswersUnpaidToTheIapControllersPurchase()
+    {
+        // The in-app purchase profile comes from the catalog, after a device-id login (as in PlayFabTests).
+        EngineHost.Reset();
+        PlayFabBackend.Reset();
+        var uiRoot = new GameObject("UIRoot");
+        new GameObject("MainCanvas").transform.SetParent(uiRoot.transform);
+        new GameObject("PopupCanvas").transform.SetParent(uiRoot.transform);
+        EngineHost.AddResource("GUI/UIRoot", uiRoot);
+        var indicator = new GameObject("UI_NetworkProgressIndicator");
+        new GameObject("Text").AddComponent<UnityEngine.UI.Text>().transform.SetParent(indicator.transform);
+        EngineHost.AddResource("GUI/UI_NetworkProgressIndicator", indicator);
+        // EngineHost.Reset destroyed the GameItemManager an earlier test's ProfileManager and UserSetup listen to.
+        typeof(NewUserSetupManager).GetField("UserSetup", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(ProfileManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+
+        CloudCodeManager.Init();
+        LoginManager.Init();
+        UserManager.Init();
+        NewUserSetupManager.Init();
+        GameItemManager.Instance.Init();
+        LoginManager.LoginSeamlessly();
+        Assert.True(EngineHost.RunUntil(() => ProfileManager.Instance.HasPopulated
+            && ProfileManager.Instance.GetProfile<InAppPurchaseProfile>(PRODUCT_ID) != null, 20f), "the catalog did not load");
+
+        GoogleIAB.TestSkuInfos.Clear();
+        GoogleIAB.TestSkuInfos.Add(new GoogleSkuInfo { productId = PRODUCT_ID, price = "$0.99", priceAmountMicros = 990000, priceCurrencyCode = "USD" });
+
+        var controller = new ObmeLorIAPController();
+        List<IapStoreItem> verified = null;
+        string failed = null;
+        bool completed = false;
+        controller.VerifiedStoreItemsFetchSucceeded += items => verified = items;
+        controller.InAppPurchaseFailed += result => failed = result;
+        controller.InAppPurchaseCompleted += item => completed = true;
+
+        controller.PopulateWithStoreItems(new List<IapStoreItem> { new IapStoreItem(new StoreItem { ItemId = PRODUCT_ID }) });
+        Assert.NotNull(verified);
+        Assert.Equal("$0.99", Assert.Single(verified).FormattedPrice);
+
+        controller.PurchaseProduct(PRODUCT_ID);
+        EngineHost.Step(5);
+
+        Assert.NotNull(failed);
+        Assert.Contains("not paid", failed);
+        Assert.False(completed);
+        GoogleIAB.TestSkuInfos.Clear();
+    }
+
+    [Fact]
+    public void NameCheckerRefusesANameTheWordListHolds()
+    {
+        Assert.True(NameChecker.UsernameFailsChecks("Big  Shit", true));
+        Assert.Equal("Inapproprate Username.", NameChecker.NameError);
+
+        Assert.False(NameChecker.UsernameFailsChecks("Big Ship", true));
+        Assert.Equal(string.Empty, NameChecker.NameError);
+    }
+}
