@@ -5,13 +5,11 @@ using System;
 using System.Collections.Generic;
 using PlayFab.Internal;
 
-public static class PhotonServer
-{
+public static class PhotonServer {
     private static readonly List<Room> _rooms = new List<Room>();
 
     /// <summary>Null when the client may connect, otherwise the reason it may not.</summary>
-    internal static string Authenticate(AuthenticationValues auth)
-    {
+    internal static string Authenticate(AuthenticationValues auth) {
         if (auth == null || auth.AuthType != CustomAuthenticationType.Custom) return null;
         string playFabId = auth.GetAuthParameter("username");
         string token = auth.GetAuthParameter("Token");
@@ -20,8 +18,7 @@ public static class PhotonServer
     }
 
     /// <summary>Creates the room with the creator in it; null when a room of that name exists.</summary>
-    internal static Room CreateRoom(string roomName, RoomOptions options, PhotonPlayer creator)
-    {
+    internal static Room CreateRoom(string roomName, RoomOptions options, PhotonPlayer creator) {
         if (string.IsNullOrEmpty(roomName)) roomName = Guid.NewGuid().ToString();
         if (FindRoom(roomName) != null) return null;
         var room = new Room(roomName, options);
@@ -31,23 +28,19 @@ public static class PhotonServer
         return room;
     }
 
-    internal static Room JoinRoom(string roomName, PhotonPlayer player, out short errorCode, out string message)
-    {
+    internal static Room JoinRoom(string roomName, PhotonPlayer player, out short errorCode, out string message) {
         Room room = FindRoom(roomName);
         errorCode = 0;
         message = null;
-        if (room == null)
-        {
+        if (room == null) {
             errorCode = PhotonNetwork.GameDoesNotExist;
             message = "Game does not exist";
         }
-        else if (!room.open)
-        {
+        else if (!room.open) {
             errorCode = PhotonNetwork.GameClosed;
             message = "Game closed";
         }
-        else if (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers)
-        {
+        else if (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers) {
             errorCode = PhotonNetwork.GameFull;
             message = "Game full";
         }
@@ -59,8 +52,7 @@ public static class PhotonServer
     }
 
     /// <summary>Takes the player out; an empty room closes, otherwise the others hear of it (and of a new master).</summary>
-    internal static void LeaveRoom(Room room, PhotonPlayer player)
-    {
+    internal static void LeaveRoom(Room room, PhotonPlayer player) {
         PhotonPlayer oldMaster = MasterOf(room);
         room.players.Remove(player);
         room.playerCount = room.players.Count;
@@ -69,8 +61,7 @@ public static class PhotonServer
         PhotonNetwork.OnServerRoomListChanged();
     }
 
-    internal static PhotonPlayer MasterOf(Room room)
-    {
+    internal static PhotonPlayer MasterOf(Room room) {
         PhotonPlayer master = null;
         foreach (PhotonPlayer p in room.players)
             if (master == null || p.ID < master.ID) master = p;
@@ -78,17 +69,14 @@ public static class PhotonServer
     }
 
     /// <summary>The visible rooms as the lobby lists them: only the properties named for the lobby.</summary>
-    internal static RoomInfo[] GetRoomList()
-    {
+    internal static RoomInfo[] GetRoomList() {
         var list = new List<RoomInfo>();
-        foreach (Room room in _rooms)
-        {
+        foreach (Room room in _rooms) {
             if (!room.visible) continue;
             var lobbyProperties = new ExitGames.Client.Photon.Hashtable();
             foreach (string key in room.propertiesListedInLobby)
                 if (room.customProperties.ContainsKey(key)) lobbyProperties[key] = room.customProperties[key];
-            list.Add(new RoomInfo(room.name, lobbyProperties)
-            {
+            list.Add(new RoomInfo(room.name, lobbyProperties) {
                 playerCount = room.players.Count,
                 maxPlayers = room.maxPlayers,
                 open = room.open,
@@ -98,23 +86,19 @@ public static class PhotonServer
         return list.ToArray();
     }
 
-    internal static int PlayersInRooms
-    {
-        get
-        {
+    internal static int PlayersInRooms {
+        get {
             int count = 0;
             foreach (Room room in _rooms) count += room.players.Count;
             return count;
         }
     }
 
-    private static Room FindRoom(string roomName)
-    {
+    private static Room FindRoom(string roomName) {
         return _rooms.Find(r => r.name == roomName);
     }
 
-    private static void AddPlayer(Room room, PhotonPlayer player)
-    {
+    private static void AddPlayer(Room room, PhotonPlayer player) {
         player.ID = ++room.lastActorID;
         room.players.Add(player);
         room.playerCount = room.players.Count;
@@ -123,11 +107,9 @@ public static class PhotonServer
     // ---- for tests and the host ----
 
     /// <summary>Puts another client's player into the room (made, visible and open, if missing); the local client in it hears OnPhotonPlayerConnected.</summary>
-    public static PhotonPlayer AddRemotePlayer(string roomName, string playerName)
-    {
+    public static PhotonPlayer AddRemotePlayer(string roomName, string playerName) {
         Room room = FindRoom(roomName);
-        if (room == null)
-        {
+        if (room == null) {
             room = new Room(roomName, new RoomOptions());
             _rooms.Add(room);
         }
@@ -139,15 +121,13 @@ public static class PhotonServer
     }
 
     /// <summary>Another client's player leaves its room (also what a kick by CloseConnection does).</summary>
-    public static void RemoveRemotePlayer(PhotonPlayer player)
-    {
+    public static void RemoveRemotePlayer(PhotonPlayer player) {
         Room room = _rooms.Find(r => r.players.Contains(player));
         if (room != null) LeaveRoom(room, player);
     }
 
     /// <summary>Closes every room and chat channel and puts the PUN client back to a fresh, disconnected state.</summary>
-    public static void Reset()
-    {
+    public static void Reset() {
         _rooms.Clear();
         PhotonNetwork.ResetClient();
         ExitGames.Client.Photon.Chat.ChatServer.Reset();

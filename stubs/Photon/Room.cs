@@ -6,12 +6,10 @@ using System.Collections.Generic;
 using ExitGames.Client.Photon;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public class PhotonPlayer
-{
+public class PhotonPlayer {
     public readonly bool isLocal;
 
-    public PhotonPlayer(bool isLocal, int actorID, string name)
-    {
+    public PhotonPlayer(bool isLocal, int actorID, string name) {
         this.isLocal = isLocal;
         ID = actorID;
         this.name = name;
@@ -28,23 +26,19 @@ public class PhotonPlayer
     public bool isMasterClient { get { return PhotonNetwork.masterClient == this; } }
 
     /// <summary>Merges the string-keyed entries (a null value removes the key) and reports the change to the scene.</summary>
-    public void SetCustomProperties(Hashtable propertiesToSet)
-    {
+    public void SetCustomProperties(Hashtable propertiesToSet) {
         if (propertiesToSet == null) return;
         Hashtable changed = MergeProperties(propertiesToSet);
         PhotonNetwork.SendMonoMessage("OnPhotonPlayerPropertiesChanged", this, changed);
     }
 
-    internal Hashtable MergeProperties(Hashtable propertiesToSet)
-    {
+    internal Hashtable MergeProperties(Hashtable propertiesToSet) {
         return RoomInfo.Merge(customProperties, propertiesToSet);
     }
 }
 
-public class RoomInfo
-{
-    internal RoomInfo(string roomName, Hashtable properties)
-    {
+public class RoomInfo {
+    internal RoomInfo(string roomName, Hashtable properties) {
         name = roomName;
         customProperties = properties ?? new Hashtable();
     }
@@ -57,13 +51,11 @@ public class RoomInfo
     public Hashtable customProperties { get; private set; }
 
     /// <summary>Copies the string-keyed entries of changes into target (null removes) and returns those entries.</summary>
-    internal static Hashtable Merge(Hashtable target, Hashtable changes)
-    {
+    internal static Hashtable Merge(Hashtable target, Hashtable changes) {
         var stringKeyed = new Hashtable();
         foreach (DictionaryEntry entry in changes)
             if (entry.Key is string) stringKeyed[entry.Key] = entry.Value;
-        foreach (DictionaryEntry entry in stringKeyed)
-        {
+        foreach (DictionaryEntry entry in stringKeyed) {
             if (entry.Value == null) target.Remove(entry.Key);
             else target[entry.Key] = entry.Value;
         }
@@ -71,13 +63,11 @@ public class RoomInfo
     }
 }
 
-public class Room : RoomInfo
-{
+public class Room : RoomInfo {
     internal readonly List<PhotonPlayer> players = new List<PhotonPlayer>();
     internal int lastActorID;
 
-    public Room(string roomName, RoomOptions options) : base(roomName, new Hashtable())
-    {
+    public Room(string roomName, RoomOptions options) : base(roomName, new Hashtable()) {
         if (options == null) options = new RoomOptions();
         visible = options.isVisible;
         open = options.isOpen;
@@ -89,16 +79,14 @@ public class Room : RoomInfo
     public string[] propertiesListedInLobby { get; private set; }
 
     /// <summary>Merges the string-keyed entries (a null value removes the key); the server holds this same room.</summary>
-    public void SetCustomProperties(Hashtable propertiesToSet)
-    {
+    public void SetCustomProperties(Hashtable propertiesToSet) {
         if (propertiesToSet == null) return;
         Hashtable changed = Merge(customProperties, propertiesToSet);
         PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", changed);
     }
 }
 
-public class RoomOptions
-{
+public class RoomOptions {
     public bool isVisible = true;
     public bool isOpen = true;
     public int maxPlayers;
@@ -106,8 +94,7 @@ public class RoomOptions
     public string[] customRoomPropertiesForLobby;
 }
 
-public class AuthenticationValues
-{
+public class AuthenticationValues {
     public AuthenticationValues() { AuthType = CustomAuthenticationType.None; }
 
     public AuthenticationValues(string userId) : this() { UserId = userId; }
@@ -119,17 +106,14 @@ public class AuthenticationValues
 
     public string UserId { get; set; }
 
-    public void AddAuthParameter(string key, string value)
-    {
+    public void AddAuthParameter(string key, string value) {
         string separator = string.IsNullOrEmpty(AuthParameters) ? "" : "&";
         AuthParameters = AuthParameters + separator + Uri.EscapeDataString(key) + "=" + Uri.EscapeDataString(value ?? "");
     }
 
-    internal string GetAuthParameter(string key)
-    {
+    internal string GetAuthParameter(string key) {
         if (string.IsNullOrEmpty(AuthParameters)) return null;
-        foreach (string pair in AuthParameters.Split('&'))
-        {
+        foreach (string pair in AuthParameters.Split('&')) {
             int equals = pair.IndexOf('=');
             if (equals > 0 && Uri.UnescapeDataString(pair.Substring(0, equals)) == key)
                 return Uri.UnescapeDataString(pair.Substring(equals + 1));
