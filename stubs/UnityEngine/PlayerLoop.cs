@@ -77,6 +77,7 @@ namespace UnityEngine {
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && go.GetComponent(t) == null && !t.IsAbstract) AddComponent(go, t);
             var c = (Component)Activator.CreateInstance(type, true);
+            if (type.Assembly != typeof(Object).Assembly) InitSerializedFields(c, 0);
             c._gameObject = go;
             go._components.Add(c);
             if (c is MonoBehaviour mb) {
@@ -396,12 +397,34 @@ namespace UnityEngine {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType) {
                 bool engine = t.Assembly == typeof(Object).Assembly;
-                foreach (FieldInfo f in t.GetFields(flags)) {
-                    bool serialized = !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
-                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
-                    if (engine || serialized) f.SetValue(copy, CopyValue(f.GetValue(source), map, depth));
-                }
+                foreach (FieldInfo f in t.GetFields(flags))
+                    if (engine || IsSerialized(f)) f.SetValue(copy, CopyValue(f.GetValue(source), map, depth));
             }
+        }
+
+        private static bool IsSerialized(FieldInfo f) {
+            return !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                && (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
+        }
+
+        /// <summary>As Unity's serializer leaves a new script: its serialized strings, arrays, lists and [Serializable]
+        /// classes are empty, never null.</summary>
+        private static void InitSerializedFields(object target, int depth) {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = target.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(flags)) {
+                    Type ft = f.FieldType;
+                    if (!IsSerialized(f) || f.GetValue(target) != null) continue;
+                    if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Object).IsAssignableFrom(ft)
+                             && ft.Assembly != typeof(object).Assembly && depth < 7) {
+                        object value = Activator.CreateInstance(ft, true);
+                        InitSerializedFields(value, depth + 1);
+                        f.SetValue(target, value);
+                    }
+                }
         }
 
         private static object CopyValue(object value, Dictionary<Object, Object> map, int depth) {
