@@ -435,6 +435,11 @@ public class CongaLine : QuantityBasedChallenge
                 if (float.TryParse(value, out enemyMovementSpeed))
                     wave.MovementSpeed = enemyMovementSpeed;
                 break;
+            case SPAWN_RATE_LABEL:
+                float spawnRate = 1f;
+                if (float.TryParse(value, out spawnRate))
+                    wave.SpawnRate = spawnRate;
+                break;
             case KILL_BONUS_LABEL:
                 int bonus = 0;
                 if (int.TryParse(value, out bonus))

@@ -275,7 +275,7 @@ public class GameSettingsManager
 
     /// <summary>
     /// Modes are written as ints, then levels, then the bool. Modes [0,2], levels Arena and Dock,
-    /// and true give "0,2|Arena,Dock|True".
+    /// and true give "0,2|Arena,Dock|True"; without a mode filter, "|Arena,Dock|True".
     /// </summary>
     private string GetFilterSettingsAsString()
     {
@@ -288,9 +288,10 @@ public class GameSettingsManager
                 if ( i < FilterGameMode.Count - 1 )
                     str += ((int)FilterGameMode[i]).ToString() + FILTER_ITEM_DELIMITER;
                 else
-                    str += ((int)FilterGameMode[i]).ToString() + FILTER_OBJECT_DELIMEIER;
+                    str += ((int)FilterGameMode[i]).ToString();
             }
         }
+        str += FILTER_OBJECT_DELIMEIER;
             
         if ( FilterLevel != null )
         {
@@ -299,9 +300,10 @@ public class GameSettingsManager
                 if ( i < FilterLevel.Count - 1 )
                     str += FilterLevel[i].ToString() + FILTER_ITEM_DELIMITER;
                 else
-                    str += FilterLevel[i].ToString() + FILTER_OBJECT_DELIMEIER;
+                    str += FilterLevel[i].ToString();
             }
         }
+        str += FILTER_OBJECT_DELIMEIER;
 
         str += FilterPasswordedRooms.ToString();
 

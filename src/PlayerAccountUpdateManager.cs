@@ -25,7 +25,7 @@ public static class PlayerAccountUpdateManager
     {
         if(ShouldPerformUpdate())
         {
-            // Both handlers are added on every update attempt and never removed here.
+            // Both handlers are added on every update attempt and removed when the update answers.
             CloudCodeManager.RunCloudScriptSucceeded += TryPerformLocalUpdate;
 
             CloudCodeManager.RunCloudScriptFailed += ReturnToLogin;
@@ -50,6 +50,8 @@ public static class PlayerAccountUpdateManager
 
     private static void ReturnToLogin(string obj)
     {
+        CloudCodeManager.RunCloudScriptSucceeded -= TryPerformLocalUpdate;
+        CloudCodeManager.RunCloudScriptFailed -= ReturnToLogin;
         UIConfirmMenu.CreateErrorPopup("Update script failed. Accept to reinitialize.", RaiseUpdateFailed, "Ok");
     }
 
@@ -64,6 +66,8 @@ public static class PlayerAccountUpdateManager
         // acted on.
         if(function == Enums.CloudCodeFunctionNames.UpdateForNewVersion)
         {
+            CloudCodeManager.RunCloudScriptSucceeded -= TryPerformLocalUpdate;
+            CloudCodeManager.RunCloudScriptFailed -= ReturnToLogin;
             PerformLocalUpdate();
             // The version is written only after the server-side update succeeds, so a failed run
             // is retried on the next start.

@@ -60,8 +60,8 @@ public class Team {
         if (!PhotonNetwork.offlineMode && player.isLocal && shouldUpdateProperties)
         {
             ExitGames.Client.Photon.Hashtable propertyHash = new ExitGames.Client.Photon.Hashtable();
-            // Team 0 marks the player as having no team.
-            propertyHash["Team"] = 0;
+            // Team -1 marks the player as having no team.
+            propertyHash["Team"] = -1;
             player.SetCustomProperties(propertyHash);
         }
     }

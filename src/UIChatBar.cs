@@ -54,7 +54,7 @@ public class UIChatBar : UIBaseComponentController
     #region Support variables
 
     /// <summary>
-    /// Holds at most three send times; only the oldest is checked.
+    /// Holds the last two send times; only the older is checked.
     /// </summary>
     private Queue<float> _timeStampsLastThreeMessages = new Queue<float>();
     private Queue<ChatMessage> _chatMessageHistory = new Queue<ChatMessage>();
@@ -261,7 +261,7 @@ public class UIChatBar : UIBaseComponentController
 
     private void UpdateTimeStamps()
     {
-        if (_timeStampsLastThreeMessages.Count > 2)
+        if (_timeStampsLastThreeMessages.Count > 1)
         {
             _timeStampsLastThreeMessages.Dequeue();
         }

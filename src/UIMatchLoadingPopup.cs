@@ -93,7 +93,8 @@ public class UIMatchLoadingPopup : MonoBehaviour
 	{
 		GC.Collect();
 
-		Destroy(_instance.gameObject);
+		if (_instance != null)
+			Destroy(_instance.gameObject);
 	}
 
 	/// <summary>

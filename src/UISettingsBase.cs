@@ -58,7 +58,7 @@ public class UISettingsBase : UIBasePopup
 		AddListenersToInputComponents();
 	}
 	
-	protected void OnEnabled()
+	protected void OnEnable()
 	{
 		EventTrackingManager.SendUIButtonEvent("Settings", false);
 	}

@@ -106,14 +106,17 @@ public static class PhotonServer {
 
     // ---- for tests and the host ----
 
-    /// <summary>Puts another client's player into the room (made, visible and open, if missing); the local client in it hears OnPhotonPlayerConnected.</summary>
-    public static PhotonPlayer AddRemotePlayer(string roomName, string playerName) {
+    /// <summary>Puts another client's player into the room (made, visible and open, if missing); the local client in it hears OnPhotonPlayerConnected.
+    /// The player's custom properties (those its own client set before joining) come with the join, as in PUN.
+    /// A missing room is made as that client would create it, with roomOptions when given.</summary>
+    public static PhotonPlayer AddRemotePlayer(string roomName, string playerName, ExitGames.Client.Photon.Hashtable customProperties = null, RoomOptions roomOptions = null) {
         Room room = FindRoom(roomName);
         if (room == null) {
-            room = new Room(roomName, new RoomOptions());
+            room = new Room(roomName, roomOptions ?? new RoomOptions());
             _rooms.Add(room);
         }
         var player = new PhotonPlayer(false, 0, playerName);
+        if (customProperties != null) player.MergeProperties(customProperties);
         AddPlayer(room, player);
         PhotonNetwork.OnServerPlayerJoined(room, player);
         PhotonNetwork.OnServerRoomListChanged();

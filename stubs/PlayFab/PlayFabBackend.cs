@@ -211,8 +211,8 @@ namespace PlayFab.Internal
             return account;
         }
 
-        /// <summary>A new account starts with the currencies, items and characters the data file's
-        /// NewUser entry names.</summary>
+        /// <summary>A new account starts with the currencies, items, characters and statistics the data
+        /// file's NewUser entry names.</summary>
         private static Account CreateAccount()
         {
             LoadTitle();
@@ -229,6 +229,10 @@ namespace PlayFab.Internal
             foreach (string characterType in TextList(newUser, "Characters"))
             {
                 GrantCharacter(account, characterType);
+            }
+            foreach (JsonProperty statistic in newUser.GetProperty("Statistics").EnumerateObject())
+            {
+                account.Statistics[statistic.Name] = statistic.Value.GetInt32();
             }
             _accounts.Add(account);
             return account;
@@ -541,9 +545,22 @@ namespace PlayFab.Internal
             account.VirtualCurrency[currency] = balance + amount;
         }
 
+        /// <summary>A new character's data holds its champion's default loadout (the catalog entry's
+        /// Default* values) under the keys the game reads it by (equipped*).</summary>
         private static Character GrantCharacter(Account account, string characterType)
         {
             var character = new Character { Id = NewId(16), Type = characterType };
+            CatalogItem champion = FindCatalogItem(null, characterType);
+            if (champion != null && champion.CustomData != null)
+            {
+                foreach (JsonProperty p in JsonDocument.Parse(champion.CustomData).RootElement.EnumerateObject())
+                {
+                    if (p.Name.StartsWith("Default"))
+                    {
+                        character.Data["equipped" + p.Name.Substring("Default".Length)] = p.Value.GetString();
+                    }
+                }
+            }
             account.Characters.Add(character);
             return character;
         }

@@ -68,14 +68,19 @@ namespace UnityEngine {
         }
 
         // ---- lifecycle ----
+        private static readonly HashSet<(GameObject, Type)> _adding = new HashSet<(GameObject, Type)>();
+
         internal static Component AddComponent(GameObject go, Type type) {
             if (typeof(Transform).IsAssignableFrom(type)) {
                 if (type == typeof(RectTransform) && !(go.transform is RectTransform)) return ReplaceWithRectTransform(go);
                 return go.transform;
             }
+            // A requirement that is itself being added (two scripts requiring each other) is not added again.
+            _adding.Add((go, type));
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && go.GetComponent(t) == null && !t.IsAbstract) AddComponent(go, t);
+                    if (t != null && go.GetComponent(t) == null && !t.IsAbstract && !_adding.Contains((go, t))) AddComponent(go, t);
+            _adding.Remove((go, type));
             var c = (Component)Activator.CreateInstance(type, true);
             if (type.Assembly != typeof(Object).Assembly) InitSerializedFields(c, 0);
             c._gameObject = go;

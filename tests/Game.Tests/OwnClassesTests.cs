@@ -183,7 +183,9 @@ public class OwnClassesTests
         // 250, and 160 experience fills 40% of it.
         InvokeStatic(typeof(ConfigDataManager), "RaiseFetchConfigDataSucceeded", new Dictionary<string, string>
         {
-            { "accountLevelCap", "4" }, { "accountBaseXP", "100" }, { "accountXPGrowthRate", "1.5" }
+            { "accountLevelCap", "4" }, { "accountBaseXP", "100" }, { "accountXPGrowthRate", "1.5" },
+            // The version gate listens to the same event once a login has run.
+            { "androidGameVersion", "0" }
         });
         InvokeStatic(typeof(UserStatisticsManager), "HandleFetchUserStatisticsSucceeded",
             new Dictionary<Enums.UserStat, int> { { Enums.UserStat.xp, 160 } });

@@ -16,31 +16,13 @@ public class PhotonTests
     /// which then connects by itself.</summary>
     private static void LogIn()
     {
-        EngineHost.Reset();
-        PlayFabBackend.Reset();
-        PhotonServer.Reset();
-        AddProgressIndicatorAssets();
+        TestGame.Reset();
 
         LoginManager.Init();
         UserManager.Init();
 
         LoginManager.LoginSeamlessly();
         Assert.True(EngineHost.RunUntil(() => LoginManager.IsLoggedIn, TIMEOUT_SECONDS), "the login did not finish");
-    }
-
-    /// <summary>The UI root and the progress indicator the login shows, as the game's asset bundles held them.</summary>
-    private static void AddProgressIndicatorAssets()
-    {
-        var uiRoot = new GameObject("UIRoot");
-        new GameObject("MainCanvas").transform.SetParent(uiRoot.transform);
-        new GameObject("PopupCanvas").transform.SetParent(uiRoot.transform);
-        EngineHost.AddResource("GUI/UIRoot", uiRoot);
-
-        var indicator = new GameObject("UI_NetworkProgressIndicator");
-        var label = new GameObject("Text");
-        label.AddComponent<UnityEngine.UI.Text>();
-        label.transform.SetParent(indicator.transform);
-        EngineHost.AddResource("GUI/UI_NetworkProgressIndicator", indicator);
     }
 
     /// <summary>The room settings as the game's own room creation fills them; BBLGameManager leaves a room without them.</summary>
@@ -124,9 +106,7 @@ public class PhotonTests
     [Fact]
     public void OfflineRoomRunsTheFlagRpcsOfAnInstantiatedFlag()
     {
-        EngineHost.Reset();
-        PlayFabBackend.Reset();
-        PhotonServer.Reset();
+        TestGame.Reset();
 
         PhotonConnectionManager.Instance.SetOfflineMode(true);
         Assert.True(EngineHost.RunUntil(() => PhotonNetwork.offlineMode, TIMEOUT_SECONDS), "offline mode was not set");

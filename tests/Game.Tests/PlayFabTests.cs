@@ -18,10 +18,7 @@ public class PlayFabTests
     /// </summary>
     private static void LogInAndLoadCatalog()
     {
-        EngineHost.Reset();
-        PlayFabBackend.Reset();
-        AddProgressIndicatorAssets();
-        ForgetGameItemManagersOfEarlierTests();
+        TestGame.Reset();
 
         CloudCodeManager.Init();
         LoginManager.Init();
@@ -45,35 +42,6 @@ public class PlayFabTests
 
         Assert.True(loaded, "login, catalog and balances did not all arrive");
         Assert.True(LoginManager.IsLoggedIn);
-    }
-
-    /// <summary>
-    /// LoginManager shows NetworkProgressIndicator, which the game builds from two Resources prefabs:
-    /// the UI root with its canvases and the indicator with a text label. Plain stand-ins for both.
-    /// </summary>
-    private static void AddProgressIndicatorAssets()
-    {
-        var uiRoot = new GameObject("UIRoot");
-        new GameObject("MainCanvas").transform.SetParent(uiRoot.transform);
-        new GameObject("PopupCanvas").transform.SetParent(uiRoot.transform);
-        EngineHost.AddResource("GUI/UIRoot", uiRoot);
-
-        var indicator = new GameObject("UI_NetworkProgressIndicator");
-        var label = new GameObject("Text");
-        label.AddComponent<UnityEngine.UI.Text>();
-        label.transform.SetParent(indicator.transform);
-        EngineHost.AddResource("GUI/UI_NetworkProgressIndicator", indicator);
-    }
-
-    /// <summary>
-    /// The game never destroys its GameItemManager, but EngineHost.Reset does: a login an earlier test
-    /// left unfinished keeps the destroyed one subscribed to UserSetup (the catalog would be fetched
-    /// twice), and ProfileManager stays subscribed to the one that existed when it was made.
-    /// </summary>
-    private static void ForgetGameItemManagersOfEarlierTests()
-    {
-        typeof(NewUserSetupManager).GetField("UserSetup", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        typeof(ProfileManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     [Fact]

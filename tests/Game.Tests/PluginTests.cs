@@ -18,19 +18,7 @@ public class PluginTests
     public void BillingAnswersUnpaidToTheIapControllersPurchase()
     {
         // The in-app purchase profile comes from the catalog, after a device-id login (as in PlayFabTests).
-        EngineHost.Reset();
-        PlayFabBackend.Reset();
-        var uiRoot = new GameObject("UIRoot");
-        new GameObject("MainCanvas").transform.SetParent(uiRoot.transform);
-        new GameObject("PopupCanvas").transform.SetParent(uiRoot.transform);
-        EngineHost.AddResource("GUI/UIRoot", uiRoot);
-        var indicator = new GameObject("UI_NetworkProgressIndicator");
-        new GameObject("Text").AddComponent<UnityEngine.UI.Text>().transform.SetParent(indicator.transform);
-        EngineHost.AddResource("GUI/UI_NetworkProgressIndicator", indicator);
-        // EngineHost.Reset destroyed the GameItemManager an earlier test's ProfileManager and UserSetup listen to.
-        typeof(NewUserSetupManager).GetField("UserSetup", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        typeof(ProfileManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-
+        TestGame.Reset();
         CloudCodeManager.Init();
         LoginManager.Init();
         UserManager.Init();

@@ -1,0 +1,456 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using ObmeLor.Common;
+using PlayFab.Internal;
+using PlayFab.ClientModels;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Jobs D1-D8 (catalog to profiles, loadouts at start, champion selection, equipping, saving) and C4/C5 (the profile
+/// page in the side bar) through the game's own code after the guest login, as NetworkInitializationManager joins it.
+/// A selection in an equip grid is the grid's static event, raised as the grid raises it when a cell is picked (the
+/// grids are prefabs); the side bar is built as its prefab held it, from plain placeholders.
+/// </summary>
+public class LoadoutJobTests
+{
+    private const string DEFAULT_OLIVER_LOADOUT = "Player;oliver|PrimaryWeapon;wp0AssaultRifle|SecondaryWeapon;wp0Pistol"
+        + "|Ability;ab0Sprint;ab0Shield;ab0Heal|Skin;sk0Oliver|Armor;default_Head;default_Body;default_Arms;default_Legs";
+
+    private static LoadoutManager Loadouts { get { return LoadoutManager.Instance; } }
+
+    /// <summary>What a grid does when a cell is picked: raises its static selection event with that cell's profile.</summary>
+    private static void Select<TGrid, TProfile>(string eventField, TProfile profile)
+    {
+        var selected = (Action<TProfile>)typeof(TGrid).GetField(eventField, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        if (selected != null)
+        {
+            selected(profile);
+        }
+    }
+
+    private static void SelectWeapon(string id) { Select<UIEquipMenuWeaponGridController, WeaponProfile>("_weaponSelected", ProfileManager.Instance.GetWeaponProfile(id)); }
+    private static void SelectSkin(string id) { Select<UIEquipMenuSkinGridController, SkinProfile>("_skinSelected", ProfileManager.Instance.GetSkinProfile(id)); }
+    private static void SelectArmor(string id) { Select<UIEquipMenuArmorGridController, ArmorProfile>("_armorSelected", ProfileManager.Instance.GetArmorProfile(id)); }
+    private static void SelectAbility(string id) { Select<UIEquipMenuAbilityGridController, AbilityProfile>("_abilitySelected", ProfileManager.Instance.GetAbilityProfile(id)); }
+    private static void SelectChampion(string id) { Select<UIEquipMenuChampionGridController, ChampionProfile>("_championSelected", ProfileManager.Instance.GetPlayerProfile(id)); }
+
+    /// <summary>An empty oliver loadout made current, so that owned items are not already equipped.</summary>
+    private static void UseEmptyOliverLoadout()
+    {
+        var loadout = new Loadout("Player;oliver");
+        loadout.Armor = new ArmorLoadout();
+        Loadouts.SetCurrentLoadout(loadout);
+    }
+
+    /// <summary>
+    /// Buys through PurchasingManager, as the purchase popup does, until the inventory holds the item; the title first
+    /// grants the price in that currency (a player earns it in matches and chests).
+    /// </summary>
+    private static void Buy(string gameItemId, Enums.CurrencyType currency)
+    {
+        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
+        object account = typeof(PlayFabBackend).GetMethod("GetAccount", flags).Invoke(null, new object[] { UserManager.CurrentUser.UserId });
+        int price = (int)ProfileManager.Instance.GetUnknownProfile(gameItemId).Cost[currency];
+        typeof(PlayFabBackend).GetMethod("AddCurrency", flags).Invoke(null, new[] { account, ((int)currency).ToString("00"), (object)price });
+
+        bool bought = false;
+        Action<string, Enums.CurrencyType> onBought = (id, c) => bought |= id == gameItemId;
+        PurchasingManager.PurchaseGameItemSucceeded += onBought;
+        PurchasingManager.PurchaseGameItem(gameItemId, currency);
+        bool done = EngineHost.RunUntil(() => bought && UserInventoryManager.HasGameItem(gameItemId), TestGame.TIMEOUT_SECONDS);
+        PurchasingManager.PurchaseGameItemSucceeded -= onBought;
+        Assert.True(done, "the purchase of " + gameItemId + " did not finish");
+    }
+
+    /// <summary>The Login scene again (Retry, or the next start) for the same device.</summary>
+    private static void LogInAgain()
+    {
+        bool initialized = false;
+        Action onInitialized = () => initialized = true;
+        NetworkInitializationManager.NetworkFullyInitialized += onInitialized;
+        NetworkInitializationManager.Init();
+        LoginManager.LoginSeamlessly();
+        bool done = EngineHost.RunUntil(() => initialized, TestGame.TIMEOUT_SECONDS);
+        NetworkInitializationManager.NetworkFullyInitialized -= onInitialized;
+        Assert.True(done, "the second login did not initialize");
+    }
+
+    [Fact]
+    public void CatalogBecomesProfilesAndPerChampionTables()
+    {
+        TestGame.LogInAsGuest(); // LoadProfilesCompleted is one of the ten successes it waits for
+        ProfileManager profiles = ProfileManager.Instance;
+
+        Assert.True(profiles.HasPopulated);
+        Assert.Equal(new[] { "astoria", "graham", "oliver", "riggs", "wil" }, profiles.Champions.Keys.OrderBy(k => k));
+        Assert.Equal("riggs", profiles.ChampionsByChampion[Enums.ChampionType.riggs].GameItemId);
+        Assert.Equal(new[] { "sk0Astoria" }, profiles.SkinsByChampion[Enums.ChampionType.astoria].Select(p => p.GameItemId));
+        Assert.Equal("ar0RiggsHead", profiles.ArmorByChampion[Enums.ChampionType.riggs].Single().GameItemId);
+        // The 'none' pieces, one per slot, belong to everyone.
+        Assert.Equal(4, profiles.ArmorByChampion[Enums.ChampionType.Everyone].Count(p => p.ArmorGroupName == "None"));
+        // A weapon for everyone lists its class under every champion, and is found for each of them with their own.
+        Assert.Contains(Enums.WeaponClass.Pistol, profiles.WeaponClassesByChampion[Enums.ChampionType.graham]);
+        Assert.Equal(new[] { "wp0AssaultRifle" },
+            profiles.WeaponsForChampSlotClass(Enums.ChampionType.wil, Enums.WeaponSlots.Primary, Enums.WeaponClass.AssaultRifle).Select(p => p.GameItemId));
+        Assert.Equal(new[] { "wp0Shotgun" },
+            profiles.WeaponsForChampSlotClass(Enums.ChampionType.wil, Enums.WeaponSlots.Primary, Enums.WeaponClass.Shotgun).Select(p => p.GameItemId));
+        Assert.IsType<ChampionProfile>(profiles.GetUnknownProfile("oliver"));
+        Assert.Null(profiles.GetProfile<WeaponProfile>("sk0Oliver"));
+    }
+
+    [Fact]
+    public void AnItemOfUnknownTypeAbortsTheProfileLoad()
+    {
+        TestGame.LogInAsGuest();
+        bool completed = false;
+        ProfileManager.Instance.LoadProfilesCompleted += () => completed = true;
+        List<GameItem> catalog = GameItemManager.Instance.AllGameItems;
+        var items = new List<GameItem>(catalog);
+        items.Add(new GameItem { GameItemId = "gadget0", ItemType = "gadget", Attributes = new List<GameItemAttribute>() });
+
+        // The catalog as the item proxy hands it to GameItemManager, which raises GameItemsPopulated.
+        MethodInfo fetched = typeof(GameItemManager).GetMethod("HandleFetchGameItemsSucceeded", BindingFlags.Instance | BindingFlags.NonPublic);
+        try
+        {
+            var thrown = Assert.Throws<TargetInvocationException>(() => fetched.Invoke(GameItemManager.Instance, new object[] { items }));
+
+            Assert.IsType<ArgumentException>(thrown.InnerException);
+            Assert.False(completed);
+            Assert.Null(ProfileManager.Instance.GetPlayerProfile("oliver"));
+        }
+        finally
+        {
+            fetched.Invoke(GameItemManager.Instance, new object[] { catalog }); // the next ProfileManager reads these items
+        }
+    }
+
+    [Fact]
+    public void NewPlayerStartsWithEveryChampionsDefaultLoadout()
+    {
+        TestGame.LogInAsGuest();
+
+        Assert.Equal(DEFAULT_OLIVER_LOADOUT, Loadouts.SerializeCurrentLoadout());
+        Assert.Equal(DEFAULT_OLIVER_LOADOUT, PhotonNetwork.player.customProperties["Loadout"]);
+        Assert.True(EngineHost.RunUntil(() => UserManager.CustomDataValue("lastPlayedCharacter") == "oliver"
+            && UserManager.CustomDataValue("equippedAccountIcon") == "oliverStareIcon", TestGame.TIMEOUT_SECONDS), "the start was not written");
+        foreach (Enums.ChampionType champion in new[] { Enums.ChampionType.astoria, Enums.ChampionType.riggs, Enums.ChampionType.wil, Enums.ChampionType.graham })
+        {
+            Loadouts.SwitchCurrentLoadout(champion);
+            ChampionProfile profile = Loadouts.GetCurrentPlayerProfile();
+            Assert.Equal(champion, profile.ChampionOwner);
+            Assert.Equal(profile.DefaultSkin, Loadouts.GetEquippedSkin().GameItemId);
+            Assert.Equal(profile.DefaultPrimaryWeaponLabel, Loadouts.GetEquippedWeapon(Enums.WeaponSlots.Primary).GameItemId);
+        }
+    }
+
+    [Fact]
+    public void ReturningPlayerGetsTheLastPlayedChampionWithItsSavedLoadout()
+    {
+        TestGame.LogInAsGuest();
+        Buy("riggs", Enums.CurrencyType.HardCurrency); // a purchase is equipped at once: a champion is switched to
+        Buy("ab1Dash", Enums.CurrencyType.SoftCurrency);
+        EngineHost.Pause(true);
+        EngineHost.RunFor(1f);
+
+        LogInAgain();
+
+        Assert.Equal(Enums.ChampionType.riggs, Loadouts.GetCurrentPlayerProfile().ChampionOwner);
+        Assert.Equal("Player;riggs|PrimaryWeapon;wp0AssaultRifle|SecondaryWeapon;wp0Pistol|Ability;ab1Dash;ab0Shield;ab0Heal"
+            + "|Skin;sk0Riggs|Armor;default_Head;default_Body;default_Arms;default_Legs", Loadouts.SerializeCurrentLoadout());
+    }
+
+    [Fact]
+    public void SelectingAnOwnedChampionSwitchesTheLoadoutOtherwiseOnlyPreviews()
+    {
+        TestGame.LogInAsGuest();
+        Buy("riggs", Enums.CurrencyType.HardCurrency);
+        Assert.True(EngineHost.RunUntil(() => UserManager.CustomDataValue("lastPlayedCharacter") == "riggs", TestGame.TIMEOUT_SECONDS));
+        MainMenuCharacterDisplayerController.Init(); // as the main menu's Awake does
+        try
+        {
+            SelectChampion("astoria");
+            Assert.Equal(Enums.ChampionType.riggs, Loadouts.GetCurrentPlayerProfile().ChampionOwner);
+            Assert.Equal("astoria", MainMenuCharacterDisplayerController.Instance.DisplayedChampion.GameItemId);
+
+            SelectChampion("oliver");
+            Assert.Equal(Enums.ChampionType.oliver, Loadouts.GetCurrentPlayerProfile().ChampionOwner);
+            Assert.Equal(DEFAULT_OLIVER_LOADOUT, Loadouts.SerializeCurrentLoadout());
+            Assert.True(EngineHost.RunUntil(() => UserManager.CustomDataValue("lastPlayedCharacter") == "oliver", TestGame.TIMEOUT_SECONDS));
+        }
+        finally
+        {
+            DropCharacterDisplayer();
+        }
+    }
+
+    [Fact]
+    public void SelectingAWeaponEquipsItInItsSlotOnlyWhenOwned()
+    {
+        TestGame.LogInAsGuest();
+        UseEmptyOliverLoadout();
+
+        SelectWeapon("wp0Shotgun");
+        Assert.Null(Loadouts.GetEquippedWeapon(Enums.WeaponSlots.Primary));
+
+        SelectWeapon("wp0Pistol");
+        Assert.Null(Loadouts.GetEquippedWeapon(Enums.WeaponSlots.Primary));
+        Assert.Equal("wp0Pistol", Loadouts.GetEquippedWeapon(Enums.WeaponSlots.Secondary).GameItemId);
+
+        SelectWeapon("wp0AssaultRifle");
+        Assert.Equal("wp0AssaultRifle", Loadouts.GetEquippedWeapon(Enums.WeaponSlots.Primary).GameItemId);
+    }
+
+    [Fact]
+    public void SelectingASkinEquipsItOnlyWhenOwned()
+    {
+        TestGame.LogInAsGuest();
+        UseEmptyOliverLoadout();
+
+        SelectSkin("sk0Astoria");
+        Assert.Null(Loadouts.GetEquippedSkin());
+
+        SelectSkin("sk0Oliver");
+        Assert.Equal("sk0Oliver", Loadouts.GetEquippedSkin().GameItemId);
+    }
+
+    [Fact]
+    public void SelectingArmorEquipsItInItsSlotOnlyWhenOwned()
+    {
+        TestGame.LogInAsGuest();
+        UseEmptyOliverLoadout();
+        SelectArmor("ar0OliverHead");
+        Assert.Equal("default_Head", Loadouts.GetArmorAtSlot(Enums.ArmorSlots.Head).GameItemId);
+
+        Buy("ar0OliverHead", Enums.CurrencyType.OliverArmorPiece);
+        UseEmptyOliverLoadout();
+        SelectArmor("ar0OliverHead");
+
+        Assert.Equal(new[] { "ar0OliverHead", "default_Body", "default_Arms", "default_Legs" },
+            Loadouts.GetArmor().AllArmor.Select(p => p.GameItemId));
+    }
+
+    [Fact]
+    public void SelectingAnAbilityEquipsItInTheSlotOfItsTierOnlyWhenOwnedAndNeverReplacesJump()
+    {
+        TestGame.LogInAsGuest();
+        UseEmptyOliverLoadout();
+
+        SelectAbility("ab1Dash");
+        SelectAbility("jump");
+        SelectAbility("ab0Shield");
+
+        Assert.Null(Loadouts.GetEquippedAbility(Enums.AbilitySlot.Slot1));
+        Assert.Null(Loadouts.GetEquippedAbility(Enums.AbilitySlot.Jump));
+        Assert.Equal("ab0Shield", Loadouts.GetEquippedAbility(Enums.AbilitySlot.Slot2).GameItemId);
+        Assert.Null(Loadouts.GetEquippedAbility(Enums.AbilitySlot.Slot3));
+
+        Buy("ab1Dash", Enums.CurrencyType.SoftCurrency);
+        UseEmptyOliverLoadout();
+        SelectAbility("ab1Dash");
+        Assert.Equal("ab1Dash", Loadouts.GetEquippedAbility(Enums.AbilitySlot.Slot1).GameItemId);
+    }
+
+    [Fact]
+    public void PausingSavesTheLoadoutsToCharacterDataAndThePhotonPlayer()
+    {
+        TestGame.LogInAsGuest();
+        Buy("wp0Shotgun", Enums.CurrencyType.SoftCurrency); // a purchase is equipped at once
+
+        EngineHost.Pause(true);
+
+        string expected = DEFAULT_OLIVER_LOADOUT.Replace("wp0AssaultRifle", "wp0Shotgun");
+        Assert.Equal(expected, PhotonNetwork.player.customProperties["Loadout"]);
+        Assert.True(EngineHost.RunUntil(() => CharacterManager.GetCharactersData(Enums.ChampionType.oliver, "equippedPrimaryWeapon") == "wp0Shotgun",
+            TestGame.TIMEOUT_SECONDS), "the character data was not saved");
+        Assert.Equal("None", CharacterManager.GetCharactersData(Enums.ChampionType.oliver, "equippedArmorHead"));
+    }
+
+    /// <summary>
+    /// The displayer stays subscribed to the menu's static events for the rest of the process (its finaliser would
+    /// unsubscribe it); with no scene around it, later tests must not reach it.
+    /// </summary>
+    private static void DropCharacterDisplayer()
+    {
+        FieldInfo instanceField = typeof(MainMenuCharacterDisplayerController).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+        object displayer = instanceField.GetValue(null);
+        Unsubscribe(typeof(UIEquipMenuChampionGridController), "ChampionSelected", displayer, "HandleChampionSelected");
+        Unsubscribe(typeof(UIEquipMenuWeaponGridController), "WeaponSelected", displayer, "HandleWeaponSelected");
+        Unsubscribe(typeof(UIEquipMenuSkinGridController), "SkinSelected", displayer, "HandleSkinSelected");
+        Unsubscribe(typeof(UIEquipMenuArmorGridController), "ArmorSelected", displayer, "HandleArmorSelected");
+        Unsubscribe(typeof(MainMenuSceneController), "MainMenuStateChanged", displayer, "HandleMainMenuStateChanged");
+        Unsubscribe(typeof(UIEquipMenu), "LoadoutCategorySelected", displayer, "HandleSwitchingToDifferentLoadoutCategory");
+        instanceField.SetValue(null, null);
+    }
+
+    private static void Unsubscribe(Type owner, string eventName, object target, string method)
+    {
+        EventInfo e = owner.GetEvent(eventName);
+        e.RemoveEventHandler(null, Delegate.CreateDelegate(e.EventHandlerType, target, method));
+    }
+
+    #region Profile side bar (C4, C5)
+
+    private static void SetField(object target, string name, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static string Text(UIProfilePage page, string field)
+    {
+        return ((Text)typeof(UIProfilePage).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).text;
+    }
+
+    private static bool EditButtonsShown(UIProfilePage page)
+    {
+        return page.transform.Find("EditIcon").gameObject.activeSelf && page.transform.Find("EditName").gameObject.activeSelf;
+    }
+
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>The side bar with its profile tab and page, and the error popup UIConfirmMenu shows.</summary>
+    private static UIProfilePage AddSideBar()
+    {
+        var root = new GameObject("SideBar");
+        root.SetActive(false);
+        UIMainMenuSideBar sideBar = root.AddComponent<UIMainMenuSideBar>();
+
+        UIProfilePage page = Child<UIProfilePage>(root, "ProfilePage");
+        foreach (string text in new[] { "_displayNameText", "_gamesText", "_killsText", "_winsText", "_currentXP", "_totalXPForLevel", "_level" })
+        {
+            SetField(page, text, Child<Text>(page.gameObject, text));
+        }
+        SetField(page, "_profileIcon", Child<Image>(page.gameObject, "Icon"));
+        SetField(page, "_editProfileIconButton", Child<Button>(page.gameObject, "EditIcon"));
+        SetField(page, "_editDisplayNameButton", Child<Button>(page.gameObject, "EditName"));
+        Image xpFill = Child<Image>(page.gameObject, "XpBar");
+        SetField(page, "_xpBar", xpFill.gameObject.AddComponent<UICutoffBar>());
+
+        UITabController tabs = Child<UITabController>(root, "Tabs");
+        SetField(tabs, "_tabGroup", tabs.gameObject.AddComponent<ToggleGroup>());
+        SetField(tabs, "_tabTogglePairs", new List<TabTogglePair> { new TabTogglePair { Toggle = Child<Toggle>(tabs.gameObject, "ProfileTab"), TabContent = page.gameObject } });
+
+        SetField(sideBar, "_sideBarTabController", tabs);
+        SetField(sideBar, "_profilePage", page);
+        SetField(sideBar, "_openButton", Child<Button>(root, "Open"));
+        SetField(sideBar, "_closeButton", Child<Button>(root, "Close"));
+        SetField(sideBar, "_content", Child<RectTransform>(root, "Content"));
+        SetField(sideBar, "_dimmer", Child<Image>(root, "Dimmer"));
+        SetField(sideBar, "_arrowFlip", Child<UnityEngine.UI.Extensions.UIFlippable>(root, "Arrow"));
+        SetField(sideBar, "_openCloseDuration", 0.3f);
+        root.SetActive(true);
+
+        var errorPopup = new GameObject("UI_GenericErrorPopup");
+        UIConfirmMenu menu = errorPopup.AddComponent<UIConfirmMenu>();
+        SetField(menu, "_messageText", Child<Text>(errorPopup, "Message"));
+        SetField(menu, "_acceptButton", Child<Button>(errorPopup, "Accept"));
+        EngineHost.AddResource("GUI/UI_GenericErrorPopup", errorPopup);
+
+        // The menu is up once the start's own data writes are answered (UserManager tags every data answer with the
+        // player last asked about).
+        EngineHost.RunFor(2f);
+        return page;
+    }
+
+    /// <summary>What the title records when a player's match ends (its MatchCompleted script).</summary>
+    private static void MatchOnTitle(string playFabId, string result, int kills)
+    {
+        PlayFabBackend.RunCloudScript(playFabId, new RunCloudScriptRequest
+        {
+            ActionId = "MatchCompleted",
+            Params = new { matchResults = result, kills = kills, deaths = 1, highestKillStreak = 2, characterId = string.Empty }
+        });
+    }
+
+    /// <summary>Another player of the title, as their own client left them: named, an icon saved (public) or not, one match won.</summary>
+    private static string OtherPlayer(string displayName, bool savedIcon)
+    {
+        string id = PlayFabBackend.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { AndroidDeviceId = displayName, CreateAccount = true }).PlayFabId;
+        PlayFabBackend.UpdateUserTitleDisplayName(id, new UpdateUserTitleDisplayNameRequest { DisplayName = displayName });
+        if (savedIcon)
+        {
+            PlayFabBackend.UpdateUserData(id, new UpdateUserDataRequest
+            {
+                Data = new Dictionary<string, string> { { "equippedAccountIcon", "oliverStareIcon" } },
+                Permission = UserDataPermission.Public
+            });
+        }
+        MatchOnTitle(id, "won", 9);
+        return id;
+    }
+
+    [Fact]
+    public void OwnProfileShowsGamesKillsWinsAndLevelWithEditButtons()
+    {
+        TestGame.LogInAsGuest("Tester");
+        MatchOnTitle(UserManager.CurrentUser.UserId, "won", 5);
+        MatchOnTitle(UserManager.CurrentUser.UserId, "lost", 2);
+        UserStatisticsManager.FetchUserStatistics();
+        Assert.True(EngineHost.RunUntil(() => UserStatisticsManager.UserStatistics[Enums.UserStat.gamesLost] == 1, TestGame.TIMEOUT_SECONDS));
+        UIProfilePage page = AddSideBar();
+        var go = new GameObject("ProfileButton");
+        go.SetActive(false);
+        SetField(go.AddComponent<UIDisplayLocalPlayerProfile>(), "_button", go.AddComponent<Button>());
+        go.SetActive(true);
+
+        go.GetComponent<Button>().onClick.Invoke();
+
+        Assert.Equal("Tester", Text(page, "_displayNameText"));
+        Assert.Equal("2", Text(page, "_gamesText"));
+        Assert.Equal("7", Text(page, "_killsText"));
+        Assert.Equal("1", Text(page, "_winsText"));
+        // No experience yet: level 1, "0 / 1000" (accountBaseXP).
+        Assert.Equal("1", Text(page, "_level"));
+        Assert.Equal("0 / 1000", Text(page, "_currentXP") + Text(page, "_totalXPForLevel"));
+        Assert.True(EditButtonsShown(page));
+    }
+
+    [Fact]
+    public void AnotherPlayersProfileIsFetchedInThreePartsWithoutEditButtons()
+    {
+        TestGame.LogInAsGuest("Tester");
+        string rival = OtherPlayer("Rival", true);
+        UIProfilePage page = AddSideBar();
+
+        UIMainMenuSideBar.Open(rival); // as a chat message's sender does, with no name known here
+
+        Assert.True(EngineHost.RunUntil(() => Text(page, "_displayNameText") == "Rival", TestGame.TIMEOUT_SECONDS), "the profile was not shown");
+        Assert.Equal("1", Text(page, "_gamesText"));
+        Assert.Equal("9", Text(page, "_killsText"));
+        Assert.False(EditButtonsShown(page));
+    }
+
+    [Fact]
+    public void AProfilePartThatCannotBeReadEndsInAnErrorPopup()
+    {
+        TestGame.LogInAsGuest("Tester");
+        string rival = OtherPlayer("Rival", false);
+        UIProfilePage page = AddSideBar();
+
+        UIMainMenuSideBar.Open(rival, "Rival");
+        Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIConfirmMenu>() != null, TestGame.TIMEOUT_SECONDS), "no error popup");
+        Assert.Equal("Failed to fetch profile for user. - Player Custom Data Error",
+            UnityEngine.Object.FindObjectOfType<UIConfirmMenu>().transform.Find("Message").GetComponent<Text>().text);
+        EngineHost.RunFor(1f);
+        Assert.Equal(string.Empty, Text(page, "_gamesText"));
+    }
+
+    #endregion
+}

@@ -1,0 +1,428 @@
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+
+/// <summary>
+/// Game modes and the match (jobs I1, I2, I7–I10, J7, J15–J17): a Team DeathMatch joined by quick play on the
+/// in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
+/// assignment and kill coins; the daily challenges' parameters and goals where they run without a level.
+/// </summary>
+public class MatchJobTests
+{
+    private const float TIMEOUT_SECONDS = TestGame.TIMEOUT_SECONDS;
+
+    /// <summary>What the spawned player objects register with IdManager: their view ids (NetworkPlayerComponent.Awake).</summary>
+    private const int LOCAL_ID = 1001;
+    private const int RIVAL_ID = 2001;
+
+    /// <summary>
+    /// The prefabs a match loads from Resources: the GameManager (BBLGameManager.Instance), the manager with its PhotonView
+    /// and the time announcements its inspector lists; the match loading popup with the images and text its inspector
+    /// links, and a loading ad. Also drops the plain singletons that still hear the previous test's manager, as a fresh
+    /// process would have none.
+    /// </summary>
+    private static void AddMatchAssets()
+    {
+        var manager = new GameObject("GameManager");
+        EngineHost.AddResource("GameManager", manager);
+        manager.AddComponent<PhotonView>();
+        SetField(manager.AddComponent<BBLGameManager>(), "_timeAnnouncement", new List<float> { 10f, 30f, 60f });
+
+        var popup = new GameObject("UIMatchLoadingPopup");
+        EngineHost.AddResource("GUI/UIMatchLoadingPopup", popup);
+        UIMatchLoadingPopup loading = popup.AddComponent<UIMatchLoadingPopup>();
+        SetField(loading, "_adImage", AddChild<UnityEngine.UI.Image>(popup, "Ad"));
+        SetField(loading, "_toolTip", AddChild<UnityEngine.UI.Text>(popup, "Tooltip"));
+        SetField(loading, "_redTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Red1"), AddChild<UnityEngine.UI.Image>(popup, "Red2") });
+        SetField(loading, "_blueTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Blue1"), AddChild<UnityEngine.UI.Image>(popup, "Blue2") });
+        EngineHost.AddResource("GUI/LoadingAds/Ad", new Sprite());
+
+        typeof(PlayerInfoManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        IdManager.Instance.ClearLists();
+    }
+
+    private static T AddChild<T>(GameObject parent, string name) where T : Component
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child.AddComponent<T>();
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    /// <summary>Logs in and quick-plays (MatchMakingManager.AutoJoinGame): with no room listed it creates a Team DeathMatch.</summary>
+    private static void QuickPlay()
+    {
+        TestGame.LogInAsGuest("Tester", AddMatchAssets);
+        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby, TIMEOUT_SECONDS), "the lobby was not reached");
+        MatchMakingManager.AutoJoinGame();
+        Assert.True(EngineHost.RunUntil(() => BBLGameManager.Instance.CurrentGameModeType == Enums.GameModeType.DeathMatch, TIMEOUT_SECONDS),
+            "no Team DeathMatch was joined");
+        EngineHost.Step();
+    }
+
+    /// <summary>Another client joins; its BBLGameManager gave it the default team (Blue) before it joined.</summary>
+    private static PhotonPlayer JoinRival(string name = "Rival")
+    {
+        return PhotonServer.AddRemotePlayer(PhotonNetwork.room.name, name, new Hashtable { { "Team", (int)Enums.TeamColors.Blue } });
+    }
+
+    /// <summary>As the matchmaking panel does once enough players are in; the match starts after the countdown.</summary>
+    private static void StartMatch(PhotonPlayer rival)
+    {
+        BBLGameManager.Instance.StartGame();
+        Assert.True(EngineHost.RunUntil(() => BBLGameManager.Instance.MatchHasStarted, TIMEOUT_SECONDS), "the match did not start");
+        IdManager.Instance.AddPlayer(PhotonNetwork.player.ID, LOCAL_ID, PhotonNetwork.playerName, null);
+        IdManager.Instance.AddPlayer(rival.ID, RIVAL_ID, rival.name, null);
+    }
+
+    /// <summary>A player's death as Player.Dead hands it on.</summary>
+    private static void Kill(int victimId, int attackerId)
+    {
+        BBLGameManager.Instance.DeathByPlayer(new DamageInfo { VictimId = victimId, AttackerId = attackerId, DamageAmount = 100f });
+    }
+
+    /// <summary>
+    /// After the match ended: runs until its rewards are in (MatchCompleted answered, the statistics fetched again), where
+    /// the game goes on to its end popups; the match's handlers are then off the static events.
+    /// </summary>
+    private static void RunUntilRewardsArrive()
+    {
+        bool statisticsFetched = false;
+        System.Action<Dictionary<Enums.UserStat, int>> onFetched = s => statisticsFetched = true;
+        UserStatisticsManager.FetchUsersStatisticsSucceeded += onFetched;
+        bool fetched = EngineHost.RunUntil(() => statisticsFetched, TIMEOUT_SECONDS);
+        UserStatisticsManager.FetchUsersStatisticsSucceeded -= onFetched;
+        Assert.True(fetched, "the statistics were not fetched after the match");
+    }
+
+    private static Team Blue { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Blue]; } }
+    private static Team Red { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Red]; } }
+
+    // ---- I1 Team DeathMatch ----
+
+    [Fact]
+    public void TeamDeathMatchScoresKillsForTheAttackersTeamWarnsOneKillBeforeTheLimitAndEndsWithTheWinner()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        StartMatch(rival);
+        var announcements = new List<string>();
+        var winners = new List<Enums.TeamNumbers>();
+        BBLGameManager.Instance.Announcement += announcements.Add;
+        BBLGameManager.Instance.OnMatchEnded += winners.Add;
+        int limit = BBLGameManager.Instance.MatchEndPoints;
+
+        Kill(LOCAL_ID, RIVAL_ID);
+        for (int i = 0; i < limit - 1; i++) Kill(RIVAL_ID, LOCAL_ID);
+        Assert.Equal(limit - 1, Blue.Kills);
+        Assert.Equal(1, Red.Kills);
+        Assert.Equal(new[] { "Blue Team is 1 kills away from victory!" }, announcements);
+        Assert.False(BBLGameManager.Instance.GameEnded);
+
+        Kill(RIVAL_ID, LOCAL_ID);
+        Assert.Equal(new[] { Enums.TeamNumbers.One }, winners);
+        Assert.True(BBLGameManager.Instance.GameEnded);
+        Assert.False(BBLGameManager.Instance.MatchHasStarted);
+        Assert.False((bool)PhotonNetwork.room.customProperties["Started"]);
+        Assert.True((bool)PhotonNetwork.room.customProperties["HasEnded"]);
+        RunUntilRewardsArrive();
+    }
+
+    [Fact]
+    public void TeamDeathMatchGivesADeathWithoutAPlayerAttackerToTheOtherTeamAndEndsWhenATeamIsLeftEmpty()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        StartMatch(rival);
+        var winners = new List<Enums.TeamNumbers>();
+        BBLGameManager.Instance.OnMatchEnded += winners.Add;
+
+        Kill(LOCAL_ID, -1);
+        Assert.Equal(0, Blue.Kills);
+        Assert.Equal(1, Red.Kills);
+        Kill(RIVAL_ID, -1);
+        Assert.Equal(1, Blue.Kills);
+        Assert.Equal(1, Blue.Deaths);
+
+        // A suicide scores for the other team too.
+        Kill(LOCAL_ID, LOCAL_ID);
+        Assert.Equal(2, Red.Kills);
+
+        // Red still leads; the rival leaving empties Red, which loses.
+        PhotonServer.RemoveRemotePlayer(rival);
+        Assert.Equal(0, Red.PlayerCount);
+        Assert.Equal(new[] { Enums.TeamNumbers.One }, winners);
+        RunUntilRewardsArrive();
+    }
+
+    // ---- I2 match clock ----
+
+    [Fact]
+    public void MatchClockCountsDownAnnouncesTheListedTimesMarksHalfTimeAndEndsTheMatchAtTimeUp()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        var reported = new List<KeyValuePair<float, bool>>();
+        int timeAnnouncements = 0;
+        var winners = new List<Enums.TeamNumbers>();
+        BBLGameManager.Instance.UpdateGameTime += (time, red) => reported.Add(new KeyValuePair<float, bool>(time, red));
+        BBLGameManager.Instance.DisplayTimeAnnouncement += () => timeAnnouncements++;
+        BBLGameManager.Instance.OnMatchEnded += winners.Add;
+        StartMatch(rival);
+        float length = GameSettingsManager.Instance.MatchLength;
+        double end = (double)PhotonNetwork.room.customProperties["MatchStartTime"] + length;
+
+        Assert.True(EngineHost.RunUntil(() => (bool)PhotonNetwork.room.customProperties["NotEnoughTimeLeft"], length));
+        Assert.InRange(end - PhotonNetwork.time, length / 2f - 1f, length / 2f);
+        Assert.False(BBLGameManager.Instance.GameEnded);
+
+        Assert.True(EngineHost.RunUntil(() => BBLGameManager.Instance.GameEnded, length), "the match did not end at time up");
+        Assert.True(PhotonNetwork.time >= end);
+        Assert.Equal(new[] { Enums.TeamNumbers.Spectator }, winners);
+        Assert.Equal(0, PlayerInfoManager.Instance.LocalPlayerStats.GamesWon + PlayerInfoManager.Instance.LocalPlayerStats.GamesLost);
+        Assert.Equal(3, timeAnnouncements);
+        // The time shows red once the last listed time (10 s) is announced.
+        Assert.All(reported, r => Assert.True(r.Key < 10f || !r.Value));
+        Assert.All(reported.FindAll(r => r.Key < 9.9f), r => Assert.True(r.Value));
+        Assert.Equal(0f, reported[reported.Count - 1].Key);
+        RunUntilRewardsArrive();
+    }
+
+    // ---- J15 match end & rewards ----
+
+    [Fact]
+    public void MatchEndReportsTheResultKillsDeathsAndStreakToCloudScriptAndCountsTheWin()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        StartMatch(rival);
+        int limit = BBLGameManager.Instance.MatchEndPoints;
+
+        Kill(LOCAL_ID, RIVAL_ID);
+        Kill(LOCAL_ID, RIVAL_ID);
+        for (int i = 0; i < limit; i++) Kill(RIVAL_ID, LOCAL_ID);
+        RunUntilRewardsArrive();
+
+        Assert.Equal(1, UserStatisticsManager.GetUserStat(Enums.UserStat.gamesWon));
+        Assert.Equal(0, UserStatisticsManager.GetUserStat(Enums.UserStat.gamesLost));
+        Assert.Equal(limit, UserStatisticsManager.GetUserStat(Enums.UserStat.totalKills));
+        Assert.Equal(2, UserStatisticsManager.GetUserStat(Enums.UserStat.totalDeaths));
+        Assert.Equal(limit, UserStatisticsManager.GetUserStat(Enums.UserStat.highestKillStreak));
+        Assert.Equal(1, PlayerInfoManager.Instance.LocalPlayerStats.GamesWon);
+    }
+
+    [Fact]
+    public void MatchEndReportsALossWhenTheOtherTeamReachesTheLimit()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        StartMatch(rival);
+
+        for (int i = 0; i < BBLGameManager.Instance.MatchEndPoints; i++) Kill(LOCAL_ID, RIVAL_ID);
+        RunUntilRewardsArrive();
+
+        Assert.Equal(0, UserStatisticsManager.GetUserStat(Enums.UserStat.gamesWon));
+        Assert.Equal(1, UserStatisticsManager.GetUserStat(Enums.UserStat.gamesLost));
+        Assert.Equal(1, PlayerInfoManager.Instance.LocalPlayerStats.GamesLost);
+    }
+
+    // ---- J16 player stats ----
+
+    [Fact]
+    public void PlayerStatsCountKillsStreaksAndTheMostValuablePlayerAndASuicideAddsNoLifetimeKill()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        StartMatch(rival);
+        PlayerInfoManager stats = PlayerInfoManager.Instance;
+        var updated = new List<string>();
+        var ended = new List<string>();
+        stats.killStreakUpdated += info => updated.Add(info.killer + " " + info.streakCount);
+        stats.killStreakEnded += info => ended.Add(info.killer + " ended " + info.killed + " " + info.streakCount);
+        int lifetimeKills = stats.LocalPlayerStats.TotalKills;
+        int lifetimeDeaths = stats.LocalPlayerStats.TotalDeaths;
+
+        for (int i = 0; i < 4; i++) Kill(RIVAL_ID, LOCAL_ID);
+        Kill(LOCAL_ID, RIVAL_ID);
+        Kill(LOCAL_ID, LOCAL_ID);
+
+        Assert.Equal(new[] { "Tester 1", "Tester 2", "Tester 3", "Tester 4", "Rival 1" }, updated.GetRange(0, 5));
+        Assert.Equal(new[] { "Rival ended Tester 4" }, ended);
+        Assert.Equal(4, stats.Kills("Tester"));
+        Assert.Equal(2, stats.Deaths("Tester"));
+        Assert.Equal(4, stats.Deaths("Rival"));
+        Assert.Equal(4, stats.GetHighestKillStreak("Tester"));
+        Assert.Equal(lifetimeKills + 4, stats.LocalPlayerStats.TotalKills);
+        Assert.Equal(lifetimeDeaths + 2, stats.LocalPlayerStats.TotalDeaths);
+        Assert.Equal("Tester", BBLGameManager.Instance.MatchMostValuablePlayer);
+
+        // A suicide reaches RecordKill without a killer's name; recorded under the player's own name it is a death and
+        // no lifetime kill either.
+        stats.RecordKill("Tester", "Tester");
+        Assert.Equal(lifetimeKills + 4, stats.LocalPlayerStats.TotalKills);
+        Assert.Equal(lifetimeDeaths + 3, stats.LocalPlayerStats.TotalDeaths);
+    }
+
+    [Fact]
+    public void WinStreakCountsRankedWinsAndLossesAndADrawResetsIt()
+    {
+        QuickPlay();
+        PlayerInfoManager stats = PlayerInfoManager.Instance;
+        int blue = (int)Enums.TeamColors.Blue;
+        int red = (int)Enums.TeamColors.Red;
+
+        stats.RecordMatchEnd(blue, blue);
+        Assert.Equal(0, stats.WinStreak);
+
+        PhotonNetwork.room.SetCustomProperties(new Hashtable { { "Rank", stats.PlayerRank } });
+        stats.RecordMatchEnd(blue, blue);
+        stats.RecordMatchEnd(blue, blue);
+        Assert.Equal(2, stats.WinStreak);
+        stats.RecordMatchEnd(red, blue);
+        Assert.Equal(-1, stats.WinStreak);
+        stats.RecordMatchEnd(red, blue);
+        Assert.Equal(-2, stats.WinStreak);
+        stats.RecordMatchEnd((int)Enums.TeamNumbers.Spectator, blue);
+        Assert.Equal(0, stats.WinStreak);
+        Assert.Equal(3, stats.LocalPlayerStats.GamesWon);
+        Assert.Equal(2, stats.LocalPlayerStats.GamesLost);
+    }
+
+    // ---- J17 team assignment ----
+
+    [Fact]
+    public void TeamAssignmentPutsEachJoinerOnTheSmallerTeam()
+    {
+        QuickPlay();
+        int teamsUpdated = 0;
+        BBLGameManager.Instance.TeamsUpdated += () => teamsUpdated++;
+        Assert.Equal(new[] { PhotonNetwork.player }, Blue.Teammates);
+
+        PhotonPlayer first = JoinRival("First");
+        PhotonPlayer second = JoinRival("Second");
+        PhotonPlayer third = JoinRival("Third");
+
+        Assert.Equal(new[] { PhotonNetwork.player, second }, Blue.Teammates);
+        Assert.Equal(new[] { first, third }, Red.Teammates);
+        Assert.Equal((int)Enums.TeamColors.Red, first.customProperties["Team"]);
+        Assert.Same(Red, BBLGameManager.Instance.GetPlayerTeam(third.ID));
+        Assert.Equal(Color.red, Red.TeamColor);
+        Assert.Equal(Color.blue, Blue.TeamColor);
+        Assert.True(teamsUpdated >= 3);
+
+        PhotonServer.RemoveRemotePlayer(first);
+        Assert.Equal(new[] { third }, Red.Teammates);
+    }
+
+    // ---- J7 kill coins ----
+
+    [Fact]
+    public void KillCoinsAddUpForTheMatchAndPickedUpCoinsGoOnlyToThePickersTeam()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        BBLGameManager.Instance.ChangeKillCoins(4);
+        StartMatch(rival);
+        Assert.Equal(0, BBLGameManager.Instance.KillCoins);
+        var updates = new List<int>();
+        BBLGameManager.Instance.OnKillCoinsUpdate += updates.Add;
+
+        // A kill's award (Player.RewardKill), then a coin picked up (KillCoin), which tells every client of the team.
+        BBLGameManager.Instance.ChangeKillCoins(5);
+        BBLGameManager.Instance.IncrementTeamKillCoins(1);
+        Assert.Equal(new[] { 5, 6 }, updates);
+
+        // The rival's pickup reaches this client too, for the rival's team.
+        PhotonView view = BBLGameManager.Instance.GetComponent<PhotonView>();
+        view.RPC("IncrementTeamKillCoinsRPC", PhotonTargets.All, (int)Enums.TeamColors.Red, 1);
+        view.RPC("IncrementTeamKillCoinsRPC", PhotonTargets.All, (int)Enums.TeamColors.Blue, 2);
+        Assert.Equal(8, BBLGameManager.Instance.KillCoins);
+    }
+
+    // ---- I7–I10 daily challenge types ----
+
+    /// <summary>As ChallengeMode.SetupNextChallenge does: the challenge on the mode's object, its callbacks, its profile.</summary>
+    private static T SetUpChallenge<T>(string challengeData, System.Collections.Hashtable parameters, List<string> calls) where T : ChallengeBase
+    {
+        TestGame.Reset();
+        T challenge = new GameObject("ChallengeMode").AddComponent<T>();
+        challenge.SetCallbacks(() => calls.Add("won"), () => calls.Add("lost"), () => calls.Add("warning"), () => calls.Add("progress"));
+        var profile = new ChallengeProfile(challengeData);
+        profile.ChallengeSpecificProperties = parameters;
+        challenge.Populate(profile);
+        return challenge;
+    }
+
+    [Fact]
+    public void SurvivalReadsItsEnemyAmountShowsProgressAndFailsWhenItsTimeRunsOut()
+    {
+        var calls = new List<string>();
+        var parameters = new System.Collections.Hashtable { { Survival.ENEMY_AMOUNT_PROPERTY, "3" }, { ChallengeBase.PROGRESS_SUFFIX_PROPERTY, "enemies" } };
+        Survival survival = SetUpChallenge<Survival>("0,20,5,0,1", parameters, calls);
+
+        Assert.Equal("0/3 enemies", survival.GetProgress());
+        Assert.False(survival.IsComplete());
+
+        survival.StartChallenge();
+        Assert.Equal(new[] { "progress" }, calls);
+        EngineHost.RunFor(16f);
+        Assert.Equal(new[] { "progress", "warning" }, calls);
+        Assert.True(EngineHost.RunUntil(() => calls.Count > 2, 5f));
+        Assert.Equal(new[] { "progress", "warning", "lost" }, calls);
+    }
+
+    [Fact]
+    public void TargetPracticeReadsItsTargetNumber()
+    {
+        var calls = new List<string>();
+        var parameters = new System.Collections.Hashtable { { TargetPractice.TARGET_NUMBER_PROPERTY, "5" }, { TargetPractice.OBJECT_TIME_AMOUNT, "2.5" },
+            { ChallengeBase.PROGRESS_SUFFIX_PROPERTY, "targets" } };
+        TargetPractice practice = SetUpChallenge<TargetPractice>("1,60,10", parameters, calls);
+
+        Assert.Equal("0/5 targets", practice.GetProgress());
+        Assert.Equal(60f, practice.Duration);
+        Assert.Equal(10f, practice.TimeWarningAmount);
+    }
+
+    [Fact]
+    public void HighValueReadsItsKillAmount()
+    {
+        var calls = new List<string>();
+        var parameters = new System.Collections.Hashtable { { HighValue.KILL_AMOUNT_PROPERTY, "4" }, { HighValue.TARGET_AMOUNT_PER_PHASE, "2" },
+            { HighValue.TARGET_MIN_PROPERTY, "1.5" }, { HighValue.TARGET_MAX_PROPERTY, "3" }, { ChallengeBase.PROGRESS_SUFFIX_PROPERTY, "bosses" } };
+        HighValue highValue = SetUpChallenge<HighValue>("2,90,15", parameters, calls);
+
+        Assert.Equal("0/4 bosses", highValue.GetProgress());
+    }
+
+    [Fact]
+    public void CongaLineReadsItsWavesAndHasAGoalOf250PointsUnlessGivenOne()
+    {
+        var calls = new List<string>();
+        CongaLine standard = SetUpChallenge<CongaLine>("3,120,20", new System.Collections.Hashtable(), calls);
+        Assert.Equal("0/250 ", standard.GetProgress());
+
+        var parameters = new System.Collections.Hashtable { { CongaLine.POINT_AMOUNT_LABEL, "400" }, { "wave1", "delay=2;enemiesperline=8;wave=0,2,2" },
+            { "wave2", "killbonus=50; enemyspawnorder=1;spawnrate=0.5" } };
+        CongaLine conga = SetUpChallenge<CongaLine>("3,120,20", parameters, calls);
+        Assert.Equal("0/400 ", conga.GetProgress());
+
+        var waves = (List<CongaLine.CongaWave>)typeof(CongaLine).GetField("_waves", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(conga);
+        Assert.Equal(2, waves.Count);
+        CongaLine.CongaWave first = waves.Find(w => w.Delay == 2f);
+        CongaLine.CongaWave second = waves.Find(w => w.KillBonus == 50);
+        Assert.Equal(8, first.Amount);
+        Assert.Equal(new[] { 0, 2 }, first.PathIndexes);
+        Assert.Equal(100, first.KillBonus);
+        Assert.Equal(CongaLine.EnemySpawnOrder.RandomOrder, second.SpawnOrder);
+        Assert.Equal(0.5f, second.SpawnRate);
+        Assert.Equal(12, second.Amount);
+        Assert.Empty(calls);
+    }
+}

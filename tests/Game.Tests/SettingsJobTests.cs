@@ -1,0 +1,180 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The settings jobs through the game's own settings popup (UISettingsBase) and quality controller:
+/// camera perspective (K1), inverted aim (K2), sensitivity (K3) and quality level (K5), each kept in
+/// PlayerPrefs under the key the rest of the game reads.
+/// </summary>
+public class SettingsJobTests
+{
+    private static void SetField(object target, string name, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null)
+            {
+                f.SetValue(target, value);
+                return;
+            }
+        }
+        throw new MissingFieldException(target.GetType().Name, name);
+    }
+
+    private static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    private class SettingsPopup
+    {
+        public Toggle FirstPerson, ThirdPerson, Invert;
+        public Slider Sensitivity;
+        public Text InvertLabel;
+    }
+
+    /// <summary>The settings popup as its prefab held it: two perspective toggles, the invert toggle and label, three sliders.</summary>
+    private static SettingsPopup OpenSettings()
+    {
+        var popup = new SettingsPopup();
+        var go = new GameObject("Settings");
+        go.SetActive(false);
+        UISettingsBase settings = go.AddComponent<UISettingsBase>();
+        SetField(settings, "_firstPersonModeToggle", popup.FirstPerson = Child<Toggle>(go, "FirstPerson"));
+        SetField(settings, "_thirdPersonModeToggle", popup.ThirdPerson = Child<Toggle>(go, "ThirdPerson"));
+        SetField(settings, "_controlInvertToggle", popup.Invert = Child<Toggle>(go, "Invert"));
+        SetField(settings, "_sensitivitySlider", popup.Sensitivity = Child<Slider>(go, "Sensitivity"));
+        SetField(settings, "_soundSlider", Child<Slider>(go, "Sound"));
+        SetField(settings, "_musicSlider", Child<Slider>(go, "Music"));
+        SetField(settings, "_controlsInversionLabel", popup.InvertLabel = Child<Text>(go, "InvertLabel"));
+        go.SetActive(true);
+        return popup;
+    }
+
+    /// <summary>What the game wrote to the log (the GameAnalytics stand-in logs each event) while the action ran.</summary>
+    private static string Log(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
+    }
+
+    [Fact]
+    public void PerspectiveToggleStoresTheModeAndReportsOnlyAChange()
+    {
+        TestGame.Reset();
+        int changes = 0;
+        Action onChanged = () => changes++;
+        BBLGameManager.Instance.PerspectiveModeChanged += onChanged;
+        try
+        {
+            SettingsPopup popup = null;
+            string opening = Log(() => popup = OpenSettings());
+            Assert.Contains("design UIClicks:Settings", opening);
+            // First person until the player picks otherwise.
+            Assert.True(popup.FirstPerson.isOn);
+            Assert.False(popup.ThirdPerson.isOn);
+
+            string toggling = Log(() => popup.FirstPerson.isOn = false);
+            Assert.Equal(0, PlayerPrefs.GetInt("FirstPersonMode", 1));
+            Assert.False(BBLGameManager.Instance.FirstPersonMode);
+            Assert.Contains("design UIClicks:ThirdPerson", toggling);
+            Assert.Equal(1, changes);
+
+            BBLGameManager.Instance.FirstPersonMode = false;
+            Assert.Equal(1, changes);
+        }
+        finally
+        {
+            BBLGameManager.Instance.PerspectiveModeChanged -= onChanged;
+        }
+    }
+
+    [Fact]
+    public void InvertToggleStoresTheSettingAndLabelsIt()
+    {
+        TestGame.Reset();
+        SettingsPopup popup = OpenSettings();
+        Assert.False(popup.Invert.isOn);
+        Assert.Equal("INVERT OFF", popup.InvertLabel.text);
+
+        popup.Invert.isOn = true;
+        Assert.Equal(1, PlayerPrefs.GetInt("InvertControl"));
+        Assert.Equal("INVERT ON", popup.InvertLabel.text);
+
+        // The next time the settings open they show the stored setting.
+        SettingsPopup reopened = OpenSettings();
+        Assert.True(reopened.Invert.isOn);
+        Assert.Equal("INVERT ON", reopened.InvertLabel.text);
+    }
+
+    [Fact]
+    public void SensitivityIsStoredWithinItsLimits()
+    {
+        TestGame.Reset();
+        SettingsPopup popup = OpenSettings();
+        Assert.Equal(0.5f, popup.Sensitivity.normalizedValue);
+
+        popup.Sensitivity.normalizedValue = 0.8f;
+        Assert.Equal(0.8f, PlayerPrefs.GetFloat("Sensitivity"), 4);
+
+        popup.Sensitivity.normalizedValue = 0f;
+        Assert.Equal(0.05f, PlayerPrefs.GetFloat("Sensitivity"), 4);
+    }
+
+    [Fact]
+    public void QualityChoiceIsAppliedAndKept()
+    {
+        TestGame.Reset();
+        Func<Toggle[]> openQualitySettings = () =>
+        {
+            var go = new GameObject("Quality");
+            go.SetActive(false);
+            var controller = go.AddComponent<UIQualitySettingsController>();
+            var group = go.AddComponent<ToggleGroup>();
+            var toggles = new[] { Child<Toggle>(go, "High"), Child<Toggle>(go, "Medium"), Child<Toggle>(go, "Low") };
+            foreach (Toggle toggle in toggles)
+            {
+                toggle.group = group;
+            }
+            SetField(controller, "_highButton", toggles[0]);
+            SetField(controller, "_mediumButton", toggles[1]);
+            SetField(controller, "_lowButton", toggles[2]);
+            go.SetActive(true);
+            return toggles;
+        };
+
+        QualitySettings.SetQualityLevel(4);
+        Toggle[] quality = openQualitySettings();
+        // Nothing saved yet: High.
+        Assert.Equal((int)Enums.GameQualitySettings.High, QualitySettings.GetQualityLevel());
+        Assert.True(quality[0].isOn);
+
+        quality[2].isOn = true;
+        Assert.Equal((int)Enums.GameQualitySettings.Low, QualitySettings.GetQualityLevel());
+        Assert.Equal((int)Enums.GameQualitySettings.Low, PlayerPrefs.GetInt("QualitySettings"));
+
+        // The next start applies the saved level.
+        QualitySettings.SetQualityLevel(0);
+        Toggle[] reopened = openQualitySettings();
+        Assert.Equal((int)Enums.GameQualitySettings.Low, QualitySettings.GetQualityLevel());
+        Assert.True(reopened[2].isOn);
+        Assert.False(reopened[0].isOn);
+    }
+}
