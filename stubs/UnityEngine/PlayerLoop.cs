@@ -148,8 +148,10 @@ namespace UnityEngine {
             if (obj is GameObject go) {
                 if (go.activeInHierarchy) PropagateActive(go, false);
                 DestroyTree(go);
-                go.transform._parent?._children.Remove(go.transform);
+                Transform parent = go.transform._parent;
+                parent?._children.Remove(go.transform);
                 go.transform._parent = null;
+                Transform.ChildrenChanged(parent);
             } else if (obj is Transform) {
                 Debug.LogError("Destroying the transform component is not allowed.");
             } else if (obj is Component c) {

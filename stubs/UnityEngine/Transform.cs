@@ -71,15 +71,23 @@ namespace UnityEngine {
         public Transform GetChild(int index) { return _children[index]; }
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
 
+        /// <summary>Unity sends OnTransformChildrenChanged when a child is added, removed or destroyed.</summary>
+        internal static void ChildrenChanged(Transform t) {
+            if (t != null) t.gameObject.SendMessage("OnTransformChildrenChanged", SendMessageOptions.DontRequireReceiver);
+        }
+
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform parent, bool worldPositionStays) {
             if (parent == _parent) return;
             Vector3 pos = position, scale = lossyScale;
             Quaternion rot = rotation;
             bool wasActive = gameObject.activeInHierarchy;
+            Transform oldParent = _parent;
             _parent?._children.Remove(this);
             _parent = parent;
             _parent?._children.Add(this);
+            ChildrenChanged(oldParent);
+            ChildrenChanged(_parent);
             if (worldPositionStays) {
                 position = pos;
                 rotation = rot;
