@@ -12,18 +12,13 @@ public class ComponentTests
 {
     private const float Tolerance = 0.05f;
 
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     private static HudHealth CreateHudHealth(out Image image)
     {
         var go = new GameObject("HudHealth");
         image = go.AddComponent<Image>();
         HudHealth hud = go.AddComponent<HudHealth>();
-        SetField(hud, "_current", new GameObject("Current").AddComponent<Text>());
-        SetField(hud, "_max", new GameObject("Max").AddComponent<Text>());
+        TestGame.SetField(hud, "_current", new GameObject("Current").AddComponent<Text>());
+        TestGame.SetField(hud, "_max", new GameObject("Max").AddComponent<Text>());
         return hud;
     }
 

@@ -13,10 +13,6 @@ using Xunit;
 /// </summary>
 public class ConsoleJobTests
 {
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
 
     private static void AddCommand<T>(GameObject console, string name, string info) where T : UnityCommand
     {
@@ -72,10 +68,10 @@ public class ConsoleJobTests
         var input = new GameObject("Input").AddComponent<InputField>();
         var history = new GameObject("History").AddComponent<Text>();
         var toggle = new GameObject("Toggle").AddComponent<Button>();
-        SetField(gui, "_displayChildren", display);
-        SetField(gui, "_inputTextField", input);
-        SetField(gui, "_historyText", history);
-        SetField(gui, "_consoleToggleButton", toggle);
+        TestGame.SetField(gui, "_displayChildren", display);
+        TestGame.SetField(gui, "_inputTextField", input);
+        TestGame.SetField(gui, "_historyText", history);
+        TestGame.SetField(gui, "_consoleToggleButton", toggle);
         console.SetActive(true);
         EngineHost.Step();
 
@@ -401,7 +397,7 @@ public class ConsoleJobTests
         var go = new GameObject("Level");
         go.SetActive(false);
         Level level = go.AddComponent<Level>();
-        SetField(level, "_levelJson", new TextAsset(json));
+        TestGame.SetField(level, "_levelJson", new TextAsset(json));
         go.SetActive(true);
         return level;
     }

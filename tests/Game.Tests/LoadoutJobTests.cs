@@ -294,20 +294,6 @@ public class LoadoutJobTests
 
     #region Profile side bar (C4, C5)
 
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     private static string Text(UIProfilePage page, string field)
     {
         return ((Text)typeof(UIProfilePage).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).text;
@@ -335,32 +321,32 @@ public class LoadoutJobTests
         UIProfilePage page = Child<UIProfilePage>(root, "ProfilePage");
         foreach (string text in new[] { "_displayNameText", "_gamesText", "_killsText", "_winsText", "_currentXP", "_totalXPForLevel", "_level" })
         {
-            SetField(page, text, Child<Text>(page.gameObject, text));
+            TestGame.SetField(page, text, Child<Text>(page.gameObject, text));
         }
-        SetField(page, "_profileIcon", Child<Image>(page.gameObject, "Icon"));
-        SetField(page, "_editProfileIconButton", Child<Button>(page.gameObject, "EditIcon"));
-        SetField(page, "_editDisplayNameButton", Child<Button>(page.gameObject, "EditName"));
+        TestGame.SetField(page, "_profileIcon", Child<Image>(page.gameObject, "Icon"));
+        TestGame.SetField(page, "_editProfileIconButton", Child<Button>(page.gameObject, "EditIcon"));
+        TestGame.SetField(page, "_editDisplayNameButton", Child<Button>(page.gameObject, "EditName"));
         Image xpFill = Child<Image>(page.gameObject, "XpBar");
-        SetField(page, "_xpBar", xpFill.gameObject.AddComponent<UICutoffBar>());
+        TestGame.SetField(page, "_xpBar", xpFill.gameObject.AddComponent<UICutoffBar>());
 
         UITabController tabs = Child<UITabController>(root, "Tabs");
-        SetField(tabs, "_tabGroup", tabs.gameObject.AddComponent<ToggleGroup>());
-        SetField(tabs, "_tabTogglePairs", new List<TabTogglePair> { new TabTogglePair { Toggle = Child<Toggle>(tabs.gameObject, "ProfileTab"), TabContent = page.gameObject } });
+        TestGame.SetField(tabs, "_tabGroup", tabs.gameObject.AddComponent<ToggleGroup>());
+        TestGame.SetField(tabs, "_tabTogglePairs", new List<TabTogglePair> { new TabTogglePair { Toggle = Child<Toggle>(tabs.gameObject, "ProfileTab"), TabContent = page.gameObject } });
 
-        SetField(sideBar, "_sideBarTabController", tabs);
-        SetField(sideBar, "_profilePage", page);
-        SetField(sideBar, "_openButton", Child<Button>(root, "Open"));
-        SetField(sideBar, "_closeButton", Child<Button>(root, "Close"));
-        SetField(sideBar, "_content", Child<RectTransform>(root, "Content"));
-        SetField(sideBar, "_dimmer", Child<Image>(root, "Dimmer"));
-        SetField(sideBar, "_arrowFlip", Child<UnityEngine.UI.Extensions.UIFlippable>(root, "Arrow"));
-        SetField(sideBar, "_openCloseDuration", 0.3f);
+        TestGame.SetField(sideBar, "_sideBarTabController", tabs);
+        TestGame.SetField(sideBar, "_profilePage", page);
+        TestGame.SetField(sideBar, "_openButton", Child<Button>(root, "Open"));
+        TestGame.SetField(sideBar, "_closeButton", Child<Button>(root, "Close"));
+        TestGame.SetField(sideBar, "_content", Child<RectTransform>(root, "Content"));
+        TestGame.SetField(sideBar, "_dimmer", Child<Image>(root, "Dimmer"));
+        TestGame.SetField(sideBar, "_arrowFlip", Child<UnityEngine.UI.Extensions.UIFlippable>(root, "Arrow"));
+        TestGame.SetField(sideBar, "_openCloseDuration", 0.3f);
         root.SetActive(true);
 
         var errorPopup = new GameObject("UI_GenericErrorPopup");
         UIConfirmMenu menu = errorPopup.AddComponent<UIConfirmMenu>();
-        SetField(menu, "_messageText", Child<Text>(errorPopup, "Message"));
-        SetField(menu, "_acceptButton", Child<Button>(errorPopup, "Accept"));
+        TestGame.SetField(menu, "_messageText", Child<Text>(errorPopup, "Message"));
+        TestGame.SetField(menu, "_acceptButton", Child<Button>(errorPopup, "Accept"));
         EngineHost.AddResource("GUI/UI_GenericErrorPopup", errorPopup);
 
         // The menu is up once the start's own data writes are answered (UserManager tags every data answer with the
@@ -407,7 +393,7 @@ public class LoadoutJobTests
         UIProfilePage page = AddSideBar();
         var go = new GameObject("ProfileButton");
         go.SetActive(false);
-        SetField(go.AddComponent<UIDisplayLocalPlayerProfile>(), "_button", go.AddComponent<Button>());
+        TestGame.SetField(go.AddComponent<UIDisplayLocalPlayerProfile>(), "_button", go.AddComponent<Button>());
         go.SetActive(true);
 
         go.GetComponent<Button>().onClick.Invoke();

@@ -26,20 +26,6 @@ public class LoginJobTests : IDisposable
 
     #region Scene pieces
 
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            if (field != null)
-            {
-                field.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     /// <summary>A component on an inactive object: its Awake runs once the object is activated.</summary>
     private static T Inactive<T>() where T : Component
     {
@@ -60,8 +46,8 @@ public class LoginJobTests : IDisposable
         {
             UIConfirmMenu popup = Inactive<UIConfirmMenu>();
             popup.gameObject.name = name;
-            SetField(popup, "_messageText", Ui<Text>());
-            SetField(popup, "_acceptButton", Ui<Button>());
+            TestGame.SetField(popup, "_messageText", Ui<Text>());
+            TestGame.SetField(popup, "_acceptButton", Ui<Button>());
             popup.gameObject.SetActive(true);
             EngineHost.AddResource("GUI/" + name, popup.gameObject);
         }
@@ -114,8 +100,8 @@ public class LoginJobTests : IDisposable
                 Steps[(int)StepOf(real)] = real;
             }
             LoginSceneController scene = Inactive<LoginSceneController>();
-            SetField(scene, "_onboardingStepControllers", Steps);
-            SetField(scene, "_lastButton", Ui<Button>());
+            TestGame.SetField(scene, "_onboardingStepControllers", Steps);
+            TestGame.SetField(scene, "_lastButton", Ui<Button>());
             scene.gameObject.SetActive(true);
         }
 
@@ -161,7 +147,7 @@ public class LoginJobTests : IDisposable
     /// <summary>The build's version, as the GameManager prefab's inspector sets it.</summary>
     private static void SetBuildVersion(int version)
     {
-        SetField(BBLGameManager.Instance, "_androidBinaryVersion", version);
+        TestGame.SetField(BBLGameManager.Instance, "_androidBinaryVersion", version);
     }
 
     /// <summary>The cloud scripts that answer from now on, in order.</summary>
@@ -433,7 +419,7 @@ public class LoginJobTests : IDisposable
         NetworkInitializationManager.Init();
         UIGuestLoginOnClickHandler handler = Inactive<UIGuestLoginOnClickHandler>();
         Button button = handler.gameObject.AddComponent<Button>();
-        SetField(handler, "_button", button);
+        TestGame.SetField(handler, "_button", button);
         handler.gameObject.SetActive(true);
 
         int logins = 0;
@@ -452,9 +438,9 @@ public class LoginJobTests : IDisposable
     private static UIEmailLoginOnBoardingStepController EmailLoginStep(out InputField email, out InputField password, out Button next)
     {
         UIEmailLoginOnBoardingStepController step = Inactive<UIEmailLoginOnBoardingStepController>();
-        SetField(step, "_email", email = Ui<InputField>());
-        SetField(step, "_password", password = Ui<InputField>());
-        SetField(step, "_nextButton", next = Ui<Button>());
+        TestGame.SetField(step, "_email", email = Ui<InputField>());
+        TestGame.SetField(step, "_password", password = Ui<InputField>());
+        TestGame.SetField(step, "_nextButton", next = Ui<Button>());
         return step;
     }
 
@@ -522,10 +508,10 @@ public class LoginJobTests : IDisposable
 
         public AccountCreationStep()
         {
-            SetField(Step, "_emailEntries", Emails);
-            SetField(Step, "_passwordEntries", Passwords);
-            SetField(Step, "_error", Error);
-            SetField(Step, "_nextButton", Next);
+            TestGame.SetField(Step, "_emailEntries", Emails);
+            TestGame.SetField(Step, "_passwordEntries", Passwords);
+            TestGame.SetField(Step, "_error", Error);
+            TestGame.SetField(Step, "_nextButton", Next);
         }
 
         public void Enter(string email, string emailAgain, string password, string passwordAgain)
@@ -600,8 +586,8 @@ public class LoginJobTests : IDisposable
     private static void AddMenuLoadingPopupAssets()
     {
         UIMenuLoadingPopup popup = Inactive<UIMenuLoadingPopup>();
-        SetField(popup, "_adImage", Ui<Image>());
-        SetField(popup, "_toolTip", Ui<Text>());
+        TestGame.SetField(popup, "_adImage", Ui<Image>());
+        TestGame.SetField(popup, "_toolTip", Ui<Text>());
         popup.gameObject.SetActive(true);
         EngineHost.AddResource("GUI/UIMenuLoadingPopup", popup.gameObject);
         EngineHost.AddResource("GUI/LoadingAds/Ad", new Sprite());
@@ -615,7 +601,7 @@ public class LoginJobTests : IDisposable
         PlayerPrefs.SetString("LastLoginMethod", "DeviceID");
         UIPullServerInfoOnboardingStepController pull = Inactive<UIPullServerInfoOnboardingStepController>();
         Image bar = pull.gameObject.AddComponent<Image>();
-        SetField(pull, "_loadingBar", pull.gameObject.AddComponent<UICutoffBar>());
+        TestGame.SetField(pull, "_loadingBar", pull.gameObject.AddComponent<UICutoffBar>());
         var scene = new LoginScene(pull);
         Assert.Equal(Step.PullInformationFromServer, scene.ShownStep);
 
@@ -632,9 +618,9 @@ public class LoginJobTests : IDisposable
     private static UIChooseDisplayNameOnboardingStepController NameStep(out InputField name, out Button create, out Text error)
     {
         UIChooseDisplayNameOnboardingStepController step = Inactive<UIChooseDisplayNameOnboardingStepController>();
-        SetField(step, "_displayNameInput", name = Ui<InputField>());
-        SetField(step, "_createButton", create = Ui<Button>());
-        SetField(step, "_errorText", error = Ui<Text>());
+        TestGame.SetField(step, "_displayNameInput", name = Ui<InputField>());
+        TestGame.SetField(step, "_createButton", create = Ui<Button>());
+        TestGame.SetField(step, "_errorText", error = Ui<Text>());
         return step;
     }
 
@@ -645,7 +631,7 @@ public class LoginJobTests : IDisposable
         PlayerPrefs.SetString("LastLoginMethod", "DeviceID");
         UIPullServerInfoOnboardingStepController pull = Inactive<UIPullServerInfoOnboardingStepController>();
         pull.gameObject.AddComponent<Image>();
-        SetField(pull, "_loadingBar", pull.gameObject.AddComponent<UICutoffBar>());
+        TestGame.SetField(pull, "_loadingBar", pull.gameObject.AddComponent<UICutoffBar>());
         InputField name;
         Button create;
         Text error;
@@ -721,12 +707,12 @@ public class LoginJobTests : IDisposable
         TestGame.LogInAsGuest("Tester");
         AddPopupAssets();
         UITextInputPopup input = Inactive<UITextInputPopup>();
-        SetField(input, "_inputField", Ui<InputField>());
-        SetField(input, "_enterButton", Ui<Button>());
-        SetField(input, "_cancelButton", Ui<Button>());
+        TestGame.SetField(input, "_inputField", Ui<InputField>());
+        TestGame.SetField(input, "_enterButton", Ui<Button>());
+        TestGame.SetField(input, "_cancelButton", Ui<Button>());
         foreach (string text in new[] { "_title", "_inputLabel", "_acceptTitle", "_declineTitle", "_feedback" })
         {
-            SetField(input, text, Ui<Text>());
+            TestGame.SetField(input, text, Ui<Text>());
         }
         input.gameObject.SetActive(true);
         EngineHost.AddResource("GUI/UI_TextInputPopup", input.gameObject);
@@ -736,8 +722,8 @@ public class LoginJobTests : IDisposable
 
         UIProfilePage page = Inactive<UIProfilePage>();
         Button edit = Ui<Button>();
-        SetField(page, "_editDisplayNameButton", edit);
-        SetField(page, "_editProfileIconButton", Ui<Button>());
+        TestGame.SetField(page, "_editDisplayNameButton", edit);
+        TestGame.SetField(page, "_editProfileIconButton", Ui<Button>());
         page.gameObject.SetActive(true);
         edit.onClick.Invoke();
         UITextInputPopup shown = UnityEngine.Object.FindObjectOfType<UITextInputPopup>();

@@ -28,15 +28,15 @@ public class MatchJobTests
         var manager = new GameObject("GameManager");
         EngineHost.AddResource("GameManager", manager);
         manager.AddComponent<PhotonView>();
-        SetField(manager.AddComponent<BBLGameManager>(), "_timeAnnouncement", new List<float> { 10f, 30f, 60f });
+        TestGame.SetField(manager.AddComponent<BBLGameManager>(), "_timeAnnouncement", new List<float> { 10f, 30f, 60f });
 
         var popup = new GameObject("UIMatchLoadingPopup");
         EngineHost.AddResource("GUI/UIMatchLoadingPopup", popup);
         UIMatchLoadingPopup loading = popup.AddComponent<UIMatchLoadingPopup>();
-        SetField(loading, "_adImage", AddChild<UnityEngine.UI.Image>(popup, "Ad"));
-        SetField(loading, "_toolTip", AddChild<UnityEngine.UI.Text>(popup, "Tooltip"));
-        SetField(loading, "_redTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Red1"), AddChild<UnityEngine.UI.Image>(popup, "Red2") });
-        SetField(loading, "_blueTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Blue1"), AddChild<UnityEngine.UI.Image>(popup, "Blue2") });
+        TestGame.SetField(loading, "_adImage", AddChild<UnityEngine.UI.Image>(popup, "Ad"));
+        TestGame.SetField(loading, "_toolTip", AddChild<UnityEngine.UI.Text>(popup, "Tooltip"));
+        TestGame.SetField(loading, "_redTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Red1"), AddChild<UnityEngine.UI.Image>(popup, "Red2") });
+        TestGame.SetField(loading, "_blueTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Blue1"), AddChild<UnityEngine.UI.Image>(popup, "Blue2") });
         EngineHost.AddResource("GUI/LoadingAds/Ad", new Sprite());
 
         typeof(PlayerInfoManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
@@ -48,11 +48,6 @@ public class MatchJobTests
         var child = new GameObject(name);
         child.transform.SetParent(parent.transform);
         return child.AddComponent<T>();
-    }
-
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
     /// <summary>Logs in and quick-plays (MatchMakingManager.AutoJoinGame): with no room listed it creates a Team DeathMatch.</summary>

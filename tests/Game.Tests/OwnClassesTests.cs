@@ -18,11 +18,6 @@ public class OwnClassesTests
 {
     private const float TIMEOUT_SECONDS = 20f;
 
-    private static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
     private static void InvokeStatic(Type type, string method, params object[] args)
     {
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
@@ -194,7 +189,7 @@ public class OwnClassesTests
         go.SetActive(false);
         UIDisplayXPBar xpBar = go.AddComponent<UIDisplayXPBar>();
         Slider slider = new GameObject("Slider").AddComponent<Slider>();
-        SetField(xpBar, "_progressBar", slider);
+        TestGame.SetField(xpBar, "_progressBar", slider);
         go.SetActive(true);
         EngineHost.Step();
 
@@ -226,8 +221,8 @@ public class OwnClassesTests
         grid.SourceGrid.sizeDelta = new Vector2(500f, 100f);
         grid.NumberOfCellsDisplayed = 5;
         // What SetupGrids sets for five sprites: five cells a grid, the middle one at index 2.
-        SetField(grid, "_cellsPerGrid", 5);
-        SetField(grid, "_middleCellSiblingIndex", 2);
+        TestGame.SetField(grid, "_cellsPerGrid", 5);
+        TestGame.SetField(grid, "_middleCellSiblingIndex", 2);
         go.SetActive(true);
 
         int selected = -1;
@@ -270,9 +265,9 @@ public class OwnClassesTests
         var go = new GameObject("Quality");
         go.SetActive(false);
         UIQualitySettingsController controller = go.AddComponent<UIQualitySettingsController>();
-        SetField(controller, "_highButton", new GameObject("High").AddComponent<Toggle>());
-        SetField(controller, "_mediumButton", new GameObject("Medium").AddComponent<Toggle>());
-        SetField(controller, "_lowButton", new GameObject("Low").AddComponent<Toggle>());
+        TestGame.SetField(controller, "_highButton", new GameObject("High").AddComponent<Toggle>());
+        TestGame.SetField(controller, "_mediumButton", new GameObject("Medium").AddComponent<Toggle>());
+        TestGame.SetField(controller, "_lowButton", new GameObject("Low").AddComponent<Toggle>());
         go.SetActive(true);
         return controller;
     }

@@ -12,19 +12,6 @@ using Xunit;
 /// </summary>
 public class SettingsJobTests
 {
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
 
     private static T Child<T>(GameObject parent, string name) where T : Component
     {
@@ -47,13 +34,13 @@ public class SettingsJobTests
         var go = new GameObject("Settings");
         go.SetActive(false);
         UISettingsBase settings = go.AddComponent<UISettingsBase>();
-        SetField(settings, "_firstPersonModeToggle", popup.FirstPerson = Child<Toggle>(go, "FirstPerson"));
-        SetField(settings, "_thirdPersonModeToggle", popup.ThirdPerson = Child<Toggle>(go, "ThirdPerson"));
-        SetField(settings, "_controlInvertToggle", popup.Invert = Child<Toggle>(go, "Invert"));
-        SetField(settings, "_sensitivitySlider", popup.Sensitivity = Child<Slider>(go, "Sensitivity"));
-        SetField(settings, "_soundSlider", Child<Slider>(go, "Sound"));
-        SetField(settings, "_musicSlider", Child<Slider>(go, "Music"));
-        SetField(settings, "_controlsInversionLabel", popup.InvertLabel = Child<Text>(go, "InvertLabel"));
+        TestGame.SetField(settings, "_firstPersonModeToggle", popup.FirstPerson = Child<Toggle>(go, "FirstPerson"));
+        TestGame.SetField(settings, "_thirdPersonModeToggle", popup.ThirdPerson = Child<Toggle>(go, "ThirdPerson"));
+        TestGame.SetField(settings, "_controlInvertToggle", popup.Invert = Child<Toggle>(go, "Invert"));
+        TestGame.SetField(settings, "_sensitivitySlider", popup.Sensitivity = Child<Slider>(go, "Sensitivity"));
+        TestGame.SetField(settings, "_soundSlider", Child<Slider>(go, "Sound"));
+        TestGame.SetField(settings, "_musicSlider", Child<Slider>(go, "Music"));
+        TestGame.SetField(settings, "_controlsInversionLabel", popup.InvertLabel = Child<Text>(go, "InvertLabel"));
         go.SetActive(true);
         return popup;
     }
@@ -153,9 +140,9 @@ public class SettingsJobTests
             {
                 toggle.group = group;
             }
-            SetField(controller, "_highButton", toggles[0]);
-            SetField(controller, "_mediumButton", toggles[1]);
-            SetField(controller, "_lowButton", toggles[2]);
+            TestGame.SetField(controller, "_highButton", toggles[0]);
+            TestGame.SetField(controller, "_mediumButton", toggles[1]);
+            TestGame.SetField(controller, "_lowButton", toggles[2]);
             go.SetActive(true);
             return toggles;
         };

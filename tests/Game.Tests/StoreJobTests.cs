@@ -21,20 +21,6 @@ public class StoreJobTests
 
     #region Placeholders and helpers
 
-    private static void SetField(object target, string name, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                f.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
     private static T GetField<T>(object target, string name)
     {
         for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -83,8 +69,8 @@ public class StoreJobTests
         {
             Prefab<UIConfirmMenu>(path, (go, menu) =>
             {
-                SetField(menu, "_messageText", Child<Text>(go, "Message"));
-                SetField(menu, "_acceptButton", Child<Button>(go, "Accept"));
+                TestGame.SetField(menu, "_messageText", Child<Text>(go, "Message"));
+                TestGame.SetField(menu, "_acceptButton", Child<Button>(go, "Accept"));
             });
         }
     }
@@ -94,13 +80,13 @@ public class StoreJobTests
     {
         Prefab<UIOpenChestPopup>("GUI/UI_OpenChestPopup", (go, popup) =>
         {
-            SetField(popup, "_2dImage", Child<Image>(go, "Reward2D"));
-            SetField(popup, "_3dAnchor", Child<Transform>(go, "Anchor3D"));
-            SetField(popup, "_okayButton", Child<Button>(go, "Okay"));
-            SetField(popup, "_openButton", Child<Button>(go, "Open"));
-            SetField(popup, "_rewardDescription", Child<Text>(go, "RewardDescription"));
-            SetField(popup, "_tapToOpen", Child<Transform>(go, "TapToOpen").gameObject);
-            SetField(popup, "_glow", Child<Transform>(go, "Glow"));
+            TestGame.SetField(popup, "_2dImage", Child<Image>(go, "Reward2D"));
+            TestGame.SetField(popup, "_3dAnchor", Child<Transform>(go, "Anchor3D"));
+            TestGame.SetField(popup, "_okayButton", Child<Button>(go, "Okay"));
+            TestGame.SetField(popup, "_openButton", Child<Button>(go, "Open"));
+            TestGame.SetField(popup, "_rewardDescription", Child<Text>(go, "RewardDescription"));
+            TestGame.SetField(popup, "_tapToOpen", Child<Transform>(go, "TapToOpen").gameObject);
+            TestGame.SetField(popup, "_glow", Child<Transform>(go, "Glow"));
             // Hidden until the chest is opened.
             foreach (string hidden in new[] { "Reward2D", "Okay", "RewardDescription", "Glow" })
             {
@@ -121,17 +107,17 @@ public class StoreJobTests
     {
         UIBuyPopupButton buyButton = Prefab<UIBuyPopupButton>("GUI/UI_BuyPopupButton", (go, button) =>
         {
-            SetField(button, "_button", go.AddComponent<Button>());
-            SetField(button, "_costText", Child<Text>(go, "Cost"));
-            SetField(button, "_currencyIcon", Child<Image>(go, "Icon"));
+            TestGame.SetField(button, "_button", go.AddComponent<Button>());
+            TestGame.SetField(button, "_costText", Child<Text>(go, "Cost"));
+            TestGame.SetField(button, "_currencyIcon", Child<Image>(go, "Icon"));
         });
         Prefab<UIPurchaseConfirmationPopup>("GUI/UI_PurchaseConfirmationPopup", (go, popup) =>
         {
-            SetField(popup, "_itemName", Child<Text>(go, "Name"));
-            SetField(popup, "_description", Child<Text>(go, "Description"));
-            SetField(popup, "_itemIcon", Child<Image>(go, "Icon"));
-            SetField(popup, "_buyButtonPrefab", buyButton);
-            SetField(popup, "_buyButtonParent", Child<Transform>(go, "Buttons"));
+            TestGame.SetField(popup, "_itemName", Child<Text>(go, "Name"));
+            TestGame.SetField(popup, "_description", Child<Text>(go, "Description"));
+            TestGame.SetField(popup, "_itemIcon", Child<Image>(go, "Icon"));
+            TestGame.SetField(popup, "_buyButtonPrefab", buyButton);
+            TestGame.SetField(popup, "_buyButtonParent", Child<Transform>(go, "Buttons"));
         });
     }
 
@@ -140,18 +126,18 @@ public class StoreJobTests
     {
         return SceneObject<UIChestIAPPage>(type + "ChestPage", (go, page) =>
         {
-            SetField(page, "_chestType", type);
-            SetField(page, "_defaultTimerTitle", "Next free chest in");
-            SetField(page, "_availableChestTitle", "Chest available!");
-            SetField(page, "_buyButton", Child<Button>(go, "Buy"));
-            SetField(page, "_priceText", Child<Text>(go, "Price"));
-            SetField(page, "_titleText", Child<Text>(go, "Title"));
-            SetField(page, "_descriptionText", Child<Text>(go, "Description"));
-            SetField(page, "_timerTitleText", Child<Text>(go, "TimerTitle"));
+            TestGame.SetField(page, "_chestType", type);
+            TestGame.SetField(page, "_defaultTimerTitle", "Next free chest in");
+            TestGame.SetField(page, "_availableChestTitle", "Chest available!");
+            TestGame.SetField(page, "_buyButton", Child<Button>(go, "Buy"));
+            TestGame.SetField(page, "_priceText", Child<Text>(go, "Price"));
+            TestGame.SetField(page, "_titleText", Child<Text>(go, "Title"));
+            TestGame.SetField(page, "_descriptionText", Child<Text>(go, "Description"));
+            TestGame.SetField(page, "_timerTitleText", Child<Text>(go, "TimerTitle"));
             var timer = new GameObject("Timer");
             timer.transform.SetParent(go.transform);
-            SetField(page, "_timerText", Child<Text>(timer, "TimerText"));
-            SetField(page, "_timer", timer);
+            TestGame.SetField(page, "_timerText", Child<Text>(timer, "TimerText"));
+            TestGame.SetField(page, "_timer", timer);
         });
     }
 
@@ -234,8 +220,8 @@ public class StoreJobTests
         LogIn();
         UICurrencyBar bar = SceneObject<UICurrencyBar>("CurrencyBar", (go, b) =>
         {
-            SetField(b, "_hardCurrencyText", Child<Text>(go, "Gems"));
-            SetField(b, "_softCurrencyText", Child<Text>(go, "Gold"));
+            TestGame.SetField(b, "_hardCurrencyText", Child<Text>(go, "Gems"));
+            TestGame.SetField(b, "_softCurrencyText", Child<Text>(go, "Gold"));
         });
         Assert.Equal("50", Text(bar, "_hardCurrencyText"));
         Assert.Equal("2000", Text(bar, "_softCurrencyText"));
@@ -384,7 +370,7 @@ public class StoreJobTests
     public void ArmorIsBoughtThroughThePurchasePopupRolledAndEquipped()
     {
         LogIn();
-        UIBuyButton buyButton = SceneObject<UIBuyButton>("BuyButton", (go, b) => SetField(b, "_button", go.AddComponent<Button>()));
+        UIBuyButton buyButton = SceneObject<UIBuyButton>("BuyButton", (go, b) => TestGame.SetField(b, "_button", go.AddComponent<Button>()));
         ArmorProfile helmet = ProfileManager.Instance.GetArmorProfile("ar0OliverHead");
         var armorSelected = (Action<ArmorProfile>)typeof(UIEquipMenuArmorGridController)
             .GetField("_armorSelected", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -494,7 +480,7 @@ public class StoreJobTests
     public void FirstActionIsReportedOnceAndPurchasesAsSinks()
     {
         LogIn();
-        UIEquipButton equip = SceneObject<UIEquipButton>("Equip", (go, b) => SetField(b, "_equipButton", go.AddComponent<Button>()));
+        UIEquipButton equip = SceneObject<UIEquipButton>("Equip", (go, b) => TestGame.SetField(b, "_equipButton", go.AddComponent<Button>()));
 
         string clicks = Log(() =>
         {
