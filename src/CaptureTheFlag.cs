@@ -321,7 +321,7 @@ public class CaptureTheFlag : GameMode
 
     protected override void SendScore(PhotonPlayer player)
     {
-        _photonView.RPC(SYNC_SCORE_RPC, player, Teams[0].FlagsCaptured, Teams[1].FlagsCaptured);
+        _photonView.RPC(SYNC_SCORE_RPC, player, Teams[0].FlagsCaptured, Teams[1].FlagsCaptured, null, null);
     }
 
     private void ResetFlag(Flag flag)

@@ -21,10 +21,10 @@ public class FilledAreaManager : LevelPartObjectManager<FilledArea>
             FilledArea filledArea = go.AddComponent<FilledArea>();
 
             filledArea.LoadedAssets = _config.loadedAssets;
+            reader.Read();
             filledArea.Populate(reader);
 
             go.transform.parent = _config.groups[typeof(FilledArea)].gameObject.transform;
-            reader.Read();
         }
     }
 

@@ -61,7 +61,8 @@ public static class MatchMakingManager {
     "MatchEndPoint",
     "IsChallenge",
     "Rank",
-    "HasEnded"
+    "HasEnded",
+    "NotEnoughTimeLeft"
   };
 
   // This KEY object is used in matchmaking to determine if a room was/is a private match

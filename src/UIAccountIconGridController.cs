@@ -48,9 +48,10 @@ public class UIAccountIconGridController : UIBaseComponentController
             }
         }
 
-        // Cells come back in sorted order, so cell i matches _profiles[i] only if _profiles is in
-        // the same order; the handlers index _profiles directly.
-        UICellButton[] cells = _gridPopulator.PopulateGridWithProfiles(PlayfabHelper.GetSortedProfileList(_profiles).ToArray());
+        // Cells come back in the sorted order, so cell i matches _profiles[i]; the handlers index
+        // _profiles directly.
+        _profiles = PlayfabHelper.GetSortedProfileList(_profiles);
+        UICellButton[] cells = _gridPopulator.PopulateGridWithProfiles(_profiles.ToArray());
 
         CacheMultiStateCells(cells);
 
