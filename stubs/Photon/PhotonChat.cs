@@ -19,10 +19,7 @@ namespace ExitGames.Client.Photon.Chat {
         void OnConnected();
         void OnChatStateChange(ChatState state);
         void OnGetMessages(string channelName, string[] senders, object[] messages);
-        void OnPrivateMessage(string sender, object message, string channelName);
         void OnSubscribed(string[] channels, bool[] results);
-        void OnUnsubscribed(string[] channels);
-        void OnStatusUpdate(string user, int status, bool gotMessage, object message);
     }
 
     public class ChatClient {
@@ -54,13 +51,6 @@ namespace ExitGames.Client.Photon.Chat {
                 _listener.OnConnected();
             });
             return true;
-        }
-
-        public void Disconnect() {
-            if (State == ChatState.Uninitialized || State == ChatState.Disconnected) return;
-            ChatServer.Remove(this);
-            State = ChatState.Disconnecting;
-            _events.Add(SetDisconnected);
         }
 
         private void SetDisconnected() {
@@ -141,10 +131,6 @@ namespace ExitGames.Client.Photon.Chat {
             List<ChatClient> subscribers;
             if (_subscribers.TryGetValue(channel, out subscribers))
                 foreach (ChatClient client in subscribers) client.Receive(channel, sender, message);
-        }
-
-        internal static void Remove(ChatClient client) {
-            foreach (List<ChatClient> subscribers in _subscribers.Values) subscribers.Remove(client);
         }
 
         internal static void Reset() {

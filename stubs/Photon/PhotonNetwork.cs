@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
-using ExitGames.Client.Photon;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;
 
@@ -398,7 +397,7 @@ public static class PhotonNetwork {
         foreach (PhotonView view in views) view.Register();
         _instantiated.Add(go);
 
-        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(_player, time, views[0]), SendMessageOptions.DontRequireReceiver);
+        go.SendMessage("OnPhotonInstantiate", new PhotonMessageInfo(_player), SendMessageOptions.DontRequireReceiver);
         return go;
     }
 
@@ -468,7 +467,7 @@ public static class PhotonNetwork {
             ParameterInfo[] parameters = method.GetParameters();
             var callArgs = new object[parameters.Length];
             for (int i = 0; i < args.Length; i++) callArgs[i] = ConvertArg(args[i], parameters[i].ParameterType);
-            if (parameters.Length > args.Length) callArgs[args.Length] = new PhotonMessageInfo(_player, time, view);
+            if (parameters.Length > args.Length) callArgs[args.Length] = new PhotonMessageInfo(_player);
 
             object result;
             try {

@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace Photon {
     public class MonoBehaviour : UnityEngine.MonoBehaviour {
-        public PhotonView photonView { get { return GetComponent<PhotonView>(); } }
     }
 }
 
@@ -17,13 +16,9 @@ public class PunRPC : System.Attribute {
 
 public class PhotonMessageInfo {
     public readonly PhotonPlayer sender;
-    public readonly double timestamp;
-    public readonly PhotonView photonView;
 
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view) {
+    public PhotonMessageInfo(PhotonPlayer player) {
         sender = player;
-        this.timestamp = timestamp;
-        photonView = view;
     }
 }
 

@@ -24,8 +24,6 @@ namespace PlayFab.Internal
 
     public static partial class PlayFabBackend
     {
-        public const string CloudScriptUrl = "http://localhost/playfab/cloudscript";
-
         /// <summary>Billing: Google Play receipts are answered unpaid unless a test sets this.</summary>
         public static bool GooglePlayPurchasesPaid;
 
@@ -46,7 +44,6 @@ namespace PlayFab.Internal
             public string Password;
             public string DisplayName;
             public string PhotonToken;
-            public string PushToken;
             public DateTime Created;
             public DateTime? LastLogin;
             public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
@@ -241,7 +238,7 @@ namespace PlayFab.Internal
         private static LoginResult Login(Account account, bool newlyCreated)
         {
             account.LastLogin = DateTime.UtcNow;
-            return new LoginResult { PlayFabId = account.PlayFabId, SessionTicket = NewId(32), NewlyCreated = newlyCreated };
+            return new LoginResult { PlayFabId = account.PlayFabId, NewlyCreated = newlyCreated };
         }
 
         public static LoginResult LoginWithAndroidDeviceID(LoginWithAndroidDeviceIDRequest request)
@@ -305,8 +302,8 @@ namespace PlayFab.Internal
             account.Email = request.Email;
             account.Username = username;
             account.Password = request.Password;
-            LoginResult login = Login(account, true);
-            return new RegisterPlayFabUserResult { PlayFabId = account.PlayFabId, SessionTicket = login.SessionTicket, Username = username };
+            Login(account, true);
+            return new RegisterPlayFabUserResult { PlayFabId = account.PlayFabId };
         }
 
         public static GetPhotonAuthenticationTokenResult GetPhotonAuthenticationToken(string playFabId, GetPhotonAuthenticationTokenRequest request)
@@ -321,11 +318,7 @@ namespace PlayFab.Internal
             Account account = GetAccount(request.PlayFabId ?? playFabId);
             var info = new UserAccountInfo
             {
-                PlayFabId = account.PlayFabId,
-                Created = account.Created,
-                Username = account.Username,
-                TitleInfo = new UserTitleInfo { DisplayName = account.DisplayName, Created = account.Created, FirstLogin = account.Created, LastLogin = account.LastLogin },
-                PrivateInfo = account.PlayFabId == playFabId ? new UserPrivateAccountInfo { Email = account.Email } : null
+                TitleInfo = new UserTitleInfo { DisplayName = account.DisplayName, Created = account.Created, FirstLogin = account.Created, LastLogin = account.LastLogin }
             };
             return new GetAccountInfoResult { AccountInfo = info };
         }
@@ -343,7 +336,7 @@ namespace PlayFab.Internal
 
         public static AndroidDevicePushNotificationRegistrationResult AndroidDevicePushNotificationRegistration(string playFabId, AndroidDevicePushNotificationRegistrationRequest request)
         {
-            GetAccount(playFabId).PushToken = request.DeviceToken;
+            GetAccount(playFabId);
             return new AndroidDevicePushNotificationRegistrationResult();
         }
 
@@ -466,7 +459,6 @@ namespace PlayFab.Internal
                     items.Add(new StoreItem
                     {
                         ItemId = item.ItemId,
-                        VirtualCurrencyPrices = item.VirtualCurrencyPrices != null ? new Dictionary<string, uint>(item.VirtualCurrencyPrices) : null,
                         RealCurrencyPrices = UIntMap(storeItem, "RealCurrencyPrices")
                     });
                 }
@@ -609,7 +601,7 @@ namespace PlayFab.Internal
             {
                 account.Inventory.Remove(instance);
             }
-            return new ConsumeItemResult { ItemInstanceId = instance.ItemInstanceId, RemainingUses = instance.RemainingUses.Value };
+            return new ConsumeItemResult();
         }
 
         /// <summary>

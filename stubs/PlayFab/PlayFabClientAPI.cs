@@ -56,7 +56,7 @@ namespace PlayFab
 
         public static void GetCloudScriptUrl(GetCloudScriptUrlRequest request, Action<GetCloudScriptUrlResult> resultCallback, ErrorCallback errorCallback)
         {
-            Send(true, id => new GetCloudScriptUrlResult { Url = PlayFabBackend.CloudScriptUrl }, null, resultCallback, errorCallback);
+            Send(true, id => new GetCloudScriptUrlResult(), null, resultCallback, errorCallback);
         }
 
         public static void GetPhotonAuthenticationToken(GetPhotonAuthenticationTokenRequest request, Action<GetPhotonAuthenticationTokenResult> resultCallback, ErrorCallback errorCallback)

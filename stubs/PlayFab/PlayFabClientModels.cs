@@ -41,7 +41,6 @@ namespace PlayFab.ClientModels
     public class StoreItem
     {
         public string ItemId { get; set; }
-        public Dictionary<string, uint> VirtualCurrencyPrices { get; set; }
         public Dictionary<string, uint> RealCurrencyPrices { get; set; }
     }
 
@@ -70,16 +69,11 @@ namespace PlayFab.ClientModels
 
     public class UserAccountInfo
     {
-        public string PlayFabId { get; set; }
-        public DateTime Created { get; set; }
-        public string Username { get; set; }
         public UserTitleInfo TitleInfo { get; set; }
-        public UserPrivateAccountInfo PrivateInfo { get; set; }
     }
 
     public class LoginResult
     {
-        public string SessionTicket { get; set; }
         public string PlayFabId { get; set; }
         public bool NewlyCreated { get; set; }
     }
@@ -100,7 +94,6 @@ namespace PlayFab.ClientModels
 
     public class LoginWithFacebookRequest
     {
-        public string TitleId { get; set; }
         public string AccessToken { get; set; }
         public bool? CreateAccount { get; set; }
     }
@@ -124,8 +117,6 @@ namespace PlayFab.ClientModels
     public class RegisterPlayFabUserResult
     {
         public string PlayFabId { get; set; }
-        public string SessionTicket { get; set; }
-        public string Username { get; set; }
     }
 
     public class LinkFacebookAccountRequest
@@ -137,10 +128,7 @@ namespace PlayFab.ClientModels
 
     public class GetCloudScriptUrlRequest { }
 
-    public class GetCloudScriptUrlResult
-    {
-        public string Url { get; set; }
-    }
+    public class GetCloudScriptUrlResult { }
 
     public class GetPhotonAuthenticationTokenRequest
     {
@@ -182,7 +170,6 @@ namespace PlayFab.ClientModels
 
     public class UpdateSharedGroupDataRequest
     {
-        public string SharedGroupId { get; set; }
         public Dictionary<string, string> Data { get; set; }
         public UserDataPermission? Permission { get; set; }
     }
@@ -260,11 +247,7 @@ namespace PlayFab.ClientModels
         public int ConsumeCount { get; set; }
     }
 
-    public class ConsumeItemResult
-    {
-        public string ItemInstanceId { get; set; }
-        public int RemainingUses { get; set; }
-    }
+    public class ConsumeItemResult { }
 
     public class PurchaseItemRequest
     {
@@ -272,7 +255,6 @@ namespace PlayFab.ClientModels
         public string VirtualCurrency { get; set; }
         public int Price { get; set; }
         public string CatalogVersion { get; set; }
-        public string StoreId { get; set; }
     }
 
     public class PurchaseItemResult
@@ -289,7 +271,6 @@ namespace PlayFab.ClientModels
     public class RunCloudScriptResult
     {
         public string ActionId { get; set; }
-        public object Results { get; set; }
         public string ResultsEncoded { get; set; }
     }
 

@@ -66,7 +66,7 @@ namespace PlayFab.Internal
                 default:
                     throw new PlayFabException(PlayFabErrorCode.CloudScriptNotFound, "Cloud script function not found: " + request.ActionId);
             }
-            return new RunCloudScriptResult { ActionId = request.ActionId, Results = results, ResultsEncoded = JsonSerializer.Serialize(results) };
+            return new RunCloudScriptResult { ActionId = request.ActionId, ResultsEncoded = JsonSerializer.Serialize(results) };
         }
 
         private static long EpochMilliseconds(DateTime utc)

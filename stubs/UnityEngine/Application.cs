@@ -8,7 +8,6 @@ namespace UnityEngine {
 
     public sealed class Application {
         public static string loadedLevelName { get; internal set; } = "";
-        public static int loadedLevel { get; internal set; }
         public static bool isLoadingLevel { get; internal set; }
         public static string persistentDataPath { get; internal set; } = "";
         public static bool isPlaying { get { return true; } }
@@ -17,15 +16,12 @@ namespace UnityEngine {
         public static int targetFrameRate { get; set; } = -1;
 
         public static void LoadLevel(string name) { LoadLevelAsync(name); }
-        public static void LoadLevel(int index) { Queue(index.ToString(), index); }
-        public static AsyncOperation LoadLevelAsync(string name) { return Queue(name, 0); }
-        public static AsyncOperation LoadLevelAsync(int index) { return Queue(index.ToString(), index); }
+        public static AsyncOperation LoadLevelAsync(string name) { return Queue(name); }
 
         /// <summary>The level is loaded at the end of the current frame.</summary>
-        private static AsyncOperation Queue(string name, int index) {
+        private static AsyncOperation Queue(string name) {
             var op = new AsyncOperation();
             Engine.PendingLevel = name;
-            Engine.PendingLevelIndex = index;
             Engine.PendingLevelOperation = op;
             isLoadingLevel = true;
             return op;

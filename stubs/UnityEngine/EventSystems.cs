@@ -3,9 +3,6 @@
 namespace UnityEngine.EventSystems {
 
     public class UIBehaviour : MonoBehaviour {
-        public virtual bool IsActive() {
-            return isActiveAndEnabled;
-        }
     }
 
     public class EventSystem : UIBehaviour {
@@ -28,22 +25,12 @@ namespace UnityEngine.EventSystems {
 
     public class BaseEventData {
         public BaseEventData(EventSystem eventSystem) {
-            this.eventSystem = eventSystem;
         }
-
-        public EventSystem eventSystem { get; private set; }
     }
 
     public class PointerEventData : BaseEventData {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) {
         }
-
-        public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public InputButton button { get; set; }
     }
 
     public interface IEventSystemHandler {
@@ -57,20 +44,13 @@ namespace UnityEngine.EventSystems {
         void OnPointerUp(PointerEventData eventData);
     }
 
-    public interface IPointerClickHandler : IEventSystemHandler {
-        void OnPointerClick(PointerEventData eventData);
-    }
-
     public interface IBeginDragHandler : IEventSystemHandler {
-        void OnBeginDrag(PointerEventData eventData);
     }
 
     public interface IDragHandler : IEventSystemHandler {
-        void OnDrag(PointerEventData eventData);
     }
 
     public interface IEndDragHandler : IEventSystemHandler {
-        void OnEndDrag(PointerEventData eventData);
     }
 
     public static class ExecuteEvents {
@@ -79,6 +59,5 @@ namespace UnityEngine.EventSystems {
         // Pointer handlers take the data as PointerEventData; other data reaches them as null.
         public static readonly EventFunction<IPointerDownHandler> pointerDownHandler = (handler, data) => handler.OnPointerDown(data as PointerEventData);
         public static readonly EventFunction<IPointerUpHandler> pointerUpHandler = (handler, data) => handler.OnPointerUp(data as PointerEventData);
-        public static readonly EventFunction<IPointerClickHandler> pointerClickHandler = (handler, data) => handler.OnPointerClick(data as PointerEventData);
     }
 }

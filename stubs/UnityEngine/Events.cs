@@ -7,9 +7,6 @@ namespace UnityEngine.Events {
 
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase {
@@ -20,15 +17,11 @@ namespace UnityEngine.Events {
         }
 
         protected void Add(Delegate call) { _listeners.Add(call); }
-
-        // Like Unity, removes every registration of the same target and method.
-        protected void Remove(Delegate call) { _listeners.RemoveAll(d => d.Equals(call)); }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase {
         public void AddListener(UnityAction call) { Add(call); }
-        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke() {
             foreach (UnityAction call in _listeners.ToArray()) call();
@@ -38,7 +31,6 @@ namespace UnityEngine.Events {
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase {
         public void AddListener(UnityAction<T0> call) { Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Remove(call); }
 
         public void Invoke(T0 arg0) {
             foreach (UnityAction<T0> call in _listeners.ToArray()) call(arg0);

@@ -13,7 +13,6 @@ namespace UnityEngine {
         internal bool _isAsset;
         private string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, new Type[0]) { }
         public GameObject(string name, params Type[] components) {
             this.name = name;
@@ -60,28 +59,17 @@ namespace UnityEngine {
         }
         public T[] GetComponents<T>() { return Cast<T>(GetComponents(typeof(T))); }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) {
             foreach (Component c in Collect(type, includeInactive, true)) return c;
             return null;
         }
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
             return Collect(type, includeInactive, false).ToArray();
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Cast<T>(GetComponentsInChildren(typeof(T), includeInactive)); }
 
-        public Component GetComponentInParent(Type type) {
-            for (Transform t = transform; t != null; t = t.parent) {
-                if (!t.gameObject.activeInHierarchy) continue;
-                Component c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 
         private List<Component> Collect(Type type, bool includeInactive, bool firstOnly) {
             var found = new List<Component>();
@@ -106,8 +94,6 @@ namespace UnityEngine {
             return result;
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) {
             bool received = false;
@@ -134,7 +120,6 @@ namespace UnityEngine {
             foreach (GameObject go in Engine.Objects) if (go.name == name && go.activeInHierarchy) return go;
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) {
             foreach (GameObject go in Engine.Objects) if (go._tag == tag && go.activeInHierarchy) return go;
             return null;

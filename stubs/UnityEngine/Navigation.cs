@@ -4,8 +4,6 @@
 namespace UnityEngine {
 
     public struct NavMeshHit {
-        public Vector3 position;
-        public float distance;
     }
 
     public class NavMeshAgent : Behaviour {
@@ -50,7 +48,7 @@ namespace UnityEngine {
 
         // True when the straight path to targetPosition is blocked; here nothing blocks it.
         public bool Raycast(Vector3 targetPosition, out NavMeshHit hit) {
-            hit = new NavMeshHit { position = targetPosition, distance = Vector3.Distance(transform.position, targetPosition) };
+            hit = new NavMeshHit();
             return false;
         }
     }

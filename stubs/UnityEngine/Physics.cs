@@ -100,7 +100,6 @@ namespace UnityEngine {
         public float height = 2f;
 
         public bool isGrounded { get; private set; }
-        public Vector3 velocity { get; private set; }
 
         internal override Vector3 LocalCenter { get { return center; } }
         internal override Vector3 LocalSize { get { return new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f); } }
@@ -108,7 +107,6 @@ namespace UnityEngine {
         // Nothing collides, so the whole motion is applied.
         public CollisionFlags Move(Vector3 motion) {
             transform.position = transform.position + motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
             return CollisionFlags.None;
         }
     }
@@ -116,7 +114,6 @@ namespace UnityEngine {
     public struct ContactPoint {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
         public Collider otherCollider { get; set; }
     }
 
@@ -124,21 +121,14 @@ namespace UnityEngine {
     public class Collision {
         public Collider collider { get; set; }
         public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
-        public Vector3 relativeVelocity { get; set; }
 
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
     }
 
     public struct RaycastHit {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
-
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponent<Rigidbody>() : null; } }
     }
 
     public static class Physics {

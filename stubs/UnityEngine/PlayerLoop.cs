@@ -13,7 +13,6 @@ namespace UnityEngine {
         private static readonly List<Invocation> _invokes = new List<Invocation>();
         private static readonly Dictionary<(Type, string, int), MethodInfo> _methods = new Dictionary<(Type, string, int), MethodInfo>();
         internal static string PendingLevel;
-        internal static int PendingLevelIndex;
         internal static AsyncOperation PendingLevelOperation;
 
         private class Invocation { public MonoBehaviour Target; public string Method; public float Time; }
@@ -77,9 +76,10 @@ namespace UnityEngine {
             }
             // A requirement that is itself being added (two scripts requiring each other) is not added again.
             _adding.Add((go, type));
-            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && go.GetComponent(t) == null && !t.IsAbstract && !_adding.Contains((go, t))) AddComponent(go, t);
+            foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true)) {
+                Type t = req.m_Type0;
+                if (t != null && go.GetComponent(t) == null && !t.IsAbstract && !_adding.Contains((go, t))) AddComponent(go, t);
+            }
             _adding.Remove((go, type));
             var c = (Component)Activator.CreateInstance(type, true);
             if (type.Assembly != typeof(Object).Assembly) InitSerializedFields(c, 0);
@@ -240,12 +240,11 @@ namespace UnityEngine {
             foreach (Transform root in RootTransforms())
                 if (!root.gameObject._dontDestroyOnLoad) DestroyNow(root.gameObject);
             Application.loadedLevelName = level;
-            Application.loadedLevel = PendingLevelIndex;
             Debug.Log("Loaded level: " + level);
             Application.isLoadingLevel = false;
             if (op != null) { op.isDone = true; op.progress = 1f; }
             foreach (MonoBehaviour mb in Behaviours.ToArray())
-                if (!mb._destroyed && mb._gameObject.activeInHierarchy) Send(mb, "OnLevelWasLoaded", PendingLevelIndex);
+                if (!mb._destroyed && mb._gameObject.activeInHierarchy) Send(mb, "OnLevelWasLoaded", 0); // levels have no build index here
         }
 
         internal static void SendToAll(string message, params object[] args) {
@@ -501,7 +500,6 @@ namespace UnityEngine {
             Resources.Clear();
             PlayerPrefs.Clear();
             Application.loadedLevelName = "";
-            Application.loadedLevel = 0;
             Application.isLoadingLevel = false;
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             QuitRequested = false;

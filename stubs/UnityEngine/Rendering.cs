@@ -14,15 +14,12 @@ namespace UnityEngine {
 
         public Material sharedMaterial {
             get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
-            set { sharedMaterials = new[] { value }; }
+            set { SetSharedMaterials(new[] { value }); }
         }
 
-        public Material[] sharedMaterials {
-            get { return (Material[])_sharedMaterials.Clone(); }
-            set {
-                _sharedMaterials = (Material[])value.Clone();
-                _instanced = new bool[value.Length];
-            }
+        private void SetSharedMaterials(Material[] value) {
+            _sharedMaterials = (Material[])value.Clone();
+            _instanced = new bool[value.Length];
         }
 
         // Like Unity, the first read gives this renderer its own copy of each shared material.
@@ -42,7 +39,7 @@ namespace UnityEngine {
                 return (Material[])own.Clone();
             }
             set {
-                sharedMaterials = value;
+                SetSharedMaterials(value);
                 for (int i = 0; i < _instanced.Length; i++) _instanced[i] = true;
             }
         }
@@ -135,7 +132,6 @@ namespace UnityEngine {
 
     public struct BoneWeight {
         public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
     }
 
     public class Shader : Object {

@@ -42,7 +42,6 @@ namespace UnityEngine {
             Vector3 p = _localRotation * Vector3.Scale(_localScale, position) + _localPosition;
             return _parent == null ? p : _parent.TransformPoint(p);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 position) {
             Vector3 p = _parent == null ? position : _parent.InverseTransformPoint(position);
             p = Quaternion.Inverse(_localRotation) * (p - _localPosition);
@@ -50,11 +49,9 @@ namespace UnityEngine {
         }
         private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
         public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
             Vector3 dir = worldPosition - position;

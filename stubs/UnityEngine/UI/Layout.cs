@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine {
 
     public class RectOffset {
-        public int left, right, top, bottom;
+        public int left, top, bottom;
     }
 
     [System.Flags]

@@ -12,17 +12,6 @@ namespace UnityEngine.UI {
         public bool interactable = true;
         public Image image;
 
-        // Interactable unless this control or a CanvasGroup on it or above it says not.
-        public virtual bool IsInteractable() {
-            if (!interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent) {
-                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>()) {
-                    if (!group.interactable) return false;
-                }
-            }
-            return true;
-        }
-
         // Only the pressed look would change, and nothing is drawn.
         public virtual void OnPointerDown(PointerEventData eventData) {
         }
@@ -31,19 +20,15 @@ namespace UnityEngine.UI {
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler {
+    public class Button : Selectable {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent {
         }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-
-        public virtual void OnPointerClick(PointerEventData eventData) {
-            if (IsActive() && IsInteractable()) onClick.Invoke();
-        }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler {
+    public class Toggle : Selectable {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> {
         }
@@ -77,10 +62,6 @@ namespace UnityEngine.UI {
                 }
                 onValueChanged.Invoke(_isOn);
             }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData) {
-            if (IsActive() && IsInteractable()) isOn = !isOn;
         }
     }
 
