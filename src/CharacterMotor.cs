@@ -35,8 +35,6 @@ public class CharacterMotor : MonoBehaviour
         /// Multiplier on every walking speed (speed boosts and slows); its base value is 1.
         /// </summary>
         public ModifiableAttribute SpeedModifier = new ModifiableAttribute();
-
-        public Vector3 velocity;
     }
 
     [Serializable]
@@ -81,6 +79,7 @@ public class CharacterMotor : MonoBehaviour
     public event Action JumpEvent;
 
     private CharacterController _controller;
+    private Vector3 _velocity;
     private bool _jumpHeld;
     private bool _jumpRequested;
     private Transform _platform;
@@ -114,9 +113,9 @@ public class CharacterMotor : MonoBehaviour
 
         MoveWithPlatform();
 
-        Vector3 horizontal = new Vector3(movement.velocity.x, 0f, movement.velocity.z);
+        Vector3 horizontal = new Vector3(_velocity.x, 0f, _velocity.z);
         horizontal = Vector3.MoveTowards(horizontal, DesiredVelocity(), movement.maxGroundAcceleration * deltaTime);
-        float vertical = movement.velocity.y;
+        float vertical = _velocity.y;
 
         // A press while in the air is dropped.
         if (_jumpRequested && grounded)
@@ -133,14 +132,14 @@ public class CharacterMotor : MonoBehaviour
         _jumpRequested = false;
 
         vertical -= movement.gravity * deltaTime;
-        movement.velocity = new Vector3(horizontal.x, vertical, horizontal.z);
+        _velocity = new Vector3(horizontal.x, vertical, horizontal.z);
 
-        _controller.Move(movement.velocity * deltaTime);
+        _controller.Move(_velocity * deltaTime);
         grounded = _controller.isGrounded;
 
-        if (grounded && movement.velocity.y < 0f)
+        if (grounded && _velocity.y < 0f)
         {
-            movement.velocity.y = 0f;
+            _velocity.y = 0f;
         }
 
         FindPlatform();

@@ -93,9 +93,7 @@ public class SkinnedMeshCombiner : MonoBehaviour
 
         var combinedObject = new GameObject(COMBINED_OBJECT_NAME);
         combinedObject.transform.parent = transform;
-        combinedObject.transform.localPosition = Vector3.zero;
-        combinedObject.transform.localRotation = Quaternion.identity;
-        combinedObject.transform.localScale = Vector3.one;
+        combinedObject.transform.ResetTransformLocally();
 
         var combinedRenderer = combinedObject.AddComponent<SkinnedMeshRenderer>();
         combinedRenderer.sharedMesh = combinedMesh;

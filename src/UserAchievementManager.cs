@@ -18,12 +18,11 @@ public class UserAchievementManager
     }
 
     /// <summary>
-    /// Creates the achievement tracker so it counts from the first match. The game's server keeps
-    /// no completed achievements (AchievementManager's server calls are empty), so there is
-    /// nothing to fetch.
+    /// The game's server keeps no completed achievements (AchievementManager's server calls are
+    /// empty), so there is nothing to fetch; AchievementManager creates itself when a match first
+    /// counts toward an achievement.
     /// </summary>
     public void Init()
     {
-        AchievementManager achievementManager = AchievementManager.Instance;
     }
 }

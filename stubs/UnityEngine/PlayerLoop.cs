@@ -157,9 +157,7 @@ namespace UnityEngine {
             } else if (obj is Component c) {
                 if (c is MonoBehaviour mb) {
                     Disable(mb);
-                    StopCoroutines(mb, co => true);
-                    if (mb._awoken) Send(mb, "OnDestroy");
-                    Behaviours.Remove(mb);
+                    Release(mb);
                 }
                 c._gameObject?._components.Remove(c);
                 c._destroyed = true;
@@ -170,15 +168,17 @@ namespace UnityEngine {
         private static void DestroyTree(GameObject go) {
             foreach (Transform child in go.transform._children.ToArray()) DestroyTree(child.gameObject);
             foreach (Component c in go._components.ToArray()) {
-                if (c is MonoBehaviour mb) {
-                    StopCoroutines(mb, co => true);
-                    if (mb._awoken) Send(mb, "OnDestroy");
-                    Behaviours.Remove(mb);
-                }
+                if (c is MonoBehaviour mb) Release(mb);
                 c._destroyed = true;
             }
             go._destroyed = true;
             Objects.Remove(go);
+        }
+        /// <summary>A behaviour being destroyed: its coroutines stop, it hears OnDestroy (if it woke) and leaves the loop.</summary>
+        private static void Release(MonoBehaviour mb) {
+            StopCoroutines(mb, co => true);
+            if (mb._awoken) Send(mb, "OnDestroy");
+            Behaviours.Remove(mb);
         }
 
         // ---- player loop ----
@@ -346,7 +346,7 @@ namespace UnityEngine {
             GameObject clone = CopyTree(sourceRoot, map);
             clone.name = sourceRoot.name + "(Clone)";
             foreach (var pair in map)
-                if (pair.Value is Component c && !(c is Transform)) RemapFields(c, (Component)pair.Key, map);
+                if (pair.Value is Component c && !(c is Transform)) CopyFields(pair.Key, c, map, 0);
             clone.transform._localPosition = position ?? sourceRoot.transform.position;
             clone.transform._localRotation = rotation ?? sourceRoot.transform.rotation;
             RegisterTree(clone);
@@ -395,10 +395,6 @@ namespace UnityEngine {
         /// <summary>Copies the fields as Unity's Instantiate does: an engine component all of its state, a script only its
         /// serialized fields (public or [SerializeField], not readonly, no delegates). References into the original hierarchy
         /// point at their copies; arrays, lists and [Serializable] classes are copied, and events start with no listener.</summary>
-        private static void RemapFields(Component copy, Component original, Dictionary<Object, Object> map) {
-            CopyFields(original, copy, map, 0);
-        }
-
         private static void CopyFields(object source, object copy, Dictionary<Object, Object> map, int depth) {
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(object); t = t.BaseType) {

@@ -14,13 +14,6 @@ using Xunit;
 public class ConsoleJobTests
 {
 
-    private static void AddCommand<T>(GameObject console, string name, string info) where T : UnityCommand
-    {
-        T command = console.AddComponent<T>();
-        command.Name = name;
-        command.Info = info;
-    }
-
     /// <summary>
     /// The console object as its prefab holds it: every command component, each named in the
     /// inspector, and the CommandInitializer that registers them when it wakes.
@@ -28,25 +21,25 @@ public class ConsoleJobTests
     private static GameObject CreateConsole()
     {
         var console = new GameObject("Console");
-        AddCommand<InfoCommand>(console, "info", "info <command>");
-        AddCommand<LogInUser>(console, "logInUser", "logInUser <user> <password>");
-        AddCommand<AwardAchievement>(console, "awardAchievement", "awardAchievement <achievementLabel>");
-        AddCommand<LoadLevel>(console, "load", "load <level>");
-        AddCommand<GodMode>(console, "godMode", "godMode");
-        AddCommand<AddUserGameItem>(console, "addUserGameItem", "addUserGameItem <label> <attributes...>");
-        AddCommand<KillPlayerCommand>(console, "killPlayer", "killPlayer");
-        AddCommand<ChangeDisplayNameCommand>(console, "changeDisplayName", "changeDisplayName <name>");
-        AddCommand<EquipAbility>(console, "equipAbility", "equipAbility <label>");
-        AddCommand<AwardCurrencyCommand>(console, "awardCurrency", "awardCurrency <currencyType> <amount>");
-        AddCommand<SpawnEnemy>(console, "spawnEnemy", "spawnEnemy <label>");
-        AddCommand<UserInfoCommand>(console, "userInfo", "userInfo");
-        AddCommand<AddConsumable>(console, "addConsumable", "addconsumable <id label> <count>");
-        AddCommand<MakePurchaseCommand>(console, "makePurchase", "makePurchase <label>...");
-        AddCommand<SpawnEnemies>(console, "spawnEnemies", "spawnEnemies <label>...");
-        AddCommand<ActivateBoostCommand>(console, "activate", "activate <boostLabel>");
-        AddCommand<AwardKillCoin>(console, "awardKillCoin", "awardKillCoin <amount>");
-        AddCommand<GameItemInfo>(console, "gameItemInfo", "gameItemInfo <optionalGameItemLabel>");
-        AddCommand<GetStoreItemsCommand>(console, "getStoreItems", "getstoreitems");
+        TestGame.AddCommand<InfoCommand>(console, "info", "info <command>");
+        TestGame.AddCommand<LogInUser>(console, "logInUser", "logInUser <user> <password>");
+        TestGame.AddCommand<AwardAchievement>(console, "awardAchievement", "awardAchievement <achievementLabel>");
+        TestGame.AddCommand<LoadLevel>(console, "load", "load <level>");
+        TestGame.AddCommand<GodMode>(console, "godMode", "godMode");
+        TestGame.AddCommand<AddUserGameItem>(console, "addUserGameItem", "addUserGameItem <label> <attributes...>");
+        TestGame.AddCommand<KillPlayerCommand>(console, "killPlayer", "killPlayer");
+        TestGame.AddCommand<ChangeDisplayNameCommand>(console, "changeDisplayName", "changeDisplayName <name>");
+        TestGame.AddCommand<EquipAbility>(console, "equipAbility", "equipAbility <label>");
+        TestGame.AddCommand<AwardCurrencyCommand>(console, "awardCurrency", "awardCurrency <currencyType> <amount>");
+        TestGame.AddCommand<SpawnEnemy>(console, "spawnEnemy", "spawnEnemy <label>");
+        TestGame.AddCommand<UserInfoCommand>(console, "userInfo", "userInfo");
+        TestGame.AddCommand<AddConsumable>(console, "addConsumable", "addconsumable <id label> <count>");
+        TestGame.AddCommand<MakePurchaseCommand>(console, "makePurchase", "makePurchase <label>...");
+        TestGame.AddCommand<SpawnEnemies>(console, "spawnEnemies", "spawnEnemies <label>...");
+        TestGame.AddCommand<ActivateBoostCommand>(console, "activate", "activate <boostLabel>");
+        TestGame.AddCommand<AwardKillCoin>(console, "awardKillCoin", "awardKillCoin <amount>");
+        TestGame.AddCommand<GameItemInfo>(console, "gameItemInfo", "gameItemInfo <optionalGameItemLabel>");
+        TestGame.AddCommand<GetStoreItemsCommand>(console, "getStoreItems", "getstoreitems");
         console.AddComponent<CommandInitializer>();
         return console;
     }
@@ -392,38 +385,19 @@ public class ConsoleJobTests
         }
     }
 
-    private static Level LoadLevel(string json)
-    {
-        var go = new GameObject("Level");
-        go.SetActive(false);
-        Level level = go.AddComponent<Level>();
-        TestGame.SetField(level, "_levelJson", new TextAsset(json));
-        go.SetActive(true);
-        return level;
-    }
-
-    /// <summary>A scenery prefab as the level's Resources hold it.</summary>
-    private static GameObject AddRockPrefab()
-    {
-        var rock = new GameObject("Rock");
-        rock.AddComponent<MeshRenderer>();
-        EngineHost.AddResource("Rock", rock);
-        return rock;
-    }
-
     [Fact]
     public void LevelDataWrittenByTheEditorLoadsBackIntoTheLevelsMapObjects()
     {
         // A level made in the editor: a patrol path exported earlier (its keys in camel case), then
         // pieces placed through each group's manager.
         EngineHost.Reset();
-        Level made = LoadLevel("{\"pathObjects\":[\"Patrol\",1,[{\"name\":\"P1\",\"position.x\":1,\"position.y\":0,\"position.z\":0},"
+        Level made = TestGame.LoadLevel("{\"pathObjects\":[\"Patrol\",1,[{\"name\":\"P1\",\"position.x\":1,\"position.y\":0,\"position.z\":0},"
             + "{\"name\":\"P2\",\"position.x\":2,\"position.y\":0,\"position.z\":5}]]}");
         LevelPart part = made.LevelPart;
         part.GetManager(typeof(TeamSpawn)).AddAtPosition(new Vector3(1f, 0f, 2f)).GetComponent<TeamSpawn>().Team = 1;
         part.GetManager(typeof(TeamSpawn)).AddAtPosition(new Vector3(-1f, 0f, -2f)).GetComponent<TeamSpawn>().Team = 2;
         part.GetManager(typeof(EnemySpawn)).AddAtPosition(new Vector3(4f, 0f, 4f)).GetComponent<EnemySpawn>().Weight = 0.5f;
-        part.Config.staticElementPrefab = AddRockPrefab();
+        part.Config.staticElementPrefab = TestGame.AddRockPrefab();
         part.GetManager(typeof(StaticElement)).AddAtPosition(new Vector3(9f, 1f, 9f)).transform.localScale = new Vector3(2f, 2f, 2f);
         string json = part.Serialize();
         Assert.Contains("\"Team Spawns\":[{\"name\":\"TeamSpawn\",\"position.x\":1,", json);
@@ -431,8 +405,8 @@ public class ConsoleJobTests
 
         // The game starts the level from that text.
         EngineHost.Reset();
-        AddRockPrefab();
-        Level level = LoadLevel(json);
+        TestGame.AddRockPrefab();
+        Level level = TestGame.LoadLevel(json);
 
         List<Transform> spawns = level.GetMapObjects(typeof(TeamSpawn));
         Assert.Equal(2, spawns.Count);

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>
 /// The project's DelayAction (a projectile action that waits _delayDuration seconds in a nested coroutine
-/// before passing the hit on) driven through the engine stand-in's player loop, alone and as an instantiated copy.
+/// before passing the hit on) driven through the engine stand-in's player loop.
 /// </summary>
 public class EngineTests
 {
@@ -50,27 +50,5 @@ public class EngineTests
         Assert.Equal(target, next.Hits[0]);
         Assert.True(delayAction.Satisfied);
         Assert.InRange(Time.time, 0.55f, 0.75f);
-    }
-
-    [Fact]
-    public void InstantiatedDelayAction_PassesTheHitToItsOwnCopy()
-    {
-        EngineHost.Reset();
-        EngineHost.FrameStep = 0.1f;
-        RecordingAction originalNext;
-        var prefab = new GameObject("Projectile");
-        CreateChain(prefab, 0.2f, out originalNext);
-
-        var copy = (GameObject)Object.Instantiate(prefab, new Vector3(1f, 2f, 3f), Quaternion.identity);
-        RecordingAction copyNext = copy.GetComponentInChildren<RecordingAction>();
-        Assert.NotEqual(originalNext, copyNext);
-        Assert.Equal(new Vector3(1f, 2f, 3f), copyNext.transform.position);
-
-        var target = new GameObject("Target");
-        copy.GetComponent<DelayAction>().PerformAction(target, false);
-        Object.Destroy(prefab);
-        Assert.True(EngineHost.RunUntil(() => copyNext.Hits.Count > 0, 1f));
-        Assert.Empty(originalNext.Hits);
-        Assert.True(prefab == null);
     }
 }

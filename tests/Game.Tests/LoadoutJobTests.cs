@@ -52,10 +52,7 @@ public class LoadoutJobTests
     /// </summary>
     private static void Buy(string gameItemId, Enums.CurrencyType currency)
     {
-        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-        object account = typeof(PlayFabBackend).GetMethod("GetAccount", flags).Invoke(null, new object[] { UserManager.CurrentUser.UserId });
-        int price = (int)ProfileManager.Instance.GetUnknownProfile(gameItemId).Cost[currency];
-        typeof(PlayFabBackend).GetMethod("AddCurrency", flags).Invoke(null, new[] { account, ((int)currency).ToString("00"), (object)price });
+        TestGame.GrantCurrency(((int)currency).ToString("00"), (int)ProfileManager.Instance.GetUnknownProfile(gameItemId).Cost[currency]);
 
         bool bought = false;
         Action<string, Enums.CurrencyType> onBought = (id, c) => bought |= id == gameItemId;
@@ -64,19 +61,6 @@ public class LoadoutJobTests
         bool done = EngineHost.RunUntil(() => bought && UserInventoryManager.HasGameItem(gameItemId), TestGame.TIMEOUT_SECONDS);
         PurchasingManager.PurchaseGameItemSucceeded -= onBought;
         Assert.True(done, "the purchase of " + gameItemId + " did not finish");
-    }
-
-    /// <summary>The Login scene again (Retry, or the next start) for the same device.</summary>
-    private static void LogInAgain()
-    {
-        bool initialized = false;
-        Action onInitialized = () => initialized = true;
-        NetworkInitializationManager.NetworkFullyInitialized += onInitialized;
-        NetworkInitializationManager.Init();
-        LoginManager.LoginSeamlessly();
-        bool done = EngineHost.RunUntil(() => initialized, TestGame.TIMEOUT_SECONDS);
-        NetworkInitializationManager.NetworkFullyInitialized -= onInitialized;
-        Assert.True(done, "the second login did not initialize");
     }
 
     [Fact]
@@ -156,7 +140,7 @@ public class LoadoutJobTests
         EngineHost.Pause(true);
         EngineHost.RunFor(1f);
 
-        LogInAgain();
+        TestGame.StartServicesAndLogIn(null); // the Login scene again (the next start) for the same device
 
         Assert.Equal(Enums.ChampionType.riggs, Loadouts.GetCurrentPlayerProfile().ChampionOwner);
         Assert.Equal("Player;riggs|PrimaryWeapon;wp0AssaultRifle|SecondaryWeapon;wp0Pistol|Ability;ab1Dash;ab0Shield;ab0Heal"
@@ -296,7 +280,7 @@ public class LoadoutJobTests
 
     private static string Text(UIProfilePage page, string field)
     {
-        return ((Text)typeof(UIProfilePage).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page)).text;
+        return TestGame.GetField<Text>(page, field).text;
     }
 
     private static bool EditButtonsShown(UIProfilePage page)
@@ -304,50 +288,39 @@ public class LoadoutJobTests
         return page.transform.Find("EditIcon").gameObject.activeSelf && page.transform.Find("EditName").gameObject.activeSelf;
     }
 
-    private static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
-    /// <summary>The side bar with its profile tab and page, and the error popup UIConfirmMenu shows.</summary>
+    /// <summary>The side bar with its profile tab and page, and the popups UIConfirmMenu shows.</summary>
     private static UIProfilePage AddSideBar()
     {
         var root = new GameObject("SideBar");
         root.SetActive(false);
         UIMainMenuSideBar sideBar = root.AddComponent<UIMainMenuSideBar>();
 
-        UIProfilePage page = Child<UIProfilePage>(root, "ProfilePage");
+        UIProfilePage page = TestGame.AddChild<UIProfilePage>(root, "ProfilePage");
         foreach (string text in new[] { "_displayNameText", "_gamesText", "_killsText", "_winsText", "_currentXP", "_totalXPForLevel", "_level" })
         {
-            TestGame.SetField(page, text, Child<Text>(page.gameObject, text));
+            TestGame.SetField(page, text, TestGame.AddChild<Text>(page.gameObject, text));
         }
-        TestGame.SetField(page, "_profileIcon", Child<Image>(page.gameObject, "Icon"));
-        TestGame.SetField(page, "_editProfileIconButton", Child<Button>(page.gameObject, "EditIcon"));
-        TestGame.SetField(page, "_editDisplayNameButton", Child<Button>(page.gameObject, "EditName"));
-        Image xpFill = Child<Image>(page.gameObject, "XpBar");
+        TestGame.SetField(page, "_profileIcon", TestGame.AddChild<Image>(page.gameObject, "Icon"));
+        TestGame.SetField(page, "_editProfileIconButton", TestGame.AddChild<Button>(page.gameObject, "EditIcon"));
+        TestGame.SetField(page, "_editDisplayNameButton", TestGame.AddChild<Button>(page.gameObject, "EditName"));
+        Image xpFill = TestGame.AddChild<Image>(page.gameObject, "XpBar");
         TestGame.SetField(page, "_xpBar", xpFill.gameObject.AddComponent<UICutoffBar>());
 
-        UITabController tabs = Child<UITabController>(root, "Tabs");
+        UITabController tabs = TestGame.AddChild<UITabController>(root, "Tabs");
         TestGame.SetField(tabs, "_tabGroup", tabs.gameObject.AddComponent<ToggleGroup>());
-        TestGame.SetField(tabs, "_tabTogglePairs", new List<TabTogglePair> { new TabTogglePair { Toggle = Child<Toggle>(tabs.gameObject, "ProfileTab"), TabContent = page.gameObject } });
+        TestGame.SetField(tabs, "_tabTogglePairs", new List<TabTogglePair> { new TabTogglePair { Toggle = TestGame.AddChild<Toggle>(tabs.gameObject, "ProfileTab"), TabContent = page.gameObject } });
 
         TestGame.SetField(sideBar, "_sideBarTabController", tabs);
         TestGame.SetField(sideBar, "_profilePage", page);
-        TestGame.SetField(sideBar, "_openButton", Child<Button>(root, "Open"));
-        TestGame.SetField(sideBar, "_closeButton", Child<Button>(root, "Close"));
-        TestGame.SetField(sideBar, "_content", Child<RectTransform>(root, "Content"));
-        TestGame.SetField(sideBar, "_dimmer", Child<Image>(root, "Dimmer"));
-        TestGame.SetField(sideBar, "_arrowFlip", Child<UnityEngine.UI.Extensions.UIFlippable>(root, "Arrow"));
+        TestGame.SetField(sideBar, "_openButton", TestGame.AddChild<Button>(root, "Open"));
+        TestGame.SetField(sideBar, "_closeButton", TestGame.AddChild<Button>(root, "Close"));
+        TestGame.SetField(sideBar, "_content", TestGame.AddChild<RectTransform>(root, "Content"));
+        TestGame.SetField(sideBar, "_dimmer", TestGame.AddChild<Image>(root, "Dimmer"));
+        TestGame.SetField(sideBar, "_arrowFlip", TestGame.AddChild<UnityEngine.UI.Extensions.UIFlippable>(root, "Arrow"));
         TestGame.SetField(sideBar, "_openCloseDuration", 0.3f);
         root.SetActive(true);
 
-        var errorPopup = new GameObject("UI_GenericErrorPopup");
-        UIConfirmMenu menu = errorPopup.AddComponent<UIConfirmMenu>();
-        TestGame.SetField(menu, "_messageText", Child<Text>(errorPopup, "Message"));
-        TestGame.SetField(menu, "_acceptButton", Child<Button>(errorPopup, "Accept"));
-        EngineHost.AddResource("GUI/UI_GenericErrorPopup", errorPopup);
+        TestGame.AddConfirmPopupPrefabs();
 
         // The menu is up once the start's own data writes are answered (UserManager tags every data answer with the
         // player last asked about).
@@ -391,12 +364,10 @@ public class LoadoutJobTests
         UserStatisticsManager.FetchUserStatistics();
         Assert.True(EngineHost.RunUntil(() => UserStatisticsManager.UserStatistics[Enums.UserStat.gamesLost] == 1, TestGame.TIMEOUT_SECONDS));
         UIProfilePage page = AddSideBar();
-        var go = new GameObject("ProfileButton");
-        go.SetActive(false);
-        TestGame.SetField(go.AddComponent<UIDisplayLocalPlayerProfile>(), "_button", go.AddComponent<Button>());
-        go.SetActive(true);
+        UIDisplayLocalPlayerProfile button = TestGame.CreateSceneObject<UIDisplayLocalPlayerProfile>("ProfileButton",
+            b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
 
-        go.GetComponent<Button>().onClick.Invoke();
+        button.GetComponent<Button>().onClick.Invoke();
 
         Assert.Equal("Tester", Text(page, "_displayNameText"));
         Assert.Equal("2", Text(page, "_gamesText"));

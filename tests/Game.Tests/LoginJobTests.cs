@@ -39,33 +39,9 @@ public class LoginJobTests : IDisposable
         return new GameObject(typeof(T).Name).AddComponent<T>();
     }
 
-    /// <summary>The generic popup prefabs UIConfirmMenu loads: a message text and an accept button.</summary>
-    private static void AddPopupAssets()
-    {
-        foreach (string name in new[] { "UI_GenericErrorPopup", "UI_GenericInfoPopup" })
-        {
-            UIConfirmMenu popup = Inactive<UIConfirmMenu>();
-            popup.gameObject.name = name;
-            TestGame.SetField(popup, "_messageText", Ui<Text>());
-            TestGame.SetField(popup, "_acceptButton", Ui<Button>());
-            popup.gameObject.SetActive(true);
-            EngineHost.AddResource("GUI/" + name, popup.gameObject);
-        }
-    }
-
     private static List<string> PopupMessages()
     {
-        return UnityEngine.Object.FindObjectsOfType<UIConfirmMenu>().Select(p => GetText(p, "_messageText")).ToList();
-    }
-
-    private static object GetField(object owner, string name)
-    {
-        return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
-    }
-
-    private static string GetText(object owner, string field)
-    {
-        return ((Text)GetField(owner, field)).text;
+        return UnityEngine.Object.FindObjectsOfType<UIConfirmMenu>().Select(p => TestGame.GetField<Text>(p, "_messageText").text).ToList();
     }
 
     /// <summary>Presses the accept button of every popup showing the message.</summary>
@@ -73,9 +49,9 @@ public class LoginJobTests : IDisposable
     {
         foreach (UIConfirmMenu popup in UnityEngine.Object.FindObjectsOfType<UIConfirmMenu>())
         {
-            if (GetText(popup, "_messageText") == message)
+            if (TestGame.GetField<Text>(popup, "_messageText").text == message)
             {
-                ((Button)GetField(popup, "_acceptButton")).onClick.Invoke();
+                TestGame.GetField<Button>(popup, "_acceptButton").onClick.Invoke();
             }
         }
     }
@@ -160,24 +136,6 @@ public class LoginJobTests : IDisposable
         return ran;
     }
 
-    /// <summary>As the Login scene starts: every service, then the device login; a new user picks a name.</summary>
-    private static void StartServicesAndLogIn(bool newUser)
-    {
-        bool initialized = false;
-        Action onInitialized = () => initialized = true;
-        NetworkInitializationManager.NetworkFullyInitialized += onInitialized;
-        NetworkInitializationManager.Init();
-        LoginManager.LoginSeamlessly();
-        if (newUser)
-        {
-            Assert.True(EngineHost.RunUntil(() => LoginManager.IsLoggedIn, TIMEOUT));
-            UserManager.UpdateDisplayName("Tester");
-        }
-        bool done = EngineHost.RunUntil(() => initialized, TIMEOUT);
-        NetworkInitializationManager.NetworkFullyInitialized -= onInitialized;
-        Assert.True(done, "the network did not initialize");
-    }
-
     #endregion
 
     #region A: start
@@ -212,7 +170,7 @@ public class LoginJobTests : IDisposable
     public void A2_B1_FailedLoginShowsTheConnectionError_AndRetryReloadsTheLoginScene()
     {
         TestGame.Reset();
-        AddPopupAssets();
+        TestGame.AddConfirmPopupPrefabs();
         RegisterEmailAccount("player@example.com", "secret1"); // the last method is now Email
         PlayerPrefs.SetString("Email", "player@example.com");
         PlayerPrefs.SetString("PW", "wrong-password");
@@ -231,7 +189,7 @@ public class LoginJobTests : IDisposable
     public void A3_AnOlderBuildIsAskedToUpdate_AndTheNetworkDoesNotFinishStarting()
     {
         TestGame.Reset();
-        AddPopupAssets();
+        TestGame.AddConfirmPopupPrefabs();
         SetBuildVersion(-1); // the title's androidGameVersion is 0
         int initialized = 0;
         Action onInitialized = () => initialized++;
@@ -272,19 +230,19 @@ public class LoginJobTests : IDisposable
     public void A4_ANewAccountRunsTheUpdateScriptAndRecordsTheVersion_ALaterStartSkipsIt()
     {
         TestGame.Reset();
-        AddPopupAssets();
+        TestGame.AddConfirmPopupPrefabs();
         SetBuildVersion(7);
         List<Enums.CloudCodeFunctionNames> scripts = RecordCloudScripts();
         int processed = 0;
         Action onProcessed = () => processed++;
         PlayerAccountUpdateManager.PlayerAccountVersionUpdateProcessed += onProcessed;
-        StartServicesAndLogIn(newUser: true);
+        TestGame.StartServicesAndLogIn("Tester");
         bool done = EngineHost.RunUntil(() => processed == 1 && UserManager.CustomDataValue("lastPlayedVersion") == "7", TIMEOUT);
         Assert.True(done, "the update was not processed, or the version was not recorded");
         Assert.Single(scripts, Enums.CloudCodeFunctionNames.UpdateForNewVersion);
 
         // Retry reloads the Login scene: the services start again and the same device logs in.
-        StartServicesAndLogIn(newUser: false);
+        TestGame.StartServicesAndLogIn(null);
         done = EngineHost.RunUntil(() => processed == 2, TIMEOUT);
         EngineHost.RunFor(1f);
         PlayerAccountUpdateManager.PlayerAccountVersionUpdateProcessed -= onProcessed;
@@ -301,14 +259,14 @@ public class LoginJobTests : IDisposable
     public void A4_AFailedUpdateScriptAsksToReinitialize_AndReturnsToLogin()
     {
         TestGame.Reset();
-        AddPopupAssets();
+        TestGame.AddConfirmPopupPrefabs();
         SceneLoader.Init(); // as Bootloader does
         // The title loses the session just as the network is ready, so the update script is refused.
         Action loseSession = () => PlayFabBackend.Reset();
         NetworkInitializationManager.NetworkFullyInitialized += loseSession;
         try
         {
-            StartServicesAndLogIn(newUser: true);
+            TestGame.StartServicesAndLogIn("Tester");
         }
         finally
         {
@@ -324,7 +282,7 @@ public class LoginJobTests : IDisposable
         int processed = 0;
         Action onProcessed = () => processed++;
         PlayerAccountUpdateManager.PlayerAccountVersionUpdateProcessed += onProcessed;
-        StartServicesAndLogIn(newUser: true);
+        TestGame.StartServicesAndLogIn("Tester");
         EngineHost.RunUntil(() => processed > 0, TIMEOUT);
         EngineHost.RunFor(1f);
         PlayerAccountUpdateManager.PlayerAccountVersionUpdateProcessed -= onProcessed;
@@ -342,11 +300,11 @@ public class LoginJobTests : IDisposable
         NewUserSetupManager.UserSetup += onSetUp;
         try
         {
-            StartServicesAndLogIn(newUser: true);
+            TestGame.StartServicesAndLogIn("Tester");
             Assert.Equal(1, setUp);
             Assert.Single(scripts, Enums.CloudCodeFunctionNames.SetupNewUser);
 
-            StartServicesAndLogIn(newUser: false);
+            TestGame.StartServicesAndLogIn(null);
             EngineHost.RunFor(1f);
             Assert.Equal(2, setUp);
             Assert.Single(scripts, Enums.CloudCodeFunctionNames.SetupNewUser);
@@ -363,7 +321,7 @@ public class LoginJobTests : IDisposable
         typeof(TimeManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         TestGame.Reset();
         List<Enums.CloudCodeFunctionNames> scripts = RecordCloudScripts();
-        StartServicesAndLogIn(newUser: true);
+        TestGame.StartServicesAndLogIn("Tester");
         Assert.True(EngineHost.RunUntil(() => scripts.Contains(Enums.CloudCodeFunctionNames.GetServerTime), TIMEOUT));
 
         // Ten days pass in ten frames (the game paused, so nothing else catches up); the device's clock hardly moves.
@@ -483,7 +441,7 @@ public class LoginJobTests : IDisposable
     public void B3_EmailLoginStep_AWrongPasswordShowsTheServersError()
     {
         TestGame.Reset();
-        AddPopupAssets();
+        TestGame.AddConfirmPopupPrefabs();
         RegisterEmailAccount("player@example.com", "secret1");
         PlayerPrefs.DeleteAll();
         InputField email, password;
@@ -570,7 +528,7 @@ public class LoginJobTests : IDisposable
     public void B6_CreateEmailAccount_ATakenEmailShowsTheServersError()
     {
         TestGame.Reset();
-        AddPopupAssets();
+        TestGame.AddConfirmPopupPrefabs();
         RegisterEmailAccount("player@example.com", "secret1");
         PlayerPrefs.DeleteAll();
         var form = new AccountCreationStep();
@@ -582,22 +540,11 @@ public class LoginJobTests : IDisposable
         Assert.Equal(Step.CreateEmailAccount, scene.ShownStep);
     }
 
-    /// <summary>The loading popup SceneLoader.LoadMainMenu shows, with one loading ad.</summary>
-    private static void AddMenuLoadingPopupAssets()
-    {
-        UIMenuLoadingPopup popup = Inactive<UIMenuLoadingPopup>();
-        TestGame.SetField(popup, "_adImage", Ui<Image>());
-        TestGame.SetField(popup, "_toolTip", Ui<Text>());
-        popup.gameObject.SetActive(true);
-        EngineHost.AddResource("GUI/UIMenuLoadingPopup", popup.gameObject);
-        EngineHost.AddResource("GUI/LoadingAds/Ad", new Sprite());
-    }
-
     [Fact]
     public void B8_PullStep_FillsTheBarAsTheDataArrives_AsksANewUserForAName_ThenLoadsTheMainMenu()
     {
         TestGame.Reset();
-        AddMenuLoadingPopupAssets();
+        TestGame.AddMenuLoadingPopupPrefab();
         PlayerPrefs.SetString("LastLoginMethod", "DeviceID");
         UIPullServerInfoOnboardingStepController pull = Inactive<UIPullServerInfoOnboardingStepController>();
         Image bar = pull.gameObject.AddComponent<Image>();
@@ -705,17 +652,8 @@ public class LoginJobTests : IDisposable
     public void B12_RenamingFromTheProfilePageSpendsANameChangeToken()
     {
         TestGame.LogInAsGuest("Tester");
-        AddPopupAssets();
-        UITextInputPopup input = Inactive<UITextInputPopup>();
-        TestGame.SetField(input, "_inputField", Ui<InputField>());
-        TestGame.SetField(input, "_enterButton", Ui<Button>());
-        TestGame.SetField(input, "_cancelButton", Ui<Button>());
-        foreach (string text in new[] { "_title", "_inputLabel", "_acceptTitle", "_declineTitle", "_feedback" })
-        {
-            TestGame.SetField(input, text, Ui<Text>());
-        }
-        input.gameObject.SetActive(true);
-        EngineHost.AddResource("GUI/UI_TextInputPopup", input.gameObject);
+        TestGame.AddConfirmPopupPrefabs();
+        TestGame.AddTextInputPopupPrefab();
 
         PurchasingManager.PurchaseGameItem("nameChange", Enums.CurrencyType.HardCurrency);
         Assert.True(EngineHost.RunUntil(() => UserInventoryManager.AmountOfConsumable("nameChange") == 1, TIMEOUT), "no name change token");
@@ -728,8 +666,8 @@ public class LoginJobTests : IDisposable
         edit.onClick.Invoke();
         UITextInputPopup shown = UnityEngine.Object.FindObjectOfType<UITextInputPopup>();
         Assert.True(shown != null, "no name input shown");
-        ((InputField)GetField(shown, "_inputField")).text = "  New   Name ";
-        ((Button)GetField(shown, "_enterButton")).onClick.Invoke();
+        TestGame.GetField<InputField>(shown, "_inputField").text = "  New   Name ";
+        TestGame.GetField<Button>(shown, "_enterButton").onClick.Invoke();
 
         Assert.True(EngineHost.RunUntil(() => PopupMessages().Contains("Username successfully changed to New Name")
             && UserInventoryManager.AmountOfConsumable("nameChange") == 0, TIMEOUT), "not renamed, or the token was not spent");

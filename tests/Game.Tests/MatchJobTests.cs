@@ -18,36 +18,16 @@ public class MatchJobTests
     private const int RIVAL_ID = 2001;
 
     /// <summary>
-    /// The prefabs a match loads from Resources: the GameManager (BBLGameManager.Instance), the manager with its PhotonView
-    /// and the time announcements its inspector lists; the match loading popup with the images and text its inspector
-    /// links, and a loading ad. Also drops the plain singletons that still hear the previous test's manager, as a fresh
-    /// process would have none.
+    /// The prefabs a match loads from Resources: the GameManager (BBLGameManager.Instance) and the match loading popup.
+    /// Also drops the plain singletons that still hear the previous test's manager, as a fresh process would have none.
     /// </summary>
     private static void AddMatchAssets()
     {
-        var manager = new GameObject("GameManager");
-        EngineHost.AddResource("GameManager", manager);
-        manager.AddComponent<PhotonView>();
-        TestGame.SetField(manager.AddComponent<BBLGameManager>(), "_timeAnnouncement", new List<float> { 10f, 30f, 60f });
-
-        var popup = new GameObject("UIMatchLoadingPopup");
-        EngineHost.AddResource("GUI/UIMatchLoadingPopup", popup);
-        UIMatchLoadingPopup loading = popup.AddComponent<UIMatchLoadingPopup>();
-        TestGame.SetField(loading, "_adImage", AddChild<UnityEngine.UI.Image>(popup, "Ad"));
-        TestGame.SetField(loading, "_toolTip", AddChild<UnityEngine.UI.Text>(popup, "Tooltip"));
-        TestGame.SetField(loading, "_redTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Red1"), AddChild<UnityEngine.UI.Image>(popup, "Red2") });
-        TestGame.SetField(loading, "_blueTeamSprites", new List<UnityEngine.UI.Image> { AddChild<UnityEngine.UI.Image>(popup, "Blue1"), AddChild<UnityEngine.UI.Image>(popup, "Blue2") });
-        EngineHost.AddResource("GUI/LoadingAds/Ad", new Sprite());
+        TestGame.AddGameManagerPrefab();
+        TestGame.AddMatchLoadingPopupPrefab();
 
         typeof(PlayerInfoManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         IdManager.Instance.ClearLists();
-    }
-
-    private static T AddChild<T>(GameObject parent, string name) where T : Component
-    {
-        var child = new GameObject(name);
-        child.transform.SetParent(parent.transform);
-        return child.AddComponent<T>();
     }
 
     /// <summary>Logs in and quick-plays (MatchMakingManager.AutoJoinGame): with no room listed it creates a Team DeathMatch.</summary>

@@ -11,24 +11,15 @@ using Xunit;
 
 /// <summary>
 /// The project's own classes with rules of their own (ConsoleManager, Parsers, the JSON reader and
-/// writer, ExperienceManager, ObmeLorMath.Modulus, the Persistent values, AchievementProgressData),
-/// each driven through the first-commit code that uses it.
+/// writer, ExperienceManager, ObmeLorMath.Modulus, AchievementProgressData), each driven through the
+/// first-commit code that uses it. The Persistent values are the settings' and the login method's
+/// (SettingsJobTests, LoginJobTests.B2).
 /// </summary>
 public class OwnClassesTests
 {
-    private const float TIMEOUT_SECONDS = 20f;
-
     private static void InvokeStatic(Type type, string method, params object[] args)
     {
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
-    }
-
-    private static T AddCommand<T>(GameObject go, string name, string info) where T : UnityCommand
-    {
-        T command = go.AddComponent<T>();
-        command.Name = name;
-        command.Info = info;
-        return command;
     }
 
     [Fact]
@@ -36,9 +27,9 @@ public class OwnClassesTests
     {
         EngineHost.Reset();
         var console = new GameObject("Console");
-        AddCommand<ClearPlayerPrefsConsoleCommand>(console, "ClearPrefs", "clearprefs: deletes every saved setting");
-        AddCommand<InfoCommand>(console, "Info", "info <command>: tells what a command does");
-        AddCommand<AddConsumable>(console, "AddConsumable", "addconsumable <id label> <count>");
+        TestGame.AddCommand<ClearPlayerPrefsConsoleCommand>(console, "ClearPrefs", "clearprefs: deletes every saved setting");
+        TestGame.AddCommand<InfoCommand>(console, "Info", "info <command>: tells what a command does");
+        TestGame.AddCommand<AddConsumable>(console, "AddConsumable", "addconsumable <id label> <count>");
         console.AddComponent<CommandInitializer>();
 
         PlayerPrefs.SetInt("Sensitivity", 1);
@@ -58,8 +49,8 @@ public class OwnClassesTests
 
         // A scene loaded again registers its commands again: the new ones answer.
         var reloaded = new GameObject("Console");
-        AddCommand<InfoCommand>(reloaded, "Info", "info <command>");
-        AddCommand<ClearPlayerPrefsConsoleCommand>(reloaded, "ClearPrefs", "deletes saved settings");
+        TestGame.AddCommand<InfoCommand>(reloaded, "Info", "info <command>");
+        TestGame.AddCommand<ClearPlayerPrefsConsoleCommand>(reloaded, "ClearPrefs", "deletes saved settings");
         reloaded.AddComponent<CommandInitializer>();
         Assert.Equal("deletes saved settings", ConsoleManager.Instance.ExecuteCommand("info", new[] { "clearprefs" }));
     }
@@ -241,76 +232,6 @@ public class OwnClassesTests
         grid.OnEndDrag(null);
         Assert.True(EngineHost.RunUntil(() => selected != -1, 2f));
         Assert.Equal(3, selected);
-    }
-
-    [Fact]
-    public void QualitySettingKeptInPlayerPrefsAcrossStarts()
-    {
-        EngineHost.Reset();
-        UIQualitySettingsController first = CreateQualitySettings();
-        // Nothing stored: the default, High, is applied.
-        Assert.Equal((int)Enums.GameQualitySettings.High, QualitySettings.GetQualityLevel());
-
-        GetToggle(first, "_lowButton").isOn = true;
-        Assert.Equal((int)Enums.GameQualitySettings.Low, PlayerPrefs.GetInt("QualitySettings"));
-
-        // The next start reads the stored value back.
-        QualitySettings.SetQualityLevel((int)Enums.GameQualitySettings.High);
-        CreateQualitySettings();
-        Assert.Equal((int)Enums.GameQualitySettings.Low, QualitySettings.GetQualityLevel());
-    }
-
-    private static UIQualitySettingsController CreateQualitySettings()
-    {
-        var go = new GameObject("Quality");
-        go.SetActive(false);
-        UIQualitySettingsController controller = go.AddComponent<UIQualitySettingsController>();
-        TestGame.SetField(controller, "_highButton", new GameObject("High").AddComponent<Toggle>());
-        TestGame.SetField(controller, "_mediumButton", new GameObject("Medium").AddComponent<Toggle>());
-        TestGame.SetField(controller, "_lowButton", new GameObject("Low").AddComponent<Toggle>());
-        go.SetActive(true);
-        return controller;
-    }
-
-    private static Toggle GetToggle(UIQualitySettingsController controller, string field)
-    {
-        return (Toggle)typeof(UIQualitySettingsController).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
-    }
-
-    [Fact]
-    public void LoginMethodStoredUnderTheKeyTheLoginSceneReads()
-    {
-        EngineHost.Reset();
-        PlayFab.Internal.PlayFabBackend.Reset();
-        AddProgressIndicatorPrefabs();
-        Assert.Equal(string.Empty, PlayerPrefs.GetString("LastLoginMethod", string.Empty));
-
-        LoginManager.Init();
-        bool loggedIn = false;
-        Action<string> onLogin = id => loggedIn = true;
-        LoginManager.UserLoginSucceeded += onLogin;
-        LoginManager.LoginSeamlessly();
-        bool done = EngineHost.RunUntil(() => loggedIn, TIMEOUT_SECONDS);
-        LoginManager.UserLoginSucceeded -= onLogin;
-
-        Assert.True(done, "the device login did not succeed");
-        Assert.Equal("DeviceID", PlayerPrefs.GetString("LastLoginMethod", string.Empty));
-    }
-
-    /// <summary>
-    /// The login shows the network progress indicator, a Resources prefab placed on the UIRoot
-    /// prefab's popup canvas; the project ships neither, so the test supplies the bare minimum.
-    /// </summary>
-    private static void AddProgressIndicatorPrefabs()
-    {
-        var uiRoot = new GameObject("UIRoot");
-        new GameObject("MainCanvas", typeof(RectTransform)).transform.SetParent(uiRoot.transform);
-        new GameObject("PopupCanvas", typeof(RectTransform)).transform.SetParent(uiRoot.transform);
-        EngineHost.AddResource("GUI/UIRoot", uiRoot);
-
-        var indicator = new GameObject("UI_NetworkProgressIndicator", typeof(RectTransform));
-        new GameObject("Text").AddComponent<Text>().transform.SetParent(indicator.transform);
-        EngineHost.AddResource("GUI/UI_NetworkProgressIndicator", indicator);
     }
 
     [Fact]

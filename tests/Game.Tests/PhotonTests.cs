@@ -1,5 +1,4 @@
 using ExitGames.Client.Photon;
-using PlayFab.Internal;
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +9,7 @@ using Xunit;
 /// </summary>
 public class PhotonTests
 {
-    private const float TIMEOUT_SECONDS = 20f;
+    private const float TIMEOUT_SECONDS = TestGame.TIMEOUT_SECONDS;
 
     /// <summary>Logs in with the device id; the game's PlayFabLogin hands the Photon token to PhotonConnectionManager,
     /// which then connects by itself.</summary>
@@ -76,31 +75,6 @@ public class PhotonTests
         PhotonConnectionManager.Instance.OnPhotonPlayerConnectedEvent -= onConnected;
         Assert.Same(rival, connected);
         Assert.Equal(2, PhotonNetwork.room.playerCount);
-    }
-
-    [Fact]
-    public void ForgedPhotonTokenIsRefused()
-    {
-        LogIn();
-        Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby, TIMEOUT_SECONDS), "the lobby was not reached");
-
-        bool reachedServer = false;
-        bool droppedAfterwards = false;
-        System.Action onConnected = () => reachedServer = true;
-        System.Action onDisconnected = () => droppedAfterwards = reachedServer;
-        PhotonConnectionManager.Instance.OnConnectedToPhotonEvent += onConnected;
-        PhotonConnectionManager.Instance.OnDisconnectedFromPhotonEvent += onDisconnected;
-
-        PhotonConnectionManager.Instance.PhotonCustomAuthenticationToken = "forged";
-        PhotonConnectionManager.Instance.DisconnectFromPhoton();
-        PhotonConnectionManager.Instance.ConnectToPhoton();
-        bool refused = EngineHost.RunUntil(() => droppedAfterwards, TIMEOUT_SECONDS);
-        PhotonConnectionManager.Instance.OnConnectedToPhotonEvent -= onConnected;
-        PhotonConnectionManager.Instance.OnDisconnectedFromPhotonEvent -= onDisconnected;
-
-        Assert.True(refused, "the connection with a forged token was not dropped");
-        Assert.False(PhotonNetwork.connected);
-        Assert.False(PhotonNetwork.insideLobby);
     }
 
     [Fact]

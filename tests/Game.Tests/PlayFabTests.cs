@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class PlayFabTests
 {
-    private const float TIMEOUT_SECONDS = 20f;
+    private const float TIMEOUT_SECONDS = TestGame.TIMEOUT_SECONDS;
 
     /// <summary>
     /// Starts the managers the login and purchase path uses, logs in with the device id and runs

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Reflection;
 using PlayFab.ClientModels;
-using PlayFab.Internal;
 using Prime31;
 using UnityEngine;
 using Xunit;
@@ -17,16 +15,9 @@ public class PluginTests
     [Fact]
     public void BillingAnswersUnpaidToTheIapControllersPurchase()
     {
-        // The in-app purchase profile comes from the catalog, after a device-id login (as in PlayFabTests).
-        TestGame.Reset();
-        CloudCodeManager.Init();
-        LoginManager.Init();
-        UserManager.Init();
-        NewUserSetupManager.Init();
-        GameItemManager.Instance.Init();
-        LoginManager.LoginSeamlessly();
-        Assert.True(EngineHost.RunUntil(() => ProfileManager.Instance.HasPopulated
-            && ProfileManager.Instance.GetProfile<InAppPurchaseProfile>(PRODUCT_ID) != null, 20f), "the catalog did not load");
+        // The in-app purchase profile comes from the catalog, loaded at the login.
+        TestGame.LogInAsGuest();
+        Assert.NotNull(ProfileManager.Instance.GetProfile<InAppPurchaseProfile>(PRODUCT_ID));
 
         GoogleIAB.TestSkuInfos.Clear();
         GoogleIAB.TestSkuInfos.Add(new GoogleSkuInfo { productId = PRODUCT_ID, price = "$0.99", priceAmountMicros = 990000, priceCurrencyCode = "USD" });

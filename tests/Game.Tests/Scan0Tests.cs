@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Reflection;
 using ExitGames.Client.Photon;
 using UnityEngine;
@@ -42,20 +40,10 @@ public class Scan0Tests
         BBLGameManager.Instance.Teams[0].FlagsCaptured = 2;
         BBLGameManager.Instance.Teams[1].FlagsCaptured = 1;
 
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            typeof(CaptureTheFlag).GetMethod("SendScore", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(mode, new object[] { PhotonNetwork.player });
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        string log = TestGame.Log(() => typeof(CaptureTheFlag).GetMethod("SendScore", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(mode, new object[] { PhotonNetwork.player }));
 
-        Assert.DoesNotContain("has no method \"SyncScore\"", log.ToString());
+        Assert.DoesNotContain("has no method \"SyncScore\"", log);
         Assert.Equal(2, BBLGameManager.Instance.Teams[0].FlagsCaptured);
         Assert.Equal(1, BBLGameManager.Instance.Teams[1].FlagsCaptured);
     }

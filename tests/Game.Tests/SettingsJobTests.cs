@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,13 +10,6 @@ using Xunit;
 /// </summary>
 public class SettingsJobTests
 {
-
-    private static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
 
     private class SettingsPopup
     {
@@ -34,32 +25,15 @@ public class SettingsJobTests
         var go = new GameObject("Settings");
         go.SetActive(false);
         UISettingsBase settings = go.AddComponent<UISettingsBase>();
-        TestGame.SetField(settings, "_firstPersonModeToggle", popup.FirstPerson = Child<Toggle>(go, "FirstPerson"));
-        TestGame.SetField(settings, "_thirdPersonModeToggle", popup.ThirdPerson = Child<Toggle>(go, "ThirdPerson"));
-        TestGame.SetField(settings, "_controlInvertToggle", popup.Invert = Child<Toggle>(go, "Invert"));
-        TestGame.SetField(settings, "_sensitivitySlider", popup.Sensitivity = Child<Slider>(go, "Sensitivity"));
-        TestGame.SetField(settings, "_soundSlider", Child<Slider>(go, "Sound"));
-        TestGame.SetField(settings, "_musicSlider", Child<Slider>(go, "Music"));
-        TestGame.SetField(settings, "_controlsInversionLabel", popup.InvertLabel = Child<Text>(go, "InvertLabel"));
+        TestGame.SetField(settings, "_firstPersonModeToggle", popup.FirstPerson = TestGame.AddChild<Toggle>(go, "FirstPerson"));
+        TestGame.SetField(settings, "_thirdPersonModeToggle", popup.ThirdPerson = TestGame.AddChild<Toggle>(go, "ThirdPerson"));
+        TestGame.SetField(settings, "_controlInvertToggle", popup.Invert = TestGame.AddChild<Toggle>(go, "Invert"));
+        TestGame.SetField(settings, "_sensitivitySlider", popup.Sensitivity = TestGame.AddChild<Slider>(go, "Sensitivity"));
+        TestGame.SetField(settings, "_soundSlider", TestGame.AddChild<Slider>(go, "Sound"));
+        TestGame.SetField(settings, "_musicSlider", TestGame.AddChild<Slider>(go, "Music"));
+        TestGame.SetField(settings, "_controlsInversionLabel", popup.InvertLabel = TestGame.AddChild<Text>(go, "InvertLabel"));
         go.SetActive(true);
         return popup;
-    }
-
-    /// <summary>What the game wrote to the log (the GameAnalytics stand-in logs each event) while the action ran.</summary>
-    private static string Log(Action action)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
     }
 
     [Fact]
@@ -72,13 +46,13 @@ public class SettingsJobTests
         try
         {
             SettingsPopup popup = null;
-            string opening = Log(() => popup = OpenSettings());
+            string opening = TestGame.Log(() => popup = OpenSettings());
             Assert.Contains("design UIClicks:Settings", opening);
             // First person until the player picks otherwise.
             Assert.True(popup.FirstPerson.isOn);
             Assert.False(popup.ThirdPerson.isOn);
 
-            string toggling = Log(() => popup.FirstPerson.isOn = false);
+            string toggling = TestGame.Log(() => popup.FirstPerson.isOn = false);
             Assert.Equal(0, PlayerPrefs.GetInt("FirstPersonMode", 1));
             Assert.False(BBLGameManager.Instance.FirstPersonMode);
             Assert.Contains("design UIClicks:ThirdPerson", toggling);
@@ -135,7 +109,7 @@ public class SettingsJobTests
             go.SetActive(false);
             var controller = go.AddComponent<UIQualitySettingsController>();
             var group = go.AddComponent<ToggleGroup>();
-            var toggles = new[] { Child<Toggle>(go, "High"), Child<Toggle>(go, "Medium"), Child<Toggle>(go, "Low") };
+            var toggles = new[] { TestGame.AddChild<Toggle>(go, "High"), TestGame.AddChild<Toggle>(go, "Medium"), TestGame.AddChild<Toggle>(go, "Low") };
             foreach (Toggle toggle in toggles)
             {
                 toggle.group = group;

@@ -21,58 +21,16 @@ public class StoreJobTests
 
     #region Placeholders and helpers
 
-    private static T GetField<T>(object target, string name)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null)
-            {
-                return (T)f.GetValue(target);
-            }
-        }
-        throw new MissingFieldException(target.GetType().Name, name);
-    }
-
-    private static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform);
-        return go.AddComponent<T>();
-    }
-
-    /// <summary>A script on a new object in the scene, its references set before it wakes.</summary>
-    private static T SceneObject<T>(string name, Action<GameObject, T> wire) where T : MonoBehaviour
-    {
-        var go = new GameObject(name);
-        go.SetActive(false);
-        T script = go.AddComponent<T>();
-        wire(go, script);
-        go.SetActive(true);
-        return script;
-    }
-
-    /// <summary>A prefab under Resources: the object leaves the scene, then gets its script and references.</summary>
+    /// <summary>A prefab under Resources with its script and references (TestGame.AddPrefab).</summary>
     private static T Prefab<T>(string path, Action<GameObject, T> wire) where T : MonoBehaviour
     {
-        var go = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
-        EngineHost.AddResource(path, go);
-        T script = go.AddComponent<T>();
-        wire(go, script);
-        return script;
-    }
-
-    /// <summary>The generic error and info popups UIConfirmMenu shows: a message and an accept button.</summary>
-    private static void AddConfirmPopupPrefabs()
-    {
-        foreach (string path in new[] { "GUI/UI_GenericErrorPopup", "GUI/UI_GenericInfoPopup" })
+        T script = null;
+        TestGame.AddPrefab(path, go =>
         {
-            Prefab<UIConfirmMenu>(path, (go, menu) =>
-            {
-                TestGame.SetField(menu, "_messageText", Child<Text>(go, "Message"));
-                TestGame.SetField(menu, "_acceptButton", Child<Button>(go, "Accept"));
-            });
-        }
+            script = go.AddComponent<T>();
+            wire(go, script);
+        });
+        return script;
     }
 
     /// <summary>The chest popup with its buttons and labels, the chest models and the gold bag model.</summary>
@@ -80,13 +38,13 @@ public class StoreJobTests
     {
         Prefab<UIOpenChestPopup>("GUI/UI_OpenChestPopup", (go, popup) =>
         {
-            TestGame.SetField(popup, "_2dImage", Child<Image>(go, "Reward2D"));
-            TestGame.SetField(popup, "_3dAnchor", Child<Transform>(go, "Anchor3D"));
-            TestGame.SetField(popup, "_okayButton", Child<Button>(go, "Okay"));
-            TestGame.SetField(popup, "_openButton", Child<Button>(go, "Open"));
-            TestGame.SetField(popup, "_rewardDescription", Child<Text>(go, "RewardDescription"));
-            TestGame.SetField(popup, "_tapToOpen", Child<Transform>(go, "TapToOpen").gameObject);
-            TestGame.SetField(popup, "_glow", Child<Transform>(go, "Glow"));
+            TestGame.SetField(popup, "_2dImage", TestGame.AddChild<Image>(go, "Reward2D"));
+            TestGame.SetField(popup, "_3dAnchor", TestGame.AddChild<Transform>(go, "Anchor3D"));
+            TestGame.SetField(popup, "_okayButton", TestGame.AddChild<Button>(go, "Okay"));
+            TestGame.SetField(popup, "_openButton", TestGame.AddChild<Button>(go, "Open"));
+            TestGame.SetField(popup, "_rewardDescription", TestGame.AddChild<Text>(go, "RewardDescription"));
+            TestGame.SetField(popup, "_tapToOpen", TestGame.AddChild<Transform>(go, "TapToOpen").gameObject);
+            TestGame.SetField(popup, "_glow", TestGame.AddChild<Transform>(go, "Glow"));
             // Hidden until the chest is opened.
             foreach (string hidden in new[] { "Reward2D", "Okay", "RewardDescription", "Glow" })
             {
@@ -108,47 +66,47 @@ public class StoreJobTests
         UIBuyPopupButton buyButton = Prefab<UIBuyPopupButton>("GUI/UI_BuyPopupButton", (go, button) =>
         {
             TestGame.SetField(button, "_button", go.AddComponent<Button>());
-            TestGame.SetField(button, "_costText", Child<Text>(go, "Cost"));
-            TestGame.SetField(button, "_currencyIcon", Child<Image>(go, "Icon"));
+            TestGame.SetField(button, "_costText", TestGame.AddChild<Text>(go, "Cost"));
+            TestGame.SetField(button, "_currencyIcon", TestGame.AddChild<Image>(go, "Icon"));
         });
         Prefab<UIPurchaseConfirmationPopup>("GUI/UI_PurchaseConfirmationPopup", (go, popup) =>
         {
-            TestGame.SetField(popup, "_itemName", Child<Text>(go, "Name"));
-            TestGame.SetField(popup, "_description", Child<Text>(go, "Description"));
-            TestGame.SetField(popup, "_itemIcon", Child<Image>(go, "Icon"));
+            TestGame.SetField(popup, "_itemName", TestGame.AddChild<Text>(go, "Name"));
+            TestGame.SetField(popup, "_description", TestGame.AddChild<Text>(go, "Description"));
+            TestGame.SetField(popup, "_itemIcon", TestGame.AddChild<Image>(go, "Icon"));
             TestGame.SetField(popup, "_buyButtonPrefab", buyButton);
-            TestGame.SetField(popup, "_buyButtonParent", Child<Transform>(go, "Buttons"));
+            TestGame.SetField(popup, "_buyButtonParent", TestGame.AddChild<Transform>(go, "Buttons"));
         });
     }
 
     /// <summary>The store page of one chest type as the IAP menu held it.</summary>
     private static UIChestIAPPage ChestPage(Enums.ChestType type)
     {
-        return SceneObject<UIChestIAPPage>(type + "ChestPage", (go, page) =>
+        return TestGame.CreateSceneObject<UIChestIAPPage>(type + "ChestPage", page =>
         {
+            GameObject go = page.gameObject;
             TestGame.SetField(page, "_chestType", type);
             TestGame.SetField(page, "_defaultTimerTitle", "Next free chest in");
             TestGame.SetField(page, "_availableChestTitle", "Chest available!");
-            TestGame.SetField(page, "_buyButton", Child<Button>(go, "Buy"));
-            TestGame.SetField(page, "_priceText", Child<Text>(go, "Price"));
-            TestGame.SetField(page, "_titleText", Child<Text>(go, "Title"));
-            TestGame.SetField(page, "_descriptionText", Child<Text>(go, "Description"));
-            TestGame.SetField(page, "_timerTitleText", Child<Text>(go, "TimerTitle"));
-            var timer = new GameObject("Timer");
-            timer.transform.SetParent(go.transform);
-            TestGame.SetField(page, "_timerText", Child<Text>(timer, "TimerText"));
+            TestGame.SetField(page, "_buyButton", TestGame.AddChild<Button>(go, "Buy"));
+            TestGame.SetField(page, "_priceText", TestGame.AddChild<Text>(go, "Price"));
+            TestGame.SetField(page, "_titleText", TestGame.AddChild<Text>(go, "Title"));
+            TestGame.SetField(page, "_descriptionText", TestGame.AddChild<Text>(go, "Description"));
+            TestGame.SetField(page, "_timerTitleText", TestGame.AddChild<Text>(go, "TimerTitle"));
+            GameObject timer = TestGame.AddChild(go, "Timer");
+            TestGame.SetField(page, "_timerText", TestGame.AddChild<Text>(timer, "TimerText"));
             TestGame.SetField(page, "_timer", timer);
         });
     }
 
     private static string Text(object script, string field)
     {
-        return GetField<Text>(script, field).text;
+        return TestGame.GetField<Text>(script, field).text;
     }
 
     private static void Press(object script, string buttonField)
     {
-        GetField<Button>(script, buttonField).onClick.Invoke();
+        TestGame.GetField<Button>(script, buttonField).onClick.Invoke();
     }
 
     private static List<UIConfirmMenu> Popups()
@@ -161,18 +119,10 @@ public class StoreJobTests
         return Popups().FirstOrDefault(p => Text(p, "_messageText") == message);
     }
 
-    /// <summary>The title grants the logged-in player some of a virtual currency (server-side setup).</summary>
-    private static void GrantOnServer(string currencyCode, int amount)
-    {
-        const BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic;
-        object account = typeof(PlayFabBackend).GetMethod("GetAccount", flags).Invoke(null, new object[] { UserManager.CurrentUser.UserId });
-        typeof(PlayFabBackend).GetMethod("AddCurrency", flags).Invoke(null, new[] { account, currencyCode, (object)amount });
-    }
-
     private static void LogIn()
     {
         TestGame.LogInAsGuest();
-        AddConfirmPopupPrefabs();
+        TestGame.AddConfirmPopupPrefabs();
         AddOpenChestPrefabs();
         AddPurchasePopupPrefabs();
         // Lets the fetches the login set off finish.
@@ -190,23 +140,6 @@ public class StoreJobTests
         EngineHost.Step(2);
     }
 
-    /// <summary>What the game wrote to the log (the GameAnalytics stand-in logs each event) while the action ran.</summary>
-    private static string Log(Action action)
-    {
-        System.IO.TextWriter console = Console.Out;
-        var log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        return log.ToString();
-    }
-
     private static int Count(string text, string part)
     {
         return text.Split('\n').Count(line => line.TrimEnd() == part);
@@ -218,10 +151,10 @@ public class StoreJobTests
     public void CurrencyBarShowsBalancesAndOnlyChangedCurrenciesAreReported()
     {
         LogIn();
-        UICurrencyBar bar = SceneObject<UICurrencyBar>("CurrencyBar", (go, b) =>
+        UICurrencyBar bar = TestGame.CreateSceneObject<UICurrencyBar>("CurrencyBar", b =>
         {
-            TestGame.SetField(b, "_hardCurrencyText", Child<Text>(go, "Gems"));
-            TestGame.SetField(b, "_softCurrencyText", Child<Text>(go, "Gold"));
+            TestGame.SetField(b, "_hardCurrencyText", TestGame.AddChild<Text>(b.gameObject, "Gems"));
+            TestGame.SetField(b, "_softCurrencyText", TestGame.AddChild<Text>(b.gameObject, "Gold"));
         });
         Assert.Equal("50", Text(bar, "_hardCurrencyText"));
         Assert.Equal("2000", Text(bar, "_softCurrencyText"));
@@ -254,7 +187,7 @@ public class StoreJobTests
         Assert.Equal("FREE", Text(page, "_priceText"));
         Assert.Equal("Chest available!", Text(page, "_timerTitleText"));
         Assert.Equal("Common Chest", Text(page, "_titleText"));
-        Assert.False(GetField<GameObject>(page, "_timer").activeSelf);
+        Assert.False(TestGame.GetField<GameObject>(page, "_timer").activeSelf);
 
         Press(page, "_buyButton");
         UIOpenChestPopup popup = null;
@@ -268,7 +201,7 @@ public class StoreJobTests
         EngineHost.RunFor(1.5f);
         Assert.Matches(@"^23 : 59 : [0-5]\d$", Text(page, "_timerText"));
         Assert.Equal("Next free chest in", Text(page, "_timerTitleText"));
-        Assert.True(GetField<GameObject>(page, "_timer").activeSelf);
+        Assert.True(TestGame.GetField<GameObject>(page, "_timer").activeSelf);
         // The reminder for the next free chest is scheduled, its id kept in the prefs.
         Assert.Matches(@"^\d+,$", PlayerPrefs.GetString("NotificationIds", ""));
 
@@ -280,7 +213,7 @@ public class StoreJobTests
         Assert.StartsWith("00 : ", Text(page, "_timerText"));
         EngineHost.RunFor(3600f);
         Assert.Equal("FREE", Text(page, "_priceText"));
-        Assert.False(GetField<GameObject>(page, "_timer").activeSelf);
+        Assert.False(TestGame.GetField<GameObject>(page, "_timer").activeSelf);
     }
 
     [Fact]
@@ -330,15 +263,15 @@ public class StoreJobTests
             && Text(popup, "_rewardDescription") == "You got 3 Oliver Armor Pieces!", TIMEOUT), "the premium chest was not opened");
         Assert.True(EngineHost.RunUntil(() => CurrencyManager.AmountOfCurrency(Enums.CurrencyType.OliverArmorPiece) == 3, TIMEOUT));
         Assert.False(UIRoot.MainCanvas.gameObject.activeSelf);
-        Assert.True(GetField<GameObject>(popup, "_tapToOpen").activeSelf);
-        Assert.False(GetField<Button>(popup, "_okayButton").gameObject.activeSelf);
+        Assert.True(TestGame.GetField<GameObject>(popup, "_tapToOpen").activeSelf);
+        Assert.False(TestGame.GetField<Button>(popup, "_okayButton").gameObject.activeSelf);
 
         Press(popup, "_openButton");
         EngineHost.RunFor(1.5f);
-        Assert.False(GetField<GameObject>(popup, "_tapToOpen").activeSelf);
-        Assert.True(GetField<Text>(popup, "_rewardDescription").gameObject.activeSelf);
-        Assert.True(GetField<Image>(popup, "_2dImage").gameObject.activeSelf);
-        Assert.True(GetField<Button>(popup, "_okayButton").gameObject.activeSelf);
+        Assert.False(TestGame.GetField<GameObject>(popup, "_tapToOpen").activeSelf);
+        Assert.True(TestGame.GetField<Text>(popup, "_rewardDescription").gameObject.activeSelf);
+        Assert.True(TestGame.GetField<Image>(popup, "_2dImage").gameObject.activeSelf);
+        Assert.True(TestGame.GetField<Button>(popup, "_okayButton").gameObject.activeSelf);
 
         Press(popup, "_okayButton");
         EngineHost.Step(2);
@@ -370,7 +303,7 @@ public class StoreJobTests
     public void ArmorIsBoughtThroughThePurchasePopupRolledAndEquipped()
     {
         LogIn();
-        UIBuyButton buyButton = SceneObject<UIBuyButton>("BuyButton", (go, b) => TestGame.SetField(b, "_button", go.AddComponent<Button>()));
+        UIBuyButton buyButton = TestGame.CreateSceneObject<UIBuyButton>("BuyButton", b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
         ArmorProfile helmet = ProfileManager.Instance.GetArmorProfile("ar0OliverHead");
         var armorSelected = (Action<ArmorProfile>)typeof(UIEquipMenuArmorGridController)
             .GetField("_armorSelected", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
@@ -398,7 +331,7 @@ public class StoreJobTests
         PurchasingManager.PurchaseGameItemSucceeded += onBought;
         try
         {
-            GrantOnServer("03", 10);
+            TestGame.GrantCurrency("03", 10);
             Press(buttons[0], "_button");
             Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>() == null, TIMEOUT),
                 "the purchase popup did not close");
@@ -425,7 +358,7 @@ public class StoreJobTests
     public void BoughtChampionIsInitializedAndSwitchedTo()
     {
         LogIn();
-        GrantOnServer("01", 150);
+        TestGame.GrantCurrency("01", 150);
         PurchasingManager.PurchaseGameItem("astoria", Enums.CurrencyType.HardCurrency);
 
         Assert.True(EngineHost.RunUntil(() => CharacterManager.HasCharacter(Enums.ChampionType.astoria), TIMEOUT),
@@ -480,9 +413,9 @@ public class StoreJobTests
     public void FirstActionIsReportedOnceAndPurchasesAsSinks()
     {
         LogIn();
-        UIEquipButton equip = SceneObject<UIEquipButton>("Equip", (go, b) => TestGame.SetField(b, "_equipButton", go.AddComponent<Button>()));
+        UIEquipButton equip = TestGame.CreateSceneObject<UIEquipButton>("Equip", b => TestGame.SetField(b, "_equipButton", b.gameObject.AddComponent<Button>()));
 
-        string clicks = Log(() =>
+        string clicks = TestGame.Log(() =>
         {
             Press(equip, "_equipButton");
             Press(equip, "_equipButton");
@@ -494,7 +427,7 @@ public class StoreJobTests
         Assert.Equal(3, Count(clicks, "GameAnalytics: design UIClicks:Equip"));
         Assert.Equal(1, PlayerPrefs.GetInt("FirstActionSent"));
 
-        string purchase = Log(() =>
+        string purchase = TestGame.Log(() =>
         {
             PurchasingManager.PurchaseGameItem("commonChest", Enums.CurrencyType.SoftCurrency);
             Assert.True(EngineHost.RunUntil(() => UserInventoryManager.HasGameItem("commonChest"), TIMEOUT));

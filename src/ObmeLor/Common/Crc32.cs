@@ -10,15 +10,10 @@ namespace ObmeLor.Common
     {
         private const uint POLYNOMIAL = 0xEDB88320;
 
-        private static uint[] _table;
+        private static readonly uint[] _table = CreateTable();
 
         public static uint Compute(uint seed, byte[] buffer)
         {
-            if (_table == null)
-            {
-                _table = CreateTable();
-            }
-
             uint crc = seed;
             for (int i = 0; i < buffer.Length; i++)
             {
