@@ -422,7 +422,7 @@ namespace UnityEngine {
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft.IsClass && ft.IsSerializable && !ft.IsAbstract && !ft.IsGenericType && !typeof(Object).IsAssignableFrom(ft)
                              && ft.Assembly != typeof(object).Assembly && depth < 7) {
-                        object value = Activator.CreateInstance(ft, true);
+                        object value = NewSerialized(ft);
                         InitSerializedFields(value, depth + 1);
                         f.SetValue(target, value);
                     }
@@ -447,9 +447,16 @@ namespace UnityEngine {
             if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(Dictionary<,>) || type.GetGenericTypeDefinition() == typeof(HashSet<>)))
                 return Activator.CreateInstance(type, value);
             if (!type.IsSerializable || type.Assembly == typeof(object).Assembly || depth >= 7) return value;
-            object copy = Activator.CreateInstance(type, true);
+            object copy = NewSerialized(type);
             CopyFields(value, copy, map, depth + 1);
             return copy;
+        }
+
+        /// <summary>As Unity's serializer makes a [Serializable] object: through its parameterless constructor where it has
+        /// one, else without calling a constructor.</summary>
+        private static object NewSerialized(Type type) {
+            return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
         }
     }
 
