@@ -1,9 +1,10 @@
 using System;
 using System.Globalization;
+using System.Linq;
 
 /// <summary>
-/// Remembers on the device when the player last bought something with real money and how many
-/// such purchases were made, for the ad rules. It counts every in-app purchase that succeeds
+/// Remembers on the device when the player last bought something with real money and how much
+/// was spent on such purchases, for the ad rules. It counts every in-app purchase that succeeds
 /// once it exists.
 /// </summary>
 public class PurchaseTracker
@@ -53,6 +54,7 @@ public class PurchaseTracker
     private void HandlePurchaseSucceeded(IapStoreItem storeItem)
     {
         _lastPurchaseDateTime.Value = DateTime.UtcNow.ToString("o", CultureInfo.InvariantCulture);
-        _purchasesTotal.Value = _purchasesTotal.Value + 1;
+        // The store's prices are in hundredths of the currency.
+        _purchasesTotal.Value = _purchasesTotal.Value + storeItem.RealCurrencyPrices.Values.FirstOrDefault() / 100f;
     }
 }

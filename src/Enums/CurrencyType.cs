@@ -9,8 +9,8 @@ namespace Enums
     {
 #pragma warning disable 1591
         /// <summary>
-        /// RM is -1 and HardCurrency starts at 1, so 0 is not a named currency and a zero default
-        /// never matches one. The armor pieces follow in order, ending with TitaniumPiece at 8.
+        /// RM is -1 and HardCurrency starts at 1; 0 is None, so a zero default never matches a
+        /// real currency. The armor pieces follow in order, ending with TitaniumPiece at 8.
         /// </summary>
         RM = -1,
         HardCurrency = 1,

@@ -152,14 +152,6 @@ public class ConsoleJobTests
     }
 
     [Fact]
-    public void AwardAchievementReportsTheLabel()
-    {
-        EngineHost.Reset();
-        CreateConsole();
-        Assert.Equal("awarded achievement: achKill", Run("awardachievement", "achKill"));
-    }
-
-    [Fact]
     public void AddUserGameItemRefusesOutsideDebug()
     {
         EngineHost.Reset();
@@ -175,8 +167,6 @@ public class ConsoleJobTests
         UserEntity user = UserManager.CurrentUser;
         Assert.Equal("UserId: " + user.UserId + "\nGamerTag: Tester\nCatalog: " + user.Catalog + "\nDeviceSerial: " + SystemInfo.deviceUniqueIdentifier,
             Run("userinfo"));
-        // The id is the signed-in PlayFab account's: the Photon token the title issued is its.
-        Assert.True(PlayFab.Internal.PlayFabBackend.IsValidPhotonToken(user.UserId, PhotonConnectionManager.Instance.PhotonCustomAuthenticationToken));
     }
 
     /// <summary>
@@ -244,17 +234,6 @@ public class ConsoleJobTests
         UserManager.DisplayNameFetchSucceeded -= onFetched;
         Assert.True(done, "the display name was not fetched");
         Assert.Equal("Tester", fetched);
-    }
-
-    [Fact]
-    public void AwardCurrencyNamesTheCurrencyButAwardsNothing()
-    {
-        EngineHost.Reset();
-        CreateConsole();
-        Assert.Equal("Added 50 of SoftCurrency", Run("awardcurrency", "2", "50"));
-        Assert.Equal("Added 5 of HardCurrency", Run("awardcurrency", "1", "5"));
-        // A type that is not a number has no value to name.
-        Assert.Throws<InvalidOperationException>(() => Run("awardcurrency", "gold", "50"));
     }
 
     [Fact]

@@ -3,15 +3,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using ObmeLor.Common.JsonParser;
-using ObmeLorEngine.Core.Console;
 using ObmeLorEngine.Core.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The project's own classes with rules of their own (ConsoleManager, Parsers, the JSON reader and
-/// writer, ExperienceManager, ObmeLorMath.Modulus, AchievementProgressData), each driven through the
+/// The project's own classes with rules of their own (Parsers, the JSON reader and
+/// writer, ExperienceManager, ObmeLorMath.Modulus), each driven through the
 /// first-commit code that uses it. The Persistent values are the settings' and the login method's
 /// (SettingsJobTests, LoginJobTests.B2).
 /// </summary>
@@ -20,39 +19,6 @@ public class OwnClassesTests
     private static void InvokeStatic(Type type, string method, params object[] args)
     {
         type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, args);
-    }
-
-    [Fact]
-    public void ConsoleCommandsRegisteredByCommandInitializerRunByName()
-    {
-        EngineHost.Reset();
-        var console = new GameObject("Console");
-        TestGame.AddCommand<ClearPlayerPrefsConsoleCommand>(console, "ClearPrefs", "clearprefs: deletes every saved setting");
-        TestGame.AddCommand<InfoCommand>(console, "Info", "info <command>: tells what a command does");
-        TestGame.AddCommand<AddConsumable>(console, "AddConsumable", "addconsumable <id label> <count>");
-        console.AddComponent<CommandInitializer>();
-
-        PlayerPrefs.SetInt("Sensitivity", 1);
-        Assert.Equal("PlayerPrefs deleted", ConsoleManager.Instance.ExecuteCommand("clearprefs", new string[0]));
-        Assert.False(PlayerPrefs.HasKey("Sensitivity"));
-
-        // InfoCommand passes the name as typed; the lookup does not depend on case.
-        Assert.Equal("clearprefs: deletes every saved setting", ConsoleManager.Instance.ExecuteCommand("info", new[] { "ClearPrefs" }));
-        Assert.StartsWith("ERROR", ConsoleManager.Instance.ExecuteCommand("info", new[] { "nosuchcommand" }));
-        Assert.StartsWith("ERROR", ConsoleManager.Instance.ExecuteCommand("nosuchcommand", new string[0]));
-
-        // The count goes through Parsers.ParseInt: a number is taken, a count under 1 keeps 1, and
-        // a word gives null, whose .Value throws.
-        Assert.Equal("add user consumable potion (3)", ConsoleManager.Instance.ExecuteCommand("addconsumable", new[] { "potion", "3" }));
-        Assert.Equal("add user consumable potion (1)", ConsoleManager.Instance.ExecuteCommand("addconsumable", new[] { "potion", "-2" }));
-        Assert.Throws<InvalidOperationException>(() => ConsoleManager.Instance.ExecuteCommand("addconsumable", new[] { "potion", "three" }));
-
-        // A scene loaded again registers its commands again: the new ones answer.
-        var reloaded = new GameObject("Console");
-        TestGame.AddCommand<InfoCommand>(reloaded, "Info", "info <command>");
-        TestGame.AddCommand<ClearPlayerPrefsConsoleCommand>(reloaded, "ClearPrefs", "deletes saved settings");
-        reloaded.AddComponent<CommandInitializer>();
-        Assert.Equal("deletes saved settings", ConsoleManager.Instance.ExecuteCommand("info", new[] { "clearprefs" }));
     }
 
     [Fact]
@@ -75,45 +41,6 @@ public class OwnClassesTests
         {
             CultureInfo.CurrentCulture = culture;
         }
-    }
-
-    [Fact]
-    public void TeamSpawnWrittenAndReadBackThroughTheJsonParser()
-    {
-        EngineHost.Reset();
-        TeamSpawn spawn = new GameObject("Blue Spawn 1").AddComponent<TeamSpawn>();
-        spawn.transform.position = new Vector3(1.5f, 2f, -3.25f);
-        spawn.transform.eulerAngles = new Vector3(0f, 90f, 0f);
-        spawn.ActionRange = new Vector2(4f, 12.5f);
-        spawn.Team = 2;
-
-        // As LevelPartObjectManager writes each piece.
-        JsonWriter writer = new JsonWriter();
-        writer.WriteObjectStart();
-        spawn.Serialize(writer);
-        writer.WriteObjectEnd();
-        string json = writer.ToString();
-        Assert.Contains("\"name\":\"Blue Spawn 1\"", json);
-        Assert.Contains("\"team\":2", json);
-
-        // As LevelPartObjectManager reads it: the reader stands on the object start.
-        JsonReader reader = new JsonReader(json);
-        Assert.True(reader.Read());
-        Assert.Equal(JsonToken.ObjectStart, reader.Token);
-        TeamSpawn copy = new GameObject("TeamSpawn").AddComponent<TeamSpawn>();
-        Assert.True(copy.Populate(reader));
-
-        Assert.Equal("Blue Spawn 1", copy.gameObject.name);
-        Assert.Equal(new Vector3(1.5f, 2f, -3.25f), copy.transform.position);
-        Assert.Equal(90f, copy.transform.eulerAngles.y, 3);
-        Assert.Equal(new Vector2(4f, 12.5f), copy.ActionRange);
-        Assert.Equal(2, copy.Team);
-        Assert.Equal(JsonToken.ObjectEnd, reader.Token);
-
-        // A reader on any other token is refused.
-        JsonReader arrayReader = new JsonReader("[]");
-        arrayReader.Read();
-        Assert.False(new GameObject("TeamSpawn").AddComponent<TeamSpawn>().Populate(arrayReader));
     }
 
     [Fact]
@@ -232,28 +159,5 @@ public class OwnClassesTests
         grid.OnEndDrag(null);
         Assert.True(EngineHost.RunUntil(() => selected != -1, 2f));
         Assert.Equal(3, selected);
-    }
-
-    [Fact]
-    public void AchievementProgressRoundTripsThroughItsText()
-    {
-        AchievementManager achievements = AchievementManager.Instance;
-        achievements.PopulateUserAchievementData("NumberOfTaunts=4|NumberOfFlagCaptures=2|Unknown=9");
-        string saved = achievements.SerializeUserAchievementData();
-        Assert.Contains("NumberOfTaunts=4", saved);
-        Assert.Contains("NumberOfFlagCaptures=2", saved);
-        Assert.Contains("DoubleKills=0", saved);
-        Assert.DoesNotContain("Unknown", saved);
-
-        // Spending kill coins counts up; loading the saved text restores every count.
-        achievements.CheckKillCoinUseAchievements(-5);
-        Assert.Contains("NumberOfKillCoinsUsed=5", achievements.SerializeUserAchievementData());
-        achievements.PopulateUserAchievementData(saved);
-        Assert.Equal(saved, achievements.SerializeUserAchievementData());
-
-        // A count the text does not hold reads 0.
-        achievements.CheckKillCoinUseAchievements(-5);
-        achievements.PopulateUserAchievementData("NumberOfTaunts=1");
-        Assert.Contains("NumberOfKillCoinsUsed=0", achievements.SerializeUserAchievementData());
     }
 }

@@ -6,15 +6,15 @@ using Xunit;
 /// </summary>
 public class StartTests
 {
-    private static Bootloader Boot(NetworkReachability reachability)
+    private static void Boot(NetworkReachability reachability)
     {
-        EngineHost.Reset();
+        TestGame.Reset();
+        TestGame.AddConfirmPopupPrefabs();
         EngineHost.InternetReachability = reachability;
         PlayerPrefs.SetInt("DevKey", 1);
         PlayerPrefs.SetString("ObmeLorUserId", "someone");
-        Bootloader bootloader = new GameObject("Bootloader").AddComponent<Bootloader>();
+        new GameObject("Bootloader").AddComponent<Bootloader>();
         EngineHost.Step(2);
-        return bootloader;
     }
 
     [Fact]
@@ -29,11 +29,12 @@ public class StartTests
     }
 
     [Fact]
-    public void Boot_WithoutInternet_StaysOnTheFirstScene()
+    public void Boot_WithoutInternet_ShowsTheNoConnectionErrorAndStays()
     {
-        Bootloader bootloader = Boot(NetworkReachability.NotReachable);
+        Boot(NetworkReachability.NotReachable);
 
         Assert.NotEqual("Login", Application.loadedLevelName);
-        Assert.True(bootloader != null);
+        UIConfirmMenu popup = Object.FindObjectOfType<UIConfirmMenu>();
+        Assert.Equal("Error: No internet connection detected.", TestGame.GetField<UnityEngine.UI.Text>(popup, "_messageText").text);
     }
 }

@@ -2,9 +2,7 @@ namespace ObmeLor.Common
 {
     /// <summary>
     /// CRC-32 (the zip/PNG polynomial) whose register starts at the given seed; a seed of
-    /// 0xFFFFFFFF gives the usual CRC-32. Written here because no package on the build does it:
-    /// System.IO.Hashing's Crc32 has no seed, and taking Crc32.NET (whose Append starts from a
-    /// previous checksum) would add a package to the build for these few lines.
+    /// 0xFFFFFFFF gives the usual CRC-32.
     /// </summary>
     public static class Crc32
     {
