@@ -1,8 +1,8 @@
 // Stand-in for the SplitForce A/B-testing plug-in (UnitySplitForce): Init calls back at once as succeeded with no
 // override data, every experiment runs with the default values its caller passes, and tracking calls are
-// recorded in SFManager.Tracked instead of being sent.
+// written to the log instead of being sent.
 using System.Collections;
-using System.Collections.Generic;
+using UnityEngine;
 
 namespace UnitySplitForce
 {
@@ -19,9 +19,6 @@ namespace UnitySplitForce
 
         private static readonly SFManager _instance = new SFManager();
         public static SFManager Instance { get { return _instance; } }
-
-        /// <summary>Every tracking call made, e.g. "Match Length: goal Matches Played".</summary>
-        public static readonly List<string> Tracked = new List<string>();
 
         public InitCompleted initCallback;
 
@@ -55,22 +52,22 @@ namespace UnitySplitForce
 
         public void endVariation()
         {
-            SFManager.Tracked.Add(_experimentName + ": end");
+            Debug.Log("SplitForce: " + _experimentName + ": end");
         }
 
         public void trackGoal(string goalName)
         {
-            SFManager.Tracked.Add(_experimentName + ": goal " + goalName);
+            Debug.Log("SplitForce: " + _experimentName + ": goal " + goalName);
         }
 
         public void trackQuantifiedGoal(string goalName, int quantity)
         {
-            SFManager.Tracked.Add(_experimentName + ": goal " + goalName + " = " + quantity);
+            Debug.Log("SplitForce: " + _experimentName + ": goal " + goalName + " = " + quantity);
         }
 
         public void trackTime(string goalName, double time)
         {
-            SFManager.Tracked.Add(_experimentName + ": time " + goalName + " = " + time);
+            Debug.Log("SplitForce: " + _experimentName + ": time " + goalName + " = " + time);
         }
     }
 
