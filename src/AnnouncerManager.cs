@@ -58,8 +58,8 @@ public class AnnouncerManager : MonoBehaviour
     private static AnnouncerManager _instance;
 
     /// <summary>
-    /// Subscribes to player and match-start events here, so Awake runs before any kill streak or
-    /// match start can be announced.
+    /// Subscribes to player and match-start events. GameMode first creates the announcer after its
+    /// match has started, so a match already under way is handled here.
     /// </summary>
     protected void Awake()
     {
@@ -69,6 +69,8 @@ public class AnnouncerManager : MonoBehaviour
         PlayerInfoManager.Instance.killStreakEnded += HandleKillStreakEnded;
         BBLGameManager.Instance.OnStartMatch += HandleMatchStarted;
         _eventsQueue = new AnnouncerQueue();
+        if (BBLGameManager.Instance.MatchHasStarted)
+            HandleMatchStarted();
     }
 
     /// <summary>

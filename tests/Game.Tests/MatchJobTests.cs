@@ -295,6 +295,26 @@ public class MatchJobTests
         Assert.Equal(new[] { third }, Red.Teammates);
     }
 
+    // ---- J11 announcer ----
+
+    [Fact]
+    public void TheFirstMatchAnnouncesTheLead()
+    {
+        QuickPlay();
+        PhotonPlayer rival = JoinRival();
+        StartMatch(rival);
+        // The player the level's Arena spawns (the level and the character prefab are not in the project).
+        var player = new GameObject("Player");
+        player.SetActive(false);
+        typeof(GameObjectManager).GetProperty("LocalPlayerComponent").SetValue(GameObjectManager.Instance, player.AddComponent<Player>());
+        Assert.True(EngineHost.RunUntil(() => Object.FindObjectOfType<AnnouncerManager>() != null, TIMEOUT_SECONDS), "the match start was not announced");
+
+        Kill(RIVAL_ID, LOCAL_ID);
+        var queue = TestGame.GetField<AnnouncerQueue>(AnnouncerManager.Instance, "_eventsQueue");
+        Assert.Contains(TestGame.GetField<List<AnnouncerQueue.AnnouncerEventPriority>>(queue, "_queuedEvents"),
+            e => System.Array.IndexOf(e.events, Enums.AnnouncerEvents.TakeTheLead) >= 0);
+    }
+
     // ---- J7 kill coins ----
 
     [Fact]
