@@ -188,6 +188,14 @@ public class AIAutomationScript : MonoBehaviour
 			// Marks the room so other bots can find it through the AIRoom property.
 			properties["AIRoom"] = IS_AI_ROOM;
 			BBLGameManager.Instance.SetGameState(ObmeLorEngine.Core.Enums.GameState.MatchmakingStart);	
+			// Created as MatchMakingManager creates a room, stamped with its creation time; the server
+			// names it.
+			properties["MatchStartTime"] = PhotonNetwork.time;
+			RoomOptions roomOptions = new RoomOptions();
+			roomOptions.customRoomProperties = properties;
+			roomOptions.customRoomPropertiesForLobby = _publiclyViewedRoomProperties;
+			roomOptions.maxPlayers = 8;
+			PhotonConnectionManager.Instance.CreateRoom(new Room(null, roomOptions));
 
 			// After a new match is set up, the bot goes idle until a Photon callback changes its
 			// state.
