@@ -361,7 +361,7 @@ namespace UnityEngine {
                 Component copy;
                 if (c is Transform t) {
                     Transform tc = t is RectTransform rt
-                        ? new RectTransform { _anchorMin = rt._anchorMin, _anchorMax = rt._anchorMax, _anchoredPosition = rt._anchoredPosition, _sizeDelta = rt._sizeDelta, _pivot = rt._pivot }
+                        ? new RectTransform { _anchorMin = rt._anchorMin, _anchorMax = rt._anchorMax, _sizeDelta = rt._sizeDelta, _pivot = rt._pivot }
                         : new Transform();
                     tc._localPosition = t._localPosition;
                     tc._localRotation = t._localRotation;

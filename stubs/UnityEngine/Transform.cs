@@ -121,11 +121,23 @@ namespace UnityEngine {
         public enum Axis { Horizontal, Vertical }
 
         internal Vector2 _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f);
-        internal Vector2 _anchoredPosition, _sizeDelta = new Vector2(100f, 100f), _pivot = new Vector2(0.5f, 0.5f);
+        internal Vector2 _sizeDelta = new Vector2(100f, 100f), _pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchorMin { get { return _anchorMin; } set { _anchorMin = value; } }
         public Vector2 anchorMax { get { return _anchorMax; } set { _anchorMax = value; } }
-        public Vector2 anchoredPosition { get { return _anchoredPosition; } set { _anchoredPosition = value; } }
+        // The pivot's place from the anchors' reference point (the pivot's fraction of the anchor box in the parent's rect).
+        public Vector2 anchoredPosition {
+            get { return (Vector2)_localPosition - AnchorReference; }
+            set { Vector2 p = value + AnchorReference; _localPosition = new Vector3(p.x, p.y, _localPosition.z); }
+        }
+        private Vector2 AnchorReference {
+            get {
+                if (!(parent is RectTransform p)) return Vector2.zero;
+                Rect r = p.rect;
+                Vector2 a = _anchorMin + Vector2.Scale(_anchorMax - _anchorMin, _pivot);
+                return new Vector2(r.x + a.x * r.width, r.y + a.y * r.height);
+            }
+        }
         public Vector2 sizeDelta { get { return _sizeDelta; } set { _sizeDelta = value; } }
         public Vector2 pivot { get { return _pivot; } set { _pivot = value; } }
 
@@ -143,19 +155,19 @@ namespace UnityEngine {
             }
         }
         public Vector2 offsetMin {
-            get { return _anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
+            get { return anchoredPosition - Vector2.Scale(_sizeDelta, _pivot); }
             set {
                 Vector2 offset = value - offsetMin;
                 _sizeDelta -= offset;
-                _anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
+                anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
             }
         }
         public Vector2 offsetMax {
-            get { return _anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
+            get { return anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot); }
             set {
                 Vector2 offset = value - offsetMax;
                 _sizeDelta += offset;
-                _anchoredPosition += Vector2.Scale(offset, _pivot);
+                anchoredPosition += Vector2.Scale(offset, _pivot);
             }
         }
     }

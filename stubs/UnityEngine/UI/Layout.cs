@@ -4,6 +4,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine {
 
+    [System.Serializable]
     public class RectOffset {
         public int left, top, bottom;
     }
