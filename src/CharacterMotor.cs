@@ -84,6 +84,7 @@ public class CharacterMotor : MonoBehaviour
     private bool _jumpRequested;
     private Transform _platform;
     private Vector3 _platformLocalPoint;
+    private Vector3 _platformGlobalPoint;
 
     private void Awake()
     {
@@ -186,7 +187,7 @@ public class CharacterMotor : MonoBehaviour
     {
         if (movingPlatform.enabled && _platform != null)
         {
-            Vector3 platformMove = _platform.TransformPoint(_platformLocalPoint) - transform.position;
+            Vector3 platformMove = _platform.TransformPoint(_platformLocalPoint) - _platformGlobalPoint;
             if (platformMove != Vector3.zero)
             {
                 _controller.Move(platformMove);
@@ -202,7 +203,8 @@ public class CharacterMotor : MonoBehaviour
         if (movingPlatform.enabled && grounded && Physics.Raycast(transform.position, Vector3.down, out hit, movingPlatform.checkDistance))
         {
             _platform = hit.collider.transform;
-            _platformLocalPoint = _platform.InverseTransformPoint(transform.position);
+            _platformGlobalPoint = transform.position;
+            _platformLocalPoint = _platform.InverseTransformPoint(_platformGlobalPoint);
         }
     }
 }

@@ -1,6 +1,9 @@
 // Stand-in for the Unity engine (UnityEngine.dll): rigidbodies, colliders, collisions and Physics queries.
-// There is no physics engine: bodies and colliders hold their values, the casts find no hit, and
+// There is no physics engine: bodies hold their values; the casts hit the world boxes of the scene's enabled,
+// non-trigger colliders; a CharacterController's Move stops on such a collider below it; and
 // OnTrigger*/OnCollision* messages are sent only by whoever calls them.
+using System.Collections.Generic;
+
 namespace UnityEngine {
 
     public enum ForceMode {
@@ -104,10 +107,24 @@ namespace UnityEngine {
         internal override Vector3 LocalCenter { get { return center; } }
         internal override Vector3 LocalSize { get { return new Vector3(radius * 2f, Mathf.Max(height, radius * 2f), radius * 2f); } }
 
-        // Nothing collides, so the whole motion is applied.
+        // Only a collider below is met: a downward motion stops on the highest top it would pass through, resting
+        // a skin's width above it as Unity's controller does.
         public CollisionFlags Move(Vector3 motion) {
-            transform.position = transform.position + motion;
-            return CollisionFlags.None;
+            const float skinWidth = 0.01f;
+            Bounds box = bounds;
+            float bottom = box.min.y, stop = bottom + motion.y;
+            isGrounded = false;
+            if (motion.y < 0f)
+                foreach (Collider c in Physics.SceneColliders(Physics.DefaultRaycastLayers)) {
+                    Bounds other = c.bounds;
+                    bool under = other.min.x < box.max.x + motion.x && other.max.x > box.min.x + motion.x
+                        && other.min.z < box.max.z + motion.z && other.max.z > box.min.z + motion.z;
+                    if (c == this || !under || other.max.y > bottom || other.max.y + skinWidth < stop) continue;
+                    stop = other.max.y + skinWidth;
+                    isGrounded = true;
+                }
+            transform.position = transform.position + new Vector3(motion.x, stop - bottom, motion.z);
+            return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
         }
     }
 
@@ -135,37 +152,71 @@ namespace UnityEngine {
         public const int DefaultRaycastLayers = -5;
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-            hitInfo = new RaycastHit();
-            return false;
+            RaycastHit[] hits = Cast(origin, direction, 0f, maxDistance, layerMask);
+            hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
+            return hits.Length > 0;
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
         public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-            return false;
+            return Cast(ray.origin, ray.direction, 0f, maxDistance, layerMask).Length > 0;
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-            return new RaycastHit[0];
+            return Cast(origin, direction, 0f, maxDistance, layerMask);
         }
 
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) {
-            return new RaycastHit[0];
+            return Cast(ray.origin, ray.direction, radius, maxDistance, layerMask);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) {
-            return false;
+            return Linecast(start, end, out _, layerMask);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
         }
 
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) {
+        }
+
+        internal static IEnumerable<Collider> SceneColliders(int layerMask) {
+            foreach (GameObject go in Engine.Objects.ToArray())
+                if (go.activeInHierarchy && (layerMask & (1 << go.layer)) != 0)
+                    foreach (Collider c in go.GetComponents<Collider>())
+                        if (c.enabled && !c.isTrigger) yield return c;
+        }
+
+        // The colliders whose world box (grown by the radius) the ray enters within maxDistance, nearest first; as in
+        // Unity, a collider the ray starts inside is not hit.
+        private static RaycastHit[] Cast(Vector3 origin, Vector3 direction, float radius, float maxDistance, int layerMask) {
+            Vector3 dir = direction.normalized;
+            var hits = new List<KeyValuePair<float, RaycastHit>>();
+            foreach (Collider c in SceneColliders(layerMask)) {
+                Bounds box = c.bounds;
+                Vector3 min = box.min - Vector3.one * radius, max = box.max + Vector3.one * radius;
+                float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+                int axis = -1;
+                for (int i = 0; i < 3; i++) {
+                    if (dir[i] == 0f) {
+                        if (origin[i] < min[i] || origin[i] > max[i]) exit = -1f;
+                        continue;
+                    }
+                    float t1 = (min[i] - origin[i]) / dir[i], t2 = (max[i] - origin[i]) / dir[i];
+                    if (System.Math.Min(t1, t2) > enter) { enter = System.Math.Min(t1, t2); axis = i; }
+                    exit = System.Math.Min(exit, System.Math.Max(t1, t2));
+                }
+                if (axis < 0 || enter < 0f || enter > exit || enter > maxDistance) continue;
+                Vector3 normal = Vector3.zero;
+                normal[axis] = dir[axis] > 0f ? -1f : 1f;
+                hits.Add(new KeyValuePair<float, RaycastHit>(enter, new RaycastHit { point = origin + dir * enter, normal = normal, collider = c }));
+            }
+            hits.Sort((a, b) => a.Key.CompareTo(b.Key));
+            return hits.ConvertAll(h => h.Value).ToArray();
         }
     }
 }

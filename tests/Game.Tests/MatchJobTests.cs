@@ -5,9 +5,10 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Game modes and the match (jobs I1, I2, I7–I10, J7, J15–J17): a Team DeathMatch joined by quick play on the
+/// Game modes and the match (jobs I1, I2, I7–I10, J1, J2, J7, J15–J17): a Team DeathMatch joined by quick play on the
 /// in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
-/// assignment and kill coins; the daily challenges' parameters and goals where they run without a level.
+/// assignment and kill coins; the local player's spawn and its jump; the daily challenges' parameters and goals where
+/// they run without a level.
 /// </summary>
 public class MatchJobTests
 {
@@ -31,9 +32,9 @@ public class MatchJobTests
     }
 
     /// <summary>Logs in and quick-plays (MatchMakingManager.AutoJoinGame): with no room listed it creates a Team DeathMatch.</summary>
-    private static void QuickPlay()
+    private static void QuickPlay(System.Action addAssets = null)
     {
-        TestGame.LogInAsGuest("Tester", AddMatchAssets);
+        TestGame.LogInAsGuest("Tester", () => { AddMatchAssets(); addAssets?.Invoke(); });
         Assert.True(EngineHost.RunUntil(() => PhotonNetwork.insideLobby, TIMEOUT_SECONDS), "the lobby was not reached");
         MatchMakingManager.AutoJoinGame();
         Assert.True(EngineHost.RunUntil(() => BBLGameManager.Instance.CurrentGameModeType == Enums.GameModeType.DeathMatch, TIMEOUT_SECONDS),
@@ -74,6 +75,82 @@ public class MatchJobTests
         bool fetched = EngineHost.RunUntil(() => statisticsFetched, TIMEOUT_SECONDS);
         UserStatisticsManager.FetchUsersStatisticsSucceeded -= onFetched;
         Assert.True(fetched, "the statistics were not fetched after the match");
+    }
+
+    /// <summary>
+    /// The prefabs the local player's spawn loads: the champion (Player with its model, the network component, a
+    /// WeaponController, the CharacterController's centre a unit above its feet), the model, the ability controller
+    /// with its jump slot, the melee weapon and the weapon models.
+    /// </summary>
+    private static void AddPlayerAssets()
+    {
+        GameObject modelPrefab = null;
+        TestGame.AddPrefab("Model", model => {
+            modelPrefab = model;
+            TestGame.SetField(model.AddComponent<AnimationComponent>(), "_lowerAnimationsList",
+                new List<AnimationComponent.AnimationTypeComponent> { new AnimationComponent.AnimationTypeComponent(Enums.AnimationType.Idle) });
+            TestGame.SetField(model.AddComponent<CharacterModel>(), "_handTransform", TestGame.AddChild(model, "Hand").transform);
+        });
+        TestGame.AddPrefab("Characters/Oliver", character => {
+            TestGame.SetField(character.AddComponent<Player>(), "_characterPrefab", modelPrefab);
+            character.AddComponent<NetworkPlayerComponent>();
+            character.AddComponent<WeaponController>();
+            character.GetComponent<CharacterController>().center = Vector3.up;
+        });
+        TestGame.AddPrefab("Abilities/AbilityController", abilities => {
+            var jump = abilities.AddComponent<AbilitySlotController>();
+            TestGame.SetField(jump, "_slot", Enums.AbilitySlot.Jump);
+            TestGame.SetField(abilities.AddComponent<AbilityController>(), "_jumpController", jump);
+        });
+        TestGame.AddPrefab("MeleeWeapons/MeleeTest", melee => { });
+        foreach (string weapon in new[] { "AssaultRifleRank1", "Pistol" })
+            TestGame.AddPrefab("Weapons/" + weapon, model => TestGame.SetField(model.AddComponent<WeaponModel>(), "_renderer", model.AddComponent<MeshRenderer>()));
+    }
+
+    /// <summary>Quick play into a level with a team spawn a unit above a floor collider, where the Arena scene object
+    /// spawns the local player (GameObjectManager.CreateLocalPlayer).</summary>
+    private static Player SpawnLocalPlayer()
+    {
+        QuickPlay(AddPlayerAssets);
+        TestGame.LoadLevel("{\"Team Spawns\":[{\"name\":\"TeamSpawn\",\"position.y\":1}]}");
+        var floor = new GameObject("Floor").AddComponent<BoxCollider>();
+        floor.center = new Vector3(0f, -0.5f, 0f);
+        floor.size = new Vector3(20f, 1f, 20f);
+        new GameObject("Arena").AddComponent<Arena>();
+        Assert.True(EngineHost.RunUntil(() => GameObjectManager.Instance.LocalPlayer != null, TIMEOUT_SECONDS), "no local player spawned");
+        return GameObjectManager.Instance.LocalPlayerComponent;
+    }
+
+    // ---- J1 local player spawn, J2 jump ----
+
+    [Fact]
+    public void LocalPlayerSpawnsWithItsModelAndRunsFramesWithoutAnException()
+    {
+        Player player = null;
+        string log = TestGame.Log(() => {
+            player = SpawnLocalPlayer();
+            EngineHost.RunFor(1f);
+        });
+        Assert.NotNull(player.CharacterModelComponent);
+        Assert.Same(player.CharacterModelComponent.CharacterAnimationComponent, player.PlayerAnimationComponent);
+        Assert.DoesNotContain("[Exception]", log);
+    }
+
+    [Fact]
+    public void JumpFromAFloorColliderLandsBackOnIt()
+    {
+        Player player = SpawnLocalPlayer();
+        var motor = player.GetComponent<CharacterMotor>();
+        Assert.True(EngineHost.RunUntil(() => motor.grounded, 2f), "the player did not land on the floor");
+        float floorY = player.transform.position.y;
+        Assert.InRange(floorY, 0f, 0.05f);
+
+        // As the jump input does once GameMode hands over control.
+        player.ToggleControllability(true);
+        player.EquipmentControllerComponent.AbilityController.UseAbility(Enums.AbilitySlot.Jump);
+        Assert.True(EngineHost.RunUntil(() => player.transform.position.y > floorY + 1.5f, 1f), "the player did not jump");
+        Assert.True(EngineHost.RunUntil(() => motor.grounded, 2f), "the player did not land");
+        Assert.Equal(floorY, player.transform.position.y, 3);
     }
 
     private static Team Blue { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Blue]; } }
