@@ -143,7 +143,7 @@ public class WeaponEditor : MonoBehaviour
             _weaponProfile.TimeToLive = timeToLive;
             _weaponProfile.ProjectileSpeed = projectileSpeed;
 
-            GetComponent<EquipmentController>().Equip(_weaponProfile);
+            GetComponent<EquipmentController>().CurrentWeapon.Equip(_weaponProfile);
         }
     }
 

@@ -200,9 +200,18 @@ namespace UnityEngine {
             RunInvokes();
             ResumeCoroutines(CoroutinePhase.Update);
             ForEachRunning("LateUpdate");
+            ForEachRunning("OnGUI");
+            EndGUIPass();
             ResumeCoroutines(CoroutinePhase.EndOfFrame);
             ProcessDestroys();
             if (PendingLevel != null) LoadPendingLevel();
+        }
+
+        /// <summary>The host's clicks and typing went to this pass's controls; what none took is gone.</summary>
+        internal static void EndGUIPass() {
+            GUI._pressed.Clear();
+            GUI._typed.Clear();
+            GUI._label = null;
         }
 
         private static bool Runs(MonoBehaviour mb) {
@@ -267,6 +276,7 @@ namespace UnityEngine {
             _coroutines.Clear();
             PendingLevel = null;
             PendingLevelOperation = null;
+            EndGUIPass();
         }
 
         // ---- coroutines ----
@@ -524,6 +534,10 @@ namespace UnityEngine {
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
         public static void SetAcceleration(Vector3 acceleration) { Input.acceleration = acceleration; }
         public static void SetTouches(params Touch[] touches) { Input._touches = touches ?? new Touch[0]; }
+        /// <summary>Clicks the GUI button with this text on the next OnGUI pass.</summary>
+        public static void PressButton(string text) { GUI._pressed.Add(text); }
+        /// <summary>Types text into the GUI text field that follows the label with this text, on the next OnGUI pass.</summary>
+        public static void TypeIntoField(string label, string text) { GUI._typed[label] = text; }
         private static void SetHeld(string name, bool held) { if (held) Input._held.Add(name); else Input._held.Remove(name); }
     }
 }

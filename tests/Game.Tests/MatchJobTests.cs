@@ -5,10 +5,10 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Game modes and the match (jobs I1, I2, I7–I10, J1, J2, J7, J15–J17): a Team DeathMatch joined by quick play on the
-/// in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
-/// assignment and kill coins; the local player's spawn and its jump; the daily challenges' parameters and goals where
-/// they run without a level.
+/// Game modes and the match (jobs I1, I2, I7–I10, J1, J2, J7, J15–J17, M3): a Team DeathMatch joined by quick play on
+/// the in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
+/// assignment and kill coins; the local player's spawn, its jump and the weapon editor on it; the daily challenges'
+/// parameters and goals where they run without a level.
 /// </summary>
 public class MatchJobTests
 {
@@ -151,6 +151,30 @@ public class MatchJobTests
         Assert.True(EngineHost.RunUntil(() => player.transform.position.y > floorY + 1.5f, 1f), "the player did not jump");
         Assert.True(EngineHost.RunUntil(() => motor.grounded, 2f), "the player did not land");
         Assert.Equal(floorY, player.transform.position.y, 3);
+    }
+
+    // ---- M3 weapon editor ----
+
+    [Fact]
+    public void WeaponEditorCreateEquipsAWeaponWithTheTypedStats()
+    {
+        Player player = SpawnLocalPlayer();
+        player.gameObject.AddComponent<WeaponEditor>();
+        EngineHost.PressButton("Model");
+        EngineHost.Step();
+        EngineHost.PressButton("Pistol");
+        EngineHost.Step();
+        EngineHost.PressButton("None");
+        EngineHost.Step();
+        string[] fields = { "Fire Rate", "Damage", "Ammo Capacity", "Reload Time", "Time To Live", "Projectile Speed" };
+        for (int i = 0; i < fields.Length; i++) EngineHost.TypeIntoField(fields[i], (i + 2).ToString());
+        EngineHost.PressButton("Create");
+        EngineHost.Step();
+
+        WeaponProfile weapon = player.CurrentWeapon.Profile;
+        Assert.Equal("Pistol", weapon.WeaponPrefabName);
+        Assert.Equal(new[] { 2f, 3f, 4f, 5f, 6f, 7f },
+            new[] { weapon.FireRate, weapon.Damage, weapon.AmmoCapacity, weapon.ReloadTime, weapon.TimeToLive, weapon.ProjectileSpeed });
     }
 
     private static Team Blue { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Blue]; } }
