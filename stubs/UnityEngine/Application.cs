@@ -28,11 +28,5 @@ namespace UnityEngine {
         }
 
         public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); }
-
-        public static void Quit() {
-            Engine.SendToAll("OnApplicationQuit");
-            PlayerPrefs.Save();
-            EngineHost.QuitRequested = true;
-        }
     }
 }

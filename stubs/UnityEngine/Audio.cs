@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.dll): AudioSource and AudioClip.
-// No sound is played: a source holds its settings and counts as playing until its clip's length has
-// passed in game time (for ever when it loops) or it is stopped.
+// No sound is played: a source holds its settings.
 namespace UnityEngine {
 
     public class AudioClip : Object {
@@ -9,26 +8,16 @@ namespace UnityEngine {
     }
 
     public class AudioSource : Behaviour {
-        private bool _playing;
-        private float _playedAt;
-
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
         public float time;
 
-        public bool isPlaying {
-            get { return _playing && clip != null && (loop || (Time.time - _playedAt) * Mathf.Abs(pitch) < clip.length - time); }
-        }
-
         public void Play() {
-            _playing = true;
-            _playedAt = Time.time;
         }
 
         public void Stop() {
-            _playing = false;
             time = 0f;
         }
 

@@ -20,7 +20,7 @@ namespace UnityEngine {
         public static Camera main {
             get {
                 foreach (Camera camera in allCameras) {
-                    if (camera.CompareTag("MainCamera")) return camera;
+                    if (camera.gameObject.CompareTag("MainCamera")) return camera;
                 }
                 return null;
             }

@@ -8,7 +8,6 @@ namespace UnityEngine {
         public GameObject gameObject { get { return _gameObject; } }
         public Transform transform { get { return _gameObject?.transform; } }
         public string tag { get { return _gameObject.tag; } set { _gameObject.tag = value; } }
-        public bool CompareTag(string tag) { return _gameObject.CompareTag(tag); }
 
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }

@@ -26,15 +26,12 @@ namespace UnityEngine {
         internal static Touch[] _touches = new Touch[0];
 
         public static Vector3 mousePosition { get; internal set; }
-        public static Vector3 acceleration { get; internal set; }
         public static Touch[] touches { get { return (Touch[])_touches.Clone(); } }
-        public static int touchCount { get { return _touches.Length; } }
         public static Touch GetTouch(int index) { return _touches[index]; }
 
         internal static string Key(KeyCode key) { return key.ToString().ToLowerInvariant(); }
         internal static string Mouse(int button) { return "mouse" + button; }
 
-        public static bool GetKey(KeyCode key) { return _held.Contains(Key(key)); }
         public static bool GetKey(string name) { return _held.Contains(name.ToLowerInvariant()); }
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(Key(key)); }
         public static bool GetKeyDown(string name) { return _down.Contains(name.ToLowerInvariant()); }
@@ -64,7 +61,6 @@ namespace UnityEngine {
             _axes.Clear();
             _touches = new Touch[0];
             mousePosition = Vector3.zero;
-            acceleration = Vector3.zero;
         }
     }
 }

@@ -476,8 +476,6 @@ namespace UnityEngine {
         public static float FrameStep = 1f / 30f;
         /// <summary>What Application.internetReachability answers.</summary>
         public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        /// <summary>Application.Quit() was called.</summary>
-        public static bool QuitRequested { get; internal set; }
         /// <summary>Every URL passed to Application.OpenURL, oldest first.</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
 
@@ -515,7 +513,6 @@ namespace UnityEngine {
             Application.loadedLevelName = "";
             Application.isLoadingLevel = false;
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            QuitRequested = false;
             OpenedUrls.Clear();
         }
 
@@ -532,7 +529,6 @@ namespace UnityEngine {
         public static void SetMouseButton(int button, bool held) { SetHeld(Input.Mouse(button), held); }
         public static void SetAxis(string axisName, float value) { Input._axes[axisName] = value; }
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
-        public static void SetAcceleration(Vector3 acceleration) { Input.acceleration = acceleration; }
         public static void SetTouches(params Touch[] touches) { Input._touches = touches ?? new Touch[0]; }
         /// <summary>Clicks the GUI button with this text on the next OnGUI pass.</summary>
         public static void PressButton(string text) { GUI._pressed.Add(text); }

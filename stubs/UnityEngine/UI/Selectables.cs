@@ -125,14 +125,9 @@ namespace UnityEngine.UI {
         public class SubmitEvent : UnityEvent<string> {
         }
 
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> {
-        }
-
         private string _text = "";
 
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChange = new OnChangeEvent();
 
         // No keyboard reaches the field: the host or a test sets these when it plays the user.
         public bool isFocused { get; set; }
@@ -141,10 +136,7 @@ namespace UnityEngine.UI {
         public string text {
             get { return _text; }
             set {
-                string text = value ?? "";
-                if (_text == text) return;
-                _text = text;
-                onValueChange.Invoke(_text);
+                _text = value ?? "";
             }
         }
     }
