@@ -1,8 +1,10 @@
 // Stand-in for Prime31's Facebook plug-in for Android (Facebook, FacebookAndroid, FacebookManager, P31Error,
 // HTTPVerb). There is no Facebook app here, so sign-in refuses: no session is valid, login answers through
-// loginFailedEvent, there is no access token and Graph requests call back with an error.
+// loginFailedEvent on a later frame (as the plug-in answers on a device), there is no access token and Graph
+// requests call back with an error.
 using System;
 using System.Collections.Generic;
+using UnityEngine;
 
 namespace Prime31
 {
@@ -37,7 +39,8 @@ namespace Prime31
 
         public static void login()
         {
-            FacebookManager.RaiseLoginFailed(new P31Error { message = Facebook.NotSignedIn });
+            // The answer comes on a later frame; the game subscribes right after this call.
+            new GameObject("FacebookLogin").AddComponent<FacebookLoginAnswer>();
         }
 
         public static void logout()
@@ -67,6 +70,15 @@ namespace Prime31
         public void postMessageWithLinkAndLinkToImage(string message, string link, string linkName, string linkToImage, string caption, Action<string, object> completionHandler)
         {
             completionHandler(NotSignedIn, null);
+        }
+    }
+
+    internal class FacebookLoginAnswer : MonoBehaviour
+    {
+        private void Update()
+        {
+            Destroy(gameObject);
+            FacebookManager.RaiseLoginFailed(new P31Error { message = Facebook.NotSignedIn });
         }
     }
 }

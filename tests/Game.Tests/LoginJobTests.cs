@@ -371,6 +371,17 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
+    public void B1_FacebookLastUsedIsRefused_AndShowsTheChoiceOfUser()
+    {
+        TestGame.Reset();
+        PlayerPrefs.SetString("LastLoginMethod", "Facebook");
+        var scene = new LoginScene();
+        Assert.Equal(Step.PullInformationFromServer, scene.ShownStep);
+        Assert.True(EngineHost.RunUntil(() => scene.ShownStep == Step.ChooseNewOrExistingUser, TIMEOUT), "the choice of user was not shown");
+        Assert.False(LoginManager.IsLoggedIn);
+    }
+
+    [Fact]
     public void B2_TheGuestButtonLogsInOnce_AndRemembersTheDeviceLogin()
     {
         TestGame.Reset();
