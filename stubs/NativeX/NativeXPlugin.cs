@@ -1,6 +1,7 @@
 // Stand-in for the NativeX ad SDK's Unity plug-in (NativeX.UnityPlugin; NativeXReward in the global
 // namespace, where CloudCodeManager finds it). There is no ad network here: initializing raises SDKInitialized
-// on the next frame, no ad is ever available and there is no reward to give.
+// on the next frame and no ad is ever available. Only a test's own call (NativeXPlugin.TestWatchAd) has an ad
+// watched: its reward waits to be collected and the ad is dismissed as converted.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -46,6 +47,8 @@ namespace NativeX.UnityPlugin
         public static event Action<NativeXAdInfo> AdConverted;
         public static event Action<string, bool> AdDismissed;
 
+        private static readonly List<NativeXReward> _rewards = new List<NativeXReward>();
+
         public static void Initialize(NativeXAndroid android, NativeXiOS ios)
         {
             // The SDK answers asynchronously; the game subscribes right after this call.
@@ -68,12 +71,25 @@ namespace NativeX.UnityPlugin
 
         public static bool IsRewardAvailable()
         {
-            return false;
+            return _rewards.Count > 0;
         }
 
+        /// <summary>The rewards earned since the last call; each is handed out once.</summary>
         public static List<NativeXReward> GetRewards()
         {
-            return new List<NativeXReward>();
+            var rewards = new List<NativeXReward>(_rewards);
+            _rewards.Clear();
+            return rewards;
+        }
+
+        /// <summary>Tests only: the player watched the placement's ad and earned the reward.</summary>
+        public static void TestWatchAd(string placement, NativeXReward reward)
+        {
+            _rewards.Add(reward);
+            if (AdDismissed != null)
+            {
+                AdDismissed(placement, true);
+            }
         }
 
         internal static void RaiseSDKInitialized()

@@ -11,8 +11,8 @@ using Xunit;
 /// <summary>
 /// The store jobs through the game's own code after a guest login: currency balances (E1), buying with
 /// virtual currency through the purchase popup (E2), the chest store page's free chest (E5), buying a
-/// chest (E6), opening one (E7), using a consumable (E9), the analytics events (L1) and the chest
-/// reminders (L5). The UI is built as the game's prefabs held it: plain placeholders with the components
+/// chest (E6), opening one (E7), using a consumable (E9), the analytics events (L1), ad rewards (L4) and the
+/// chest reminders (L5). The UI is built as the game's prefabs held it: plain placeholders with the components
 /// and references the scripts look up.
 /// </summary>
 public class StoreJobTests
@@ -433,6 +433,23 @@ public class StoreJobTests
             Assert.True(EngineHost.RunUntil(() => UserInventoryManager.HasGameItem("commonChest"), TIMEOUT));
         });
         Assert.Equal(1, Count(purchase, "GameAnalytics: resource GAResourceFlowTypeSink SoftCurrency 500 Consumable commonChest"));
+    }
+
+    [Fact]
+    public void WatchedAdsRewardIsReportedAndSentToTheTitlesGrantScript()
+    {
+        LogIn();
+        var scripts = new List<Enums.CloudCodeFunctionNames>();
+        Action<Enums.CloudCodeFunctionNames, string> onScript = (name, result) => scripts.Add(name);
+        CloudCodeManager.RunCloudScriptSucceeded += onScript;
+        string log = TestGame.Log(() =>
+        {
+            NativeX.UnityPlugin.NativeXPlugin.TestWatchAd("offerwallvideos", new NativeXReward { RewardName = "Gems", Amount = 5 });
+            EngineHost.RunUntil(() => scripts.Contains(Enums.CloudCodeFunctionNames.GrantNativeXReward), TIMEOUT);
+        });
+        CloudCodeManager.RunCloudScriptSucceeded -= onScript;
+        Assert.Contains(Enums.CloudCodeFunctionNames.GrantNativeXReward, scripts);
+        Assert.Equal(1, Count(log, "GameAnalytics: resource GAResourceFlowTypeSource HardCurrency 5 Ad Gems"));
     }
 
     [Fact]
