@@ -355,6 +355,26 @@ public class StoreJobTests
     }
 
     [Fact]
+    public void DashIsListedForOliverBoughtThroughThePurchasePopupAndEquipped()
+    {
+        LogIn();
+        var loader = new GameObject("Slot1Abilities").AddComponent<AbilityProfileLoaderForChampion>();
+        TestGame.SetField(loader, "_slot", Enums.AbilitySlot.Slot1);
+        AbilityProfile dash = ProfileManager.Instance.GetAbilityProfile("ab1Dash");
+        Assert.Contains(dash, loader.ProfilesForChampion(Enums.ChampionType.oliver));
+
+        UIBuyButton buyButton = TestGame.CreateSceneObject<UIBuyButton>("BuyButton", b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
+        ((Action<AbilityProfile>)typeof(UIEquipMenuAbilityGridController).GetField("_abilitySelected", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(dash);
+        Press(buyButton, "_button");
+        UIPurchaseConfirmationPopup confirmation = UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>();
+        Assert.Equal("Dash", Text(confirmation, "_itemName"));
+        Press(confirmation.GetComponentInChildren<UIBuyPopupButton>(), "_button");
+        Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>() == null, TIMEOUT), "not bought");
+        Assert.True(UserInventoryManager.HasGameItem("ab1Dash"));
+        Assert.Equal("ab1Dash", LoadoutManager.Instance.GetEquippedAbility(Enums.AbilitySlot.Slot1).GameItemId);
+    }
+
+    [Fact]
     public void BoughtChampionIsInitializedAndSwitchedTo()
     {
         LogIn();
