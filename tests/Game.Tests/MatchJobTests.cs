@@ -7,7 +7,8 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 /// <summary>
 /// Game modes and the match (jobs I1, I2, I7–I10, J7, J15–J17): a Team DeathMatch joined by quick play on the
 /// in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
-/// assignment and kill coins; the daily challenges' parameters and goals where they run without a level.
+/// assignment and kill coins; the local player spawned into it using its abilities (J6); the daily challenges'
+/// parameters and goals where they run without a level.
 /// </summary>
 public class MatchJobTests
 {
@@ -74,6 +75,56 @@ public class MatchJobTests
         bool fetched = EngineHost.RunUntil(() => statisticsFetched, TIMEOUT_SECONDS);
         UserStatisticsManager.FetchUsersStatisticsSucceeded -= onFetched;
         Assert.True(fetched, "the statistics were not fetched after the match");
+    }
+
+    /// <summary>
+    /// The champion's character prefab as its inspector held it (the player with its model, weapon controller and network
+    /// component), the ability controller with its four slots, and plain weapon models with their damage dealer.
+    /// </summary>
+    private static void AddPlayerPrefabs()
+    {
+        var model = new GameObject("OliverModel");
+        model.AddComponent<AnimationComponent>();
+        model.AddComponent<CharacterModel>();
+        EngineHost.AddResource("Models/Oliver", model); // an asset, as the inspector's reference is
+        TestGame.AddPrefab("Characters/Oliver", prefab => {
+            prefab.AddComponent<WeaponController>();
+            TestGame.SetField(prefab.AddComponent<Player>(), "_characterPrefab", model);
+            prefab.AddComponent<NetworkPlayerComponent>();
+        });
+        TestGame.AddPrefab("Abilities/AbilityController", prefab => {
+            AbilityController abilities = prefab.AddComponent<AbilityController>();
+            foreach (Enums.AbilitySlot slot in System.Enum.GetValues(typeof(Enums.AbilitySlot)))
+            {
+                AbilitySlotController slotController = TestGame.AddChild<AbilitySlotController>(prefab, slot.ToString());
+                TestGame.SetField(slotController, "_slot", slot);
+                TestGame.SetField(abilities, slot == Enums.AbilitySlot.Jump ? "_jumpController" : "_ability" + slot + "Controller", slotController);
+            }
+        });
+        foreach (string weapon in new[] { "Weapons/Pistol", "Weapons/AssaultRifleRank1", "MeleeWeapons/MeleeTest" })
+            TestGame.AddPrefab(weapon, prefab => prefab.AddComponent<DamageDealer>());
+    }
+
+    /// <summary>A started match, then the local player spawned as Arena does once the level is in; the game mode hands it
+    /// control after the loading delay.</summary>
+    private static Player SpawnInAMatch()
+    {
+        QuickPlay();
+        StartMatch(JoinRival());
+        AddPlayerPrefabs();
+        Player player = GameObjectManager.Instance.CreateLocalPlayer().GetComponent<Player>();
+        Assert.True(EngineHost.RunUntil(() => player.IsControllable, TIMEOUT_SECONDS), "the player was not given control");
+        return player;
+    }
+
+    /// <summary>A press of the HUD's ability button: the touch input's flag for its slot (as ProcessButtonAction sets it)
+    /// for one frame, which EquipmentController reads.</summary>
+    private static void PressAbility(Player player, string slot)
+    {
+        PropertyInfo flag = typeof(InputStrategyBase).GetProperty("Ability" + slot);
+        flag.SetValue(player.GetComponent<InputStrategyBase>(), true);
+        EngineHost.Step();
+        flag.SetValue(player.GetComponent<InputStrategyBase>(), false);
     }
 
     private static Team Blue { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Blue]; } }
@@ -167,6 +218,23 @@ public class MatchJobTests
         Assert.All(reported.FindAll(r => r.Key < 9.9f), r => Assert.True(r.Value));
         Assert.Equal(0f, reported[reported.Count - 1].Key);
         RunUntilRewardsArrive();
+    }
+
+    // ---- J6 abilities ----
+
+    [Fact]
+    public void SprintAndShieldChangeSpeedAndDamageByTheirFactors()
+    {
+        Player player = SpawnInAMatch();
+        PressAbility(player, "Slot1");
+        Assert.Equal(1.5f, player.MovementSpeed.ModifiedValue);
+
+        EngineHost.RunFor(1.1f); // a cast holds the other abilities for a second
+        PressAbility(player, "Slot2");
+        Health health = player.GetComponent<Health>();
+        float before = health.CurrentHealth;
+        health.DoDamage(new DamageInfo { VictimId = LOCAL_ID, AttackerId = RIVAL_ID, DamageAmount = 100f });
+        Assert.Equal(50f, before - health.CurrentHealth);
     }
 
     // ---- J15 match end & rewards ----
