@@ -18,7 +18,7 @@ using Xunit;
 public class LoadoutJobTests
 {
     private const string DEFAULT_OLIVER_LOADOUT = "Player;oliver|PrimaryWeapon;wp0AssaultRifle|SecondaryWeapon;wp0Pistol"
-        + "|Ability;ab0Sprint;ab0Shield;ab0Heal|Skin;sk0Oliver|Armor;default_Head;default_Body;default_Arms;default_Legs";
+        + "|Ability;ab0Sprint;ab0Shield;ab0Melee|Skin;sk0Oliver|Armor;default_Head;default_Body;default_Arms;default_Legs";
 
     private static LoadoutManager Loadouts { get { return LoadoutManager.Instance; } }
 

@@ -5,10 +5,10 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Game modes and the match (jobs I1, I2, I7–I10, J7, J15–J17): a Team DeathMatch joined by quick play on the
+/// Game modes and the match (jobs I1, I2, I7–I10, J5–J7, J15–J17): a Team DeathMatch joined by quick play on the
 /// in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
-/// assignment and kill coins; the local player spawned into it using its abilities (J6); the daily challenges'
-/// parameters and goals where they run without a level.
+/// assignment and kill coins; the local player spawned into it using its abilities (J6) and melee through one (J5);
+/// the daily challenges' parameters and goals where they run without a level.
 /// </summary>
 public class MatchJobTests
 {
@@ -235,6 +235,18 @@ public class MatchJobTests
         float before = health.CurrentHealth;
         health.DoDamage(new DamageInfo { VictimId = LOCAL_ID, AttackerId = RIVAL_ID, DamageAmount = 100f });
         Assert.Equal(50f, before - health.CurrentHealth);
+    }
+
+    [Fact]
+    public void MeleeInTheThirdSlotSwingsTheMeleeWeaponInPlaceOfTheGun()
+    {
+        Player player = SpawnInAMatch();
+        EquipmentController equipment = player.EquipmentControllerComponent;
+        PressAbility(player, "Slot3");
+        Assert.True(equipment.CurrentMeleeWeapon.IsMeleeing);
+        Assert.True(equipment.WeaponDisabled);
+        Assert.True(EngineHost.RunUntil(() => !equipment.CurrentMeleeWeapon.IsMeleeing, TIMEOUT_SECONDS), "the swing did not end");
+        Assert.False(equipment.WeaponDisabled);
     }
 
     // ---- J15 match end & rewards ----
