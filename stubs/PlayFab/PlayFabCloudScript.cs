@@ -2,8 +2,8 @@
 // answers each function the game calls (Enums.CloudCodeFunctionNames) in the shape its caller parses,
 // from the request and the stored state. Where the real answer depended on a game rule this title's
 // server kept (match rewards, armor stat rolls, level-up and ad rewards), it answers the plainest
-// thing the caller accepts: no reward, no stats rolled. Chest contents and free-chest intervals come
-// from the data file (ChestRewards, FreeChestHours).
+// thing the caller accepts: no reward, no stats rolled (a reroll still spends the token handed in).
+// Chest contents and free-chest intervals come from the data file (ChestRewards, FreeChestHours).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -31,7 +31,6 @@ namespace PlayFab.Internal
                 case "UpdateForNewVersion":
                 case "PlayerLeveledUp":
                 case "RollNewArmorStats":
-                case "RerollArmorStats":
                 case "GrantNativeXReward":
                     results = new Dictionary<string, object>();
                     break;
@@ -62,6 +61,9 @@ namespace PlayFab.Internal
                     break;
                 case "UnlockChest":
                     results = UnlockChest(account, Param(parameters, "chestId"));
+                    break;
+                case "RerollArmorStats":
+                    results = RerollArmorStats(account, Param(parameters, "tokenId"), Param(parameters, "tokenInstanceId"));
                     break;
                 default:
                     throw new PlayFabException(PlayFabErrorCode.CloudScriptNotFound, "Cloud script function not found: " + request.ActionId);
@@ -177,6 +179,19 @@ namespace PlayFab.Internal
             {
                 { "rewardType", rewardType }, { "rewardItem", rewardItem }, { "rewardAmount", rewardAmount }, { "freeChest", free ? "true" : "false" }
             };
+        }
+
+        /// <summary>Spends one use of the token handed in, which must be an instance of the named token; the armor's
+        /// stats are not rolled (the title server's rule).</summary>
+        private static Dictionary<string, object> RerollArmorStats(Account account, string tokenId, string tokenInstanceId)
+        {
+            ItemInstance token = account.Inventory.Find(i => i.ItemInstanceId == tokenInstanceId);
+            if (token == null || token.ItemId != tokenId)
+            {
+                throw new PlayFabException(PlayFabErrorCode.ItemNotFound, "Token not found");
+            }
+            ConsumeItem(account.PlayFabId, new ConsumeItemRequest { ItemInstanceId = tokenInstanceId, ConsumeCount = 1 });
+            return new Dictionary<string, object>();
         }
     }
 }

@@ -10,10 +10,10 @@ using Xunit;
 
 /// <summary>
 /// The store jobs through the game's own code after a guest login: currency balances (E1), buying with
-/// virtual currency through the purchase popup (E2), the chest store page's free chest (E5), buying a
-/// chest (E6), opening one (E7), using a consumable (E9), the analytics events (L1), ad rewards (L4) and the
-/// chest reminders (L5). The UI is built as the game's prefabs held it: plain placeholders with the components
-/// and references the scripts look up.
+/// virtual currency through the purchase popup (E2), also an ability listed for the champion (D7) and an armor reroll
+/// token (D10), the chest store page's free chest (E5), buying a chest (E6), opening one (E7), using a consumable (E9),
+/// the analytics events (L1), ad rewards (L4) and the chest reminders (L5). The UI is built as the game's prefabs held
+/// it: plain placeholders with the components and references the scripts look up.
 /// </summary>
 public class StoreJobTests
 {
@@ -364,7 +364,8 @@ public class StoreJobTests
         Assert.Contains(dash, loader.ProfilesForChampion(Enums.ChampionType.oliver));
 
         UIBuyButton buyButton = TestGame.CreateSceneObject<UIBuyButton>("BuyButton", b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
-        ((Action<AbilityProfile>)typeof(UIEquipMenuAbilityGridController).GetField("_abilitySelected", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(dash);
+        ((Action<AbilityProfile>)typeof(UIEquipMenuAbilityGridController).GetField("_abilitySelected", BindingFlags.Static | BindingFlags.NonPublic)
+            .GetValue(null))(dash); // picked in the grid
         Press(buyButton, "_button");
         UIPurchaseConfirmationPopup confirmation = UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>();
         Assert.Equal("Dash", Text(confirmation, "_itemName"));
@@ -372,6 +373,33 @@ public class StoreJobTests
         Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>() == null, TIMEOUT), "not bought");
         Assert.True(UserInventoryManager.HasGameItem("ab1Dash"));
         Assert.Equal("ab1Dash", LoadoutManager.Instance.GetEquippedAbility(Enums.AbilitySlot.Slot1).GameItemId);
+    }
+
+    [Fact]
+    public void ModifyArmorButtonBuysATokenInTheChampionsPiecesThatTheRerollSpends()
+    {
+        LogIn();
+        TestGame.GrantCurrency("03", 15);
+        PurchasingManager.PurchaseGameItem("ar0OliverHead", Enums.CurrencyType.OliverArmorPiece);
+        Assert.True(EngineHost.RunUntil(() => UserInventoryManager.HasGameItem("ar0OliverHead"), TIMEOUT), "no armor");
+        UIModifyArmorButton modify = TestGame.CreateSceneObject<UIModifyArmorButton>("Modify", b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
+        // The champion and armor picked in their grids.
+        ((Action<ChampionProfile>)typeof(UIEquipMenuChampionGridController).GetField("_championSelected", BindingFlags.Static | BindingFlags.NonPublic)
+            .GetValue(null))(ProfileManager.Instance.GetPlayerProfile("oliver"));
+        ((Action<ArmorProfile>)typeof(UIEquipMenuArmorGridController).GetField("_armorSelected", BindingFlags.Static | BindingFlags.NonPublic)
+            .GetValue(null))(ProfileManager.Instance.GetArmorProfile("ar0OliverHead"));
+
+        Press(modify, "_button");
+        UIBuyPopupButton[] buttons = UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>().GetComponentsInChildren<UIBuyPopupButton>();
+        Assert.Equal(new[] { "5" }, buttons.Select(b => Text(b, "_costText")));
+        var scripts = new List<Enums.CloudCodeFunctionNames>();
+        Action<Enums.CloudCodeFunctionNames, string> onScript = (name, result) => scripts.Add(name);
+        CloudCodeManager.RunCloudScriptSucceeded += onScript;
+        Press(buttons[0], "_button");
+        bool done = EngineHost.RunUntil(() => scripts.Contains(Enums.CloudCodeFunctionNames.RerollArmorStats) && !UserInventoryManager.HasGameItem("modifyToken"), TIMEOUT);
+        CloudCodeManager.RunCloudScriptSucceeded -= onScript;
+        Assert.True(done, "no reroll, or the token was not spent");
+        Assert.Equal(0, CurrencyManager.AmountOfCurrency(Enums.CurrencyType.OliverArmorPiece));
     }
 
     [Fact]
