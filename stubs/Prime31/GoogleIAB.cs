@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Google Play In-App Billing plug-in (GoogleIAB, GoogleIABManager, GooglePurchase,
 // GoogleSkuInfo). There is no Play store here: billing is supported, the inventory holds no purchase and lists
 // only SKU infos a test registered, and a purchase answers unpaid through purchaseFailedEvent. Only a test's
-// own call (GoogleIAB.TestCompletePurchase) makes a purchase succeed.
+// own call (GoogleIAB.TestCompletePurchase) makes a purchase succeed; the PlayFab stand-in still refuses its
+// receipt unless the test has also set PlayFabBackend.GooglePlayPurchasesPaid.
 using System;
 using System.Collections.Generic;
 

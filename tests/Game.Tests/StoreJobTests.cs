@@ -11,9 +11,9 @@ using Xunit;
 /// <summary>
 /// The store jobs through the game's own code after a guest login: currency balances (E1), buying with
 /// virtual currency through the purchase popup (E2), also an ability listed for the champion (D7) and an armor reroll
-/// token (D10), the chest store page's free chest (E5), buying a chest (E6), opening one (E7), using a consumable (E9),
-/// the analytics events (L1), ad rewards (L4) and the chest reminders (L5). The UI is built as the game's prefabs held
-/// it: plain placeholders with the components and references the scripts look up.
+/// token (D10), a paid gem pack (E3), the chest store page's free chest (E5), buying a chest (E6), opening one (E7),
+/// using a consumable (E9), the analytics events (L1), ad rewards (L4) and the chest reminders (L5). The UI is built as
+/// the game's prefabs held it: plain placeholders with the components and references the scripts look up.
 /// </summary>
 public class StoreJobTests
 {
@@ -400,6 +400,46 @@ public class StoreJobTests
         CloudCodeManager.RunCloudScriptSucceeded -= onScript;
         Assert.True(done, "no reroll, or the token was not spent");
         Assert.Equal(0, CurrencyManager.AmountOfCurrency(Enums.CurrencyType.OliverArmorPiece));
+    }
+
+    [Fact]
+    public void PaidGemPackFromTheCurrencyTabIsGrantedAndCongratulated()
+    {
+        LogIn();
+        Prefab<UIIapStoreItemDisplayer>("GUI/UI_IapStoreItem", (go, item) =>
+        {
+            foreach (string text in new[] { "_title", "_rewardAmount", "_price", "_bonusAmount" })
+                TestGame.SetField(item, text, TestGame.AddChild<Text>(go, text));
+            TestGame.SetField(item, "_icon", TestGame.AddChild<Image>(go, "Icon"));
+            TestGame.SetField(item, "_buyButton", TestGame.AddChild<Button>(go, "Buy"));
+            TestGame.SetField(item, "_bonusAmountObject", TestGame.AddChild(go, "Bonus"));
+        });
+        // Google Play lists the pack.
+        Prime31.GoogleIAB.TestSkuInfos.Add(new Prime31.GoogleSkuInfo { productId = "iapGemsSmall", price = "$0.99", priceAmountMicros = 990000, priceCurrencyCode = "USD" });
+        try
+        {
+            TestGame.CreateSceneObject<UICurrencyIapTab>("CurrencyTab", tab =>
+            {
+                tab.transform.SetParent(UIRoot.MainCanvas);
+                var grid = new GameObject("IapGrid", typeof(RectTransform));
+                grid.transform.SetParent(tab.transform);
+                TestGame.SetField(tab, "_grid", grid.AddComponent<UIAutoScalingGrid>());
+            });
+            UIIapStoreItemDisplayer pack = null;
+            Assert.True(EngineHost.RunUntil(() => (pack = UnityEngine.Object.FindObjectOfType<UIIapStoreItemDisplayer>()) != null, TIMEOUT), "no pack listed");
+            Assert.Equal("$0.99", Text(pack, "_price"));
+
+            // The player buys it; Google Play's answer is the test's own: paid, with a receipt the title accepts.
+            Press(pack, "_buyButton");
+            PlayFabBackend.GooglePlayPurchasesPaid = true;
+            Prime31.GoogleIAB.TestCompletePurchase("iapGemsSmall");
+            Assert.True(EngineHost.RunUntil(() => PopupSaying("Congratulations! You have received 100 gems.") != null, TIMEOUT), "no congratulations");
+            Assert.True(EngineHost.RunUntil(() => CurrencyManager.AmountOfCurrency(Enums.CurrencyType.HardCurrency) >= 150, TIMEOUT), "no gems");
+        }
+        finally
+        {
+            Prime31.GoogleIAB.TestSkuInfos.Clear();
+        }
     }
 
     [Fact]
