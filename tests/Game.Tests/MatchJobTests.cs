@@ -5,10 +5,10 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Game modes and the match (jobs I1, I2, I7–I10, J1, J2, J7, J15–J17, M3): a Team DeathMatch joined by quick play on
+/// Game modes and the match (jobs I1, I2, I7–I10, J1, J2, J5–J7, J15–J17, M3): a Team DeathMatch joined by quick play on
 /// the in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
-/// assignment and kill coins; the local player's spawn, its jump and the weapon editor on it; the daily challenges'
-/// parameters and goals where they run without a level.
+/// assignment and kill coins; the local player's spawn, its jump, its abilities (J6), melee through one (J5) and the
+/// weapon editor on it; the daily challenges' parameters and goals where they run without a level.
 /// </summary>
 public class MatchJobTests
 {
@@ -80,7 +80,7 @@ public class MatchJobTests
     /// <summary>
     /// The prefabs the local player's spawn loads: the champion (Player with its model, the network component, a
     /// WeaponController, the CharacterController's centre a unit above its feet), the model, the ability controller
-    /// with its jump slot, the melee weapon and the weapon models.
+    /// with its four slots, the melee weapon and the weapon models with their damage dealers.
     /// </summary>
     private static void AddPlayerAssets()
     {
@@ -97,21 +97,29 @@ public class MatchJobTests
             character.AddComponent<WeaponController>();
             character.GetComponent<CharacterController>().center = Vector3.up;
         });
-        TestGame.AddPrefab("Abilities/AbilityController", abilities => {
-            var jump = abilities.AddComponent<AbilitySlotController>();
-            TestGame.SetField(jump, "_slot", Enums.AbilitySlot.Jump);
-            TestGame.SetField(abilities.AddComponent<AbilityController>(), "_jumpController", jump);
+        TestGame.AddPrefab("Abilities/AbilityController", prefab => {
+            AbilityController abilities = prefab.AddComponent<AbilityController>();
+            foreach (Enums.AbilitySlot slot in System.Enum.GetValues(typeof(Enums.AbilitySlot)))
+            {
+                AbilitySlotController slotController = TestGame.AddChild<AbilitySlotController>(prefab, slot.ToString());
+                TestGame.SetField(slotController, "_slot", slot);
+                TestGame.SetField(abilities, slot == Enums.AbilitySlot.Jump ? "_jumpController" : "_ability" + slot + "Controller", slotController);
+            }
         });
-        TestGame.AddPrefab("MeleeWeapons/MeleeTest", melee => { });
+        TestGame.AddPrefab("MeleeWeapons/MeleeTest", melee => melee.AddComponent<DamageDealer>());
         foreach (string weapon in new[] { "AssaultRifleRank1", "Pistol" })
-            TestGame.AddPrefab("Weapons/" + weapon, model => TestGame.SetField(model.AddComponent<WeaponModel>(), "_renderer", model.AddComponent<MeshRenderer>()));
+            TestGame.AddPrefab("Weapons/" + weapon, model => {
+                model.AddComponent<DamageDealer>();
+                TestGame.SetField(model.AddComponent<WeaponModel>(), "_renderer", model.AddComponent<MeshRenderer>());
+            });
     }
 
-    /// <summary>Quick play into a level with a team spawn a unit above a floor collider, where the Arena scene object
-    /// spawns the local player (GameObjectManager.CreateLocalPlayer).</summary>
-    private static Player SpawnLocalPlayer()
+    /// <summary>Quick play (and the match started, if asked) into a level with a team spawn a unit above a floor collider,
+    /// where the Arena scene object spawns the local player (GameObjectManager.CreateLocalPlayer).</summary>
+    private static Player SpawnLocalPlayer(bool startMatch = false)
     {
         QuickPlay(AddPlayerAssets);
+        if (startMatch) StartMatch(JoinRival());
         TestGame.LoadLevel("{\"Team Spawns\":[{\"name\":\"TeamSpawn\",\"position.y\":1}]}");
         var floor = new GameObject("Floor").AddComponent<BoxCollider>();
         floor.center = new Vector3(0f, -0.5f, 0f);
@@ -119,6 +127,24 @@ public class MatchJobTests
         new GameObject("Arena").AddComponent<Arena>();
         Assert.True(EngineHost.RunUntil(() => GameObjectManager.Instance.LocalPlayer != null, TIMEOUT_SECONDS), "no local player spawned");
         return GameObjectManager.Instance.LocalPlayerComponent;
+    }
+
+    /// <summary>The spawned local player in a started match; the game mode hands it control after the loading delay.</summary>
+    private static Player SpawnInAMatch()
+    {
+        Player player = SpawnLocalPlayer(true);
+        Assert.True(EngineHost.RunUntil(() => player.IsControllable, TIMEOUT_SECONDS), "the player was not given control");
+        return player;
+    }
+
+    /// <summary>A press of the HUD's ability button: the touch input's flag for its slot (as ProcessButtonAction sets it)
+    /// for one frame, which EquipmentController reads.</summary>
+    private static void PressAbility(Player player, string slot)
+    {
+        PropertyInfo flag = typeof(InputStrategyBase).GetProperty("Ability" + slot);
+        flag.SetValue(player.GetComponent<InputStrategyBase>(), true);
+        EngineHost.Step();
+        flag.SetValue(player.GetComponent<InputStrategyBase>(), false);
     }
 
     // ---- J1 local player spawn, J2 jump ----
@@ -268,6 +294,35 @@ public class MatchJobTests
         Assert.All(reported.FindAll(r => r.Key < 9.9f), r => Assert.True(r.Value));
         Assert.Equal(0f, reported[reported.Count - 1].Key);
         RunUntilRewardsArrive();
+    }
+
+    // ---- J6 abilities ----
+
+    [Fact]
+    public void SprintAndShieldChangeSpeedAndDamageByTheirFactors()
+    {
+        Player player = SpawnInAMatch();
+        PressAbility(player, "Slot1");
+        Assert.Equal(1.5f, player.MovementSpeed.ModifiedValue);
+
+        EngineHost.RunFor(1.1f); // a cast holds the other abilities for a second
+        PressAbility(player, "Slot2");
+        Health health = player.GetComponent<Health>();
+        float before = health.CurrentHealth;
+        health.DoDamage(new DamageInfo { VictimId = LOCAL_ID, AttackerId = RIVAL_ID, DamageAmount = 100f });
+        Assert.Equal(50f, before - health.CurrentHealth);
+    }
+
+    [Fact]
+    public void MeleeInTheThirdSlotSwingsTheMeleeWeaponInPlaceOfTheGun()
+    {
+        Player player = SpawnInAMatch();
+        EquipmentController equipment = player.EquipmentControllerComponent;
+        PressAbility(player, "Slot3");
+        Assert.True(equipment.CurrentMeleeWeapon.IsMeleeing);
+        Assert.True(equipment.WeaponDisabled);
+        Assert.True(EngineHost.RunUntil(() => !equipment.CurrentMeleeWeapon.IsMeleeing, TIMEOUT_SECONDS), "the swing did not end");
+        Assert.False(equipment.WeaponDisabled);
     }
 
     // ---- J15 match end & rewards ----

@@ -10,10 +10,10 @@ using Xunit;
 
 /// <summary>
 /// The store jobs through the game's own code after a guest login: currency balances (E1), buying with
-/// virtual currency through the purchase popup (E2), the chest store page's free chest (E5), buying a
-/// chest (E6), opening one (E7), using a consumable (E9), the analytics events (L1) and the chest
-/// reminders (L5). The UI is built as the game's prefabs held it: plain placeholders with the components
-/// and references the scripts look up.
+/// virtual currency through the purchase popup (E2), also an ability listed for the champion (D7) and an armor reroll
+/// token (D10), a paid gem pack (E3), the chest store page's free chest (E5), buying a chest (E6), opening one (E7),
+/// using a consumable (E9), the analytics events (L1), ad rewards (L4) and the chest reminders (L5). The UI is built as
+/// the game's prefabs held it: plain placeholders with the components and references the scripts look up.
 /// </summary>
 public class StoreJobTests
 {
@@ -355,6 +355,96 @@ public class StoreJobTests
     }
 
     [Fact]
+    public void DashIsListedForOliverBoughtThroughThePurchasePopupAndEquipped()
+    {
+        LogIn();
+        var loader = new GameObject("Slot1Abilities").AddComponent<AbilityProfileLoaderForChampion>();
+        TestGame.SetField(loader, "_slot", Enums.AbilitySlot.Slot1);
+        AbilityProfile dash = ProfileManager.Instance.GetAbilityProfile("ab1Dash");
+        Assert.Contains(dash, loader.ProfilesForChampion(Enums.ChampionType.oliver));
+
+        UIBuyButton buyButton = TestGame.CreateSceneObject<UIBuyButton>("BuyButton", b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
+        ((Action<AbilityProfile>)typeof(UIEquipMenuAbilityGridController).GetField("_abilitySelected", BindingFlags.Static | BindingFlags.NonPublic)
+            .GetValue(null))(dash); // picked in the grid
+        Press(buyButton, "_button");
+        UIPurchaseConfirmationPopup confirmation = UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>();
+        Assert.Equal("Dash", Text(confirmation, "_itemName"));
+        Press(confirmation.GetComponentInChildren<UIBuyPopupButton>(), "_button");
+        Assert.True(EngineHost.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>() == null, TIMEOUT), "not bought");
+        Assert.True(UserInventoryManager.HasGameItem("ab1Dash"));
+        Assert.Equal("ab1Dash", LoadoutManager.Instance.GetEquippedAbility(Enums.AbilitySlot.Slot1).GameItemId);
+    }
+
+    [Fact]
+    public void ModifyArmorButtonBuysATokenInTheChampionsPiecesThatTheRerollSpends()
+    {
+        LogIn();
+        TestGame.GrantCurrency("03", 15);
+        PurchasingManager.PurchaseGameItem("ar0OliverHead", Enums.CurrencyType.OliverArmorPiece);
+        Assert.True(EngineHost.RunUntil(() => UserInventoryManager.HasGameItem("ar0OliverHead"), TIMEOUT), "no armor");
+        UIModifyArmorButton modify = TestGame.CreateSceneObject<UIModifyArmorButton>("Modify", b => TestGame.SetField(b, "_button", b.gameObject.AddComponent<Button>()));
+        // The champion and armor picked in their grids.
+        ((Action<ChampionProfile>)typeof(UIEquipMenuChampionGridController).GetField("_championSelected", BindingFlags.Static | BindingFlags.NonPublic)
+            .GetValue(null))(ProfileManager.Instance.GetPlayerProfile("oliver"));
+        ((Action<ArmorProfile>)typeof(UIEquipMenuArmorGridController).GetField("_armorSelected", BindingFlags.Static | BindingFlags.NonPublic)
+            .GetValue(null))(ProfileManager.Instance.GetArmorProfile("ar0OliverHead"));
+
+        Press(modify, "_button");
+        UIBuyPopupButton[] buttons = UnityEngine.Object.FindObjectOfType<UIPurchaseConfirmationPopup>().GetComponentsInChildren<UIBuyPopupButton>();
+        Assert.Equal(new[] { "5" }, buttons.Select(b => Text(b, "_costText")));
+        var scripts = new List<Enums.CloudCodeFunctionNames>();
+        Action<Enums.CloudCodeFunctionNames, string> onScript = (name, result) => scripts.Add(name);
+        CloudCodeManager.RunCloudScriptSucceeded += onScript;
+        Press(buttons[0], "_button");
+        bool done = EngineHost.RunUntil(() => scripts.Contains(Enums.CloudCodeFunctionNames.RerollArmorStats) && !UserInventoryManager.HasGameItem("modifyToken"), TIMEOUT);
+        CloudCodeManager.RunCloudScriptSucceeded -= onScript;
+        Assert.True(done, "no reroll, or the token was not spent");
+        Assert.Equal(0, CurrencyManager.AmountOfCurrency(Enums.CurrencyType.OliverArmorPiece));
+    }
+
+    [Fact]
+    public void PaidGemPackFromTheCurrencyTabIsGrantedAndCongratulated()
+    {
+        LogIn();
+        Prefab<UIIapStoreItemDisplayer>("GUI/UI_IapStoreItem", (go, item) =>
+        {
+            foreach (string text in new[] { "_title", "_rewardAmount", "_price", "_bonusAmount" })
+                TestGame.SetField(item, text, TestGame.AddChild<Text>(go, text));
+            TestGame.SetField(item, "_icon", TestGame.AddChild<Image>(go, "Icon"));
+            TestGame.SetField(item, "_buyButton", TestGame.AddChild<Button>(go, "Buy"));
+            TestGame.SetField(item, "_bonusAmountObject", TestGame.AddChild(go, "Bonus"));
+        });
+        // Google Play lists the pack.
+        Prime31.GoogleIAB.TestSkuInfos.Add(new Prime31.GoogleSkuInfo { productId = "iapGemsSmall", price = "$0.99", priceAmountMicros = 990000, priceCurrencyCode = "USD" });
+        try
+        {
+            TestGame.CreateSceneObject<UICurrencyIapTab>("CurrencyTab", tab =>
+            {
+                tab.transform.SetParent(UIRoot.MainCanvas);
+                var grid = new GameObject("IapGrid", typeof(RectTransform));
+                grid.transform.SetParent(tab.transform);
+                TestGame.SetField(tab, "_grid", grid.AddComponent<UIAutoScalingGrid>());
+            });
+            UIIapStoreItemDisplayer pack = null;
+            Assert.True(EngineHost.RunUntil(() => (pack = UnityEngine.Object.FindObjectOfType<UIIapStoreItemDisplayer>()) != null, TIMEOUT), "no pack listed");
+            Assert.Equal("$0.99", Text(pack, "_price"));
+
+            // The player buys it; Google Play's answer is the test's own: paid, with a receipt the title accepts.
+            Press(pack, "_buyButton");
+            PlayFabBackend.GooglePlayPurchasesPaid = true;
+            Prime31.GoogleIAB.TestCompletePurchase("iapGemsSmall");
+            Assert.True(EngineHost.RunUntil(() => PopupSaying("Congratulations! You have received 100 gems.") != null, TIMEOUT), "no congratulations");
+            Assert.True(EngineHost.RunUntil(() => CurrencyManager.AmountOfCurrency(Enums.CurrencyType.HardCurrency) >= 150, TIMEOUT), "no gems");
+            EngineHost.Step(10);
+            Assert.Equal(150, CurrencyManager.AmountOfCurrency(Enums.CurrencyType.HardCurrency));
+        }
+        finally
+        {
+            Prime31.GoogleIAB.TestSkuInfos.Clear();
+        }
+    }
+
+    [Fact]
     public void BoughtChampionIsInitializedAndSwitchedTo()
     {
         LogIn();
@@ -433,6 +523,23 @@ public class StoreJobTests
             Assert.True(EngineHost.RunUntil(() => UserInventoryManager.HasGameItem("commonChest"), TIMEOUT));
         });
         Assert.Equal(1, Count(purchase, "GameAnalytics: resource GAResourceFlowTypeSink SoftCurrency 500 Consumable commonChest"));
+    }
+
+    [Fact]
+    public void WatchedAdsRewardIsReportedAndSentToTheTitlesGrantScript()
+    {
+        LogIn();
+        var scripts = new List<Enums.CloudCodeFunctionNames>();
+        Action<Enums.CloudCodeFunctionNames, string> onScript = (name, result) => scripts.Add(name);
+        CloudCodeManager.RunCloudScriptSucceeded += onScript;
+        string log = TestGame.Log(() =>
+        {
+            NativeX.UnityPlugin.NativeXPlugin.TestWatchAd("offerwallvideos", new NativeXReward { RewardName = "Gems", Amount = 5 });
+            EngineHost.RunUntil(() => scripts.Contains(Enums.CloudCodeFunctionNames.GrantNativeXReward), TIMEOUT);
+        });
+        CloudCodeManager.RunCloudScriptSucceeded -= onScript;
+        Assert.Contains(Enums.CloudCodeFunctionNames.GrantNativeXReward, scripts);
+        Assert.Equal(1, Count(log, "GameAnalytics: resource GAResourceFlowTypeSource HardCurrency 5 Ad Gems"));
     }
 
     [Fact]
