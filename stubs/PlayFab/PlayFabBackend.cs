@@ -221,7 +221,7 @@ namespace PlayFab.Internal
             }
             foreach (string itemId in TextList(newUser, "Items"))
             {
-                Grant(account, FindCatalogItem(null, itemId), null, 0, null);
+                Grant(account, FindCatalogItem(null, itemId), null);
             }
             foreach (string characterType in TextList(newUser, "Characters"))
             {
@@ -355,7 +355,7 @@ namespace PlayFab.Internal
                 }
                 else
                 {
-                    records[pair.Key] = new UserDataRecord { Value = pair.Value, LastUpdated = DateTime.UtcNow, Permission = permission ?? UserDataPermission.Private };
+                    records[pair.Key] = new UserDataRecord { Value = pair.Value, Permission = permission ?? UserDataPermission.Private };
                 }
             }
         }
@@ -382,7 +382,7 @@ namespace PlayFab.Internal
                 if ((request.Keys == null || request.Keys.Contains(pair.Key))
                     && (account.PlayFabId == playFabId || pair.Value.Permission == UserDataPermission.Public))
                 {
-                    data.Add(pair.Key, new UserDataRecord { Value = pair.Value.Value, LastUpdated = pair.Value.LastUpdated, Permission = pair.Value.Permission });
+                    data.Add(pair.Key, new UserDataRecord { Value = pair.Value.Value, Permission = pair.Value.Permission });
                 }
             }
             return new GetUserDataResult { Data = data };
@@ -470,9 +470,9 @@ namespace PlayFab.Internal
         {
             return new ItemInstance
             {
-                ItemId = i.ItemId, ItemInstanceId = i.ItemInstanceId, ItemClass = i.ItemClass, PurchaseDate = i.PurchaseDate,
+                ItemId = i.ItemId, ItemInstanceId = i.ItemInstanceId, ItemClass = i.ItemClass,
                 Expiration = i.Expiration, RemainingUses = i.RemainingUses, Annotation = i.Annotation, CatalogVersion = i.CatalogVersion,
-                BundleParent = i.BundleParent, UnitCurrency = i.UnitCurrency, UnitPrice = i.UnitPrice,
+                UnitCurrency = i.UnitCurrency,
                 CustomData = i.CustomData != null ? new Dictionary<string, string>(i.CustomData) : null
             };
         }
@@ -491,7 +491,7 @@ namespace PlayFab.Internal
         /// Adds the item to the inventory (a consumable joins an instance of the same item, adding its
         /// uses), then its bundled items and currencies. Returns the granted instances.
         /// </summary>
-        private static List<ItemInstance> Grant(Account account, CatalogItem item, string currency, uint price, string bundleParent)
+        private static List<ItemInstance> Grant(Account account, CatalogItem item, string currency)
         {
             var granted = new List<ItemInstance>();
             int? uses = item.Consumable != null ? (int?)item.Consumable.UsageCount : null;
@@ -505,7 +505,7 @@ namespace PlayFab.Internal
                 instance = new ItemInstance
                 {
                     ItemId = item.ItemId, ItemInstanceId = NewId(16), ItemClass = item.ItemClass, CatalogVersion = item.CatalogVersion,
-                    PurchaseDate = DateTime.UtcNow, RemainingUses = uses, UnitCurrency = currency, UnitPrice = price, BundleParent = bundleParent
+                    RemainingUses = uses, UnitCurrency = currency
                 };
                 account.Inventory.Add(instance);
             }
@@ -516,7 +516,7 @@ namespace PlayFab.Internal
                 {
                     foreach (string itemId in item.Bundle.BundledItems)
                     {
-                        granted.AddRange(Grant(account, FindCatalogItem(item.CatalogVersion, itemId) ?? FindCatalogItem(null, itemId), currency, 0, instance.ItemInstanceId));
+                        granted.AddRange(Grant(account, FindCatalogItem(item.CatalogVersion, itemId) ?? FindCatalogItem(null, itemId), currency));
                     }
                 }
                 if (item.Bundle.BundledVirtualCurrencies != null)
@@ -581,7 +581,7 @@ namespace PlayFab.Internal
                 throw new PlayFabException(PlayFabErrorCode.InsufficientFunds, "Insufficient funds");
             }
             AddCurrency(account, request.VirtualCurrency, -(int)price);
-            return new PurchaseItemResult { Items = Grant(account, item, request.VirtualCurrency, price, null) };
+            return new PurchaseItemResult { Items = Grant(account, item, request.VirtualCurrency) };
         }
 
         public static ConsumeItemResult ConsumeItem(string playFabId, ConsumeItemRequest request)
@@ -621,7 +621,7 @@ namespace PlayFab.Internal
             {
                 throw new PlayFabException(PlayFabErrorCode.ItemNotFound, "Item not found: " + productId);
             }
-            Grant(account, item, request.CurrencyCode, request.PurchasePrice ?? 0, null);
+            Grant(account, item, request.CurrencyCode);
             return new ValidateGooglePlayPurchaseResult();
         }
 

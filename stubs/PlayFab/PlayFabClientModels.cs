@@ -49,21 +49,17 @@ namespace PlayFab.ClientModels
         public string ItemId { get; set; }
         public string ItemInstanceId { get; set; }
         public string ItemClass { get; set; }
-        public DateTime? PurchaseDate { get; set; }
         public DateTime? Expiration { get; set; }
         public int? RemainingUses { get; set; }
         public string Annotation { get; set; }
         public string CatalogVersion { get; set; }
-        public string BundleParent { get; set; }
         public string UnitCurrency { get; set; }
-        public uint UnitPrice { get; set; }
         public Dictionary<string, string> CustomData { get; set; }
     }
 
     public class UserDataRecord
     {
         public string Value { get; set; }
-        public DateTime LastUpdated { get; set; }
         public UserDataPermission? Permission { get; set; }
     }
 

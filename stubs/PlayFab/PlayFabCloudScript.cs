@@ -135,7 +135,7 @@ namespace PlayFab.Internal
                 {
                     continue;
                 }
-                ItemInstance instance = Grant(account, FindCatalogItem(null, chest.Name), null, 0, null)[0];
+                ItemInstance instance = Grant(account, FindCatalogItem(null, chest.Name), null)[0];
                 account.Inventory.Find(i => i.ItemInstanceId == instance.ItemInstanceId).Annotation = "free";
                 WriteData(account.ReadOnlyData, new Dictionary<string, string> { { lastFreeKey, now.ToString(CultureInfo.InvariantCulture) } }, UserDataPermission.Private);
                 results.Add(chest.Name + "Id", instance.ItemInstanceId);
@@ -173,7 +173,7 @@ namespace PlayFab.Internal
             }
             else
             {
-                Grant(account, FindCatalogItem(null, rewardItem), null, 0, null);
+                Grant(account, FindCatalogItem(null, rewardItem), null);
             }
             return new Dictionary<string, object>
             {

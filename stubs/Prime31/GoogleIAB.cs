@@ -11,8 +11,6 @@ namespace Prime31
     public class GooglePurchase
     {
         public string productId { get; set; }
-        public string originalJson { get; set; }
-        public string signature { get; set; }
     }
 
     public class GoogleSkuInfo
@@ -96,9 +94,9 @@ namespace Prime31
         /// <summary>Tests only: completes a purchase of the product as if it had been paid.</summary>
         public static void TestCompletePurchase(string sku)
         {
-            var purchase = new GooglePurchase { productId = sku, originalJson = "{\"productId\":\"" + sku + "\"}", signature = "test" };
+            var purchase = new GooglePurchase { productId = sku };
             _ownedPurchases[sku] = purchase;
-            GoogleIABManager.RaisePurchaseCompleteAwaitingVerification(purchase.originalJson, purchase.signature);
+            GoogleIABManager.RaisePurchaseCompleteAwaitingVerification("{\"productId\":\"" + sku + "\"}", "test");
             GoogleIABManager.RaisePurchaseSucceeded(purchase);
         }
     }
