@@ -1,6 +1,6 @@
 // Does Unity's part to start the game, and no more: sets the engine stand-in up, creates the first
 // scene's object holding Bootloader (src/Bootloader.cs) and runs the player loop for the given number
-// of seconds. The log goes to the console.
+// of seconds, then quits as the player does. The log goes to the console.
 // Usage: dotnet run --project example -- [seconds] [persistent data folder]
 using System;
 using System.Globalization;
@@ -18,6 +18,7 @@ internal static class Program
         EngineHost.Initialize(dataPath);
         new GameObject("Bootloader").AddComponent<Bootloader>();
         EngineHost.RunUntil(() => false, seconds);
+        EngineHost.Quit(); // the player quits
         return 0;
     }
 }

@@ -44,6 +44,7 @@ namespace PlayFab.Internal
             public string Password;
             public string DisplayName;
             public string PhotonToken;
+            public string PushDeviceToken;
             public DateTime Created;
             public DateTime? LastLogin;
             public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
@@ -66,6 +67,7 @@ namespace PlayFab.Internal
             _accounts = new List<Account>();
             _catalogs = null;
             GooglePlayPurchasesPaid = false;
+            PlayFabGoogleCloudMessaging._deviceToken = null;
             PlayFabClientAPI.Logout();
             PlayFabHttp.Clear();
         }
@@ -336,7 +338,7 @@ namespace PlayFab.Internal
 
         public static AndroidDevicePushNotificationRegistrationResult AndroidDevicePushNotificationRegistration(string playFabId, AndroidDevicePushNotificationRegistrationRequest request)
         {
-            GetAccount(playFabId);
+            GetAccount(playFabId).PushDeviceToken = request.DeviceToken;
             return new AndroidDevicePushNotificationRegistrationResult();
         }
 

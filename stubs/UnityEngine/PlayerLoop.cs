@@ -521,6 +521,8 @@ namespace UnityEngine {
 
         /// <summary>Sends OnApplicationPause(paused) to every active behaviour.</summary>
         public static void Pause(bool paused) { Engine.SendToAll("OnApplicationPause", paused); }
+        /// <summary>The player quits: sends OnApplicationQuit to every active behaviour.</summary>
+        public static void Quit() { Engine.SendToAll("OnApplicationQuit"); }
 
         // Input the game reads on the next frames (GetKeyDown/Up report the change on the first frame after it).
         public static void SetKey(KeyCode key, bool held) { SetHeld(Input.Key(key), held); }

@@ -10,7 +10,7 @@ using Step = Enums.OnboardingStep;
 
 /// <summary>
 /// Jobs A2–A6 (network start, version gate, account version update, new-user setup, server time) and
-/// B1–B12 (login, account creation, onboarding steps, rename) through the Login scene's own controllers,
+/// B1–B12 (login, account creation, onboarding steps, rename) and B14 (push registration) through the Login scene's own controllers,
 /// with plain placeholders for the step prefabs and popups the scene held.
 /// </summary>
 public class LoginJobTests : IDisposable
@@ -683,6 +683,21 @@ public class LoginJobTests : IDisposable
         Assert.True(EngineHost.RunUntil(() => PopupMessages().Contains("Username successfully changed to New Name")
             && UserInventoryManager.AmountOfConsumable("nameChange") == 0, TIMEOUT), "not renamed, or the token was not spent");
         Assert.Equal("New Name", UserManager.CurrentUser.GamerTag);
+    }
+
+    [Fact]
+    public void B14_ADeviceWithAPushTokenRegistersItAtTheFirstLogin_TheNextStartDoesNotRegisterAgain()
+    {
+        TestGame.Reset();
+        PlayFab.PlayFabGoogleCloudMessaging.TestGiveToken("first token");
+        TestGame.StartServicesAndLogIn("Tester");
+        EngineHost.RunFor(1f);
+        Assert.Equal("first token", TestGame.AccountField<string>("PushDeviceToken"));
+
+        PlayFab.PlayFabGoogleCloudMessaging.TestGiveToken("second token");
+        string log = TestGame.Log(() => { TestGame.StartServicesAndLogIn(null); EngineHost.RunFor(1f); });
+        Assert.Contains("Android device is already enabled for push notifications", log);
+        Assert.Equal("first token", TestGame.AccountField<string>("PushDeviceToken"));
     }
 
     #endregion
