@@ -104,11 +104,11 @@ public class AIInput : Photon.MonoBehaviour
 		_lastPosition = Vector3.zero;
 		// Serialized references win; GetComponent is only the fallback when the inspector slot is
 		// empty.
-		_health = _health ?? GetComponent<Health>();
-		_photonView = _photonView ?? GetComponent<PhotonView>();
-		_navMeshAgent = _navMeshAgent ?? GetComponent<NavMeshAgent>();
-		_audioComponent = _audioComponent ?? GetComponent<AudioComponent>();
-		_animationComponent = _animationComponent ?? GetComponent<AnimationComponent>();
+		_health = _health != null ? _health : GetComponent<Health>();
+		_photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
+		_navMeshAgent = _navMeshAgent != null ? _navMeshAgent : GetComponent<NavMeshAgent>();
+		_audioComponent = _audioComponent != null ? _audioComponent : GetComponent<AudioComponent>();
+		_animationComponent = _animationComponent != null ? _animationComponent : GetComponent<AnimationComponent>();
 
 		// Default Values
 		_findingClosestTarget = true;
@@ -569,8 +569,8 @@ public class AIInput : Photon.MonoBehaviour
 
 	protected void BackAndForthState()
     {
-		// With remaining distance d this checks d <= 0.1d, which holds only once d reaches 0.
-		if (_navMeshAgent.remainingDistance <= _navMeshAgent.remainingDistance * .1f)
+		// Arrival counts once the remaining distance is within a tenth of the waypoint spacing.
+		if (!_navMeshAgent.pathPending && _navMeshAgent.remainingDistance <= Vector3.Distance(_waypoints[0], _waypoints[1]) * .1f)
 		{
 			_navMeshAgent.Stop();
 			// The index steps between 0 and the highest waypoint, reversing at the top end.
@@ -586,6 +586,7 @@ public class AIInput : Photon.MonoBehaviour
 
 			_navMeshAgent.transform.LookAt(_waypoints[_nextWaypointId]);
 			_navMeshAgent.SetDestination(_waypoints[_nextWaypointId]);
+			_navMeshAgent.Resume();
 		}
 
 		_animationComponent.PlayAnimation(Enums.AnimationType.SprintForward);
@@ -607,7 +608,7 @@ public class AIInput : Photon.MonoBehaviour
 	{
 		this.Level = 1;
 
-		_photonView = _photonView ?? GetComponent<PhotonView>();
+		_photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
 		// Instantiation data is expected to hold the enemy profile name first and the level
 		// second.

@@ -22,6 +22,11 @@ namespace UnityEngine {
             get { return _hasPath ? Vector3.Distance(transform.position, _destination) : 0f; }
         }
 
+        // A path is found at once, so none is ever pending.
+        public bool pathPending {
+            get { return false; }
+        }
+
         public bool SetDestination(Vector3 target) {
             _destination = target;
             _hasPath = true;
