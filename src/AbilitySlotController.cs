@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -154,19 +155,18 @@ public class AbilitySlotController : MonoBehaviour
             {
                 case Enums.GameItemAttributeTypes.AbilityDuration:
                     {
-                        // The duration multiplier is applied here and again in AbilityDuration, so
-                        // it counts twice; a value of 1 hides this.
-                        _abilityDuration = float.Parse( attribute.Value ) * AbilityDurationMultiplier;
+                        // The duration multiplier is applied in AbilityDuration, not here.
+                        _abilityDuration = float.Parse( attribute.Value, CultureInfo.InvariantCulture );
                     }
                     break;
                 case Enums.GameItemAttributeTypes.CastDuration:
                     {
-                        _abilityCastDuration = float.Parse( attribute.Value );
+                        _abilityCastDuration = float.Parse( attribute.Value, CultureInfo.InvariantCulture );
                     }
                     break;
                 case Enums.GameItemAttributeTypes.Cooldown:
                     {
-                        _abilityCooldown = float.Parse( attribute.Value );
+                        _abilityCooldown = float.Parse( attribute.Value, CultureInfo.InvariantCulture );
                     }
                     break;
                 case Enums.GameItemAttributeTypes.AutoFire:
@@ -178,8 +178,8 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( autoFireTimeStrings.Length >= 2 )
                         {
-                            ability.Delay               = float.Parse( autoFireTimeStrings[0] );
-                            ability.AutoFireDuration    = float.Parse( autoFireTimeStrings[1] ) * AbilityDurationMultiplier;
+                            ability.Delay               = float.Parse( autoFireTimeStrings[0], CultureInfo.InvariantCulture );
+                            ability.AutoFireDuration    = float.Parse( autoFireTimeStrings[1], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                         }
 
                         _abilityComponents.Add( ability );
@@ -188,7 +188,7 @@ public class AbilitySlotController : MonoBehaviour
                 case Enums.GameItemAttributeTypes.ModifyMovementSpeed:
                     {
                         ModifySpeedAbility ability      = gameObject.AddComponent<ModifySpeedAbility>();
-                        ability.MovementModifierPercent = float.Parse( attribute.Value ) * AbilityPotencyMultiplier;
+                        ability.MovementModifierPercent = float.Parse( attribute.Value, CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
                         _abilityComponents.Add( ability );
                     }
                     break;
@@ -242,7 +242,7 @@ public class AbilitySlotController : MonoBehaviour
                 case Enums.GameItemAttributeTypes.ModifyMaxHealth:
                     {
                         ModifyMaxHealthAbility ability  = gameObject.AddComponent<ModifyMaxHealthAbility>();
-                        ability.ChangeHealthToPercentage  = float.Parse( attribute.Value ) * AbilityPotencyMultiplier;
+                        ability.ChangeHealthToPercentage  = float.Parse( attribute.Value, CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
                         _abilityComponents.Add( ability );
                     }
                     break;
@@ -258,7 +258,7 @@ public class AbilitySlotController : MonoBehaviour
 
                             if( prefabSettings.Length >= 2 )
                             {
-                                ability.TimeToLive      = float.Parse( prefabSettings[0] ) * AbilityDurationMultiplier;
+                                ability.TimeToLive      = float.Parse( prefabSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                                 ability.PrefabName      = prefabSettings[1];
                             }
 
@@ -276,7 +276,7 @@ public class AbilitySlotController : MonoBehaviour
 
                             if( prefabSettings.Length >= 2 )
                             {
-                                ability.TimeToLive          = float.Parse( prefabSettings[0] ) * AbilityDurationMultiplier;
+                                ability.TimeToLive          = float.Parse( prefabSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                                 ability.PrefabName          = prefabSettings[1];
                                 ability.ParentTransform     = transform;
                             }
@@ -295,7 +295,7 @@ public class AbilitySlotController : MonoBehaviour
 
                             if( prefabSettings.Length >= 2 )
                             {
-                                ability.TimeToLive      = float.Parse( prefabSettings[0] ) * AbilityDurationMultiplier;
+                                ability.TimeToLive      = float.Parse( prefabSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                                 ability.PrefabName      = prefabSettings[1];
                                 // Needs _player, which is only looked up in Start; setup before
                                 // Start with an unassigned serialized player would fail here.
@@ -316,7 +316,7 @@ public class AbilitySlotController : MonoBehaviour
 
                             if( prefabSettings.Length >= 2 )
                             {
-                                ability.TimeToLive      = float.Parse( prefabSettings[0] ) * AbilityDurationMultiplier;
+                                ability.TimeToLive      = float.Parse( prefabSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                                 ability.PrefabName      = prefabSettings[1];
                                 ability.IsAimed         = true;
                             }
@@ -328,7 +328,7 @@ public class AbilitySlotController : MonoBehaviour
                 case Enums.GameItemAttributeTypes.ModifyDamageForDuration:
                     {
                         IncreaseDamageAbility ability   = gameObject.AddComponent<IncreaseDamageAbility>();
-                        ability.DamageMultiplier        = float.Parse( attribute.Value ) * AbilityPotencyMultiplier;
+                        ability.DamageMultiplier        = float.Parse( attribute.Value, CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
                         _abilityComponents.Add( ability );
                     }
                     break;
@@ -339,7 +339,7 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( disableSettings.Length >= 2 )
                         {
-                            ability.DisableForSeconds   = float.Parse( disableSettings[0] ) * AbilityDurationMultiplier;
+                            ability.DisableForSeconds   = float.Parse( disableSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                             ability.DisableWeapon       = true;
                             // DisableWeapon is always true for this attribute; only the lock-on
                             // setting comes from data.
@@ -356,8 +356,8 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( forceSettings.Length >= 2 )
                         {
-                            ability.ForceInputDuration  = float.Parse( forceSettings[0] ) * AbilityDurationMultiplier;
-                            ability.ForceInputAmount    = float.Parse( forceSettings[1] );
+                            ability.ForceInputDuration  = float.Parse( forceSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
+                            ability.ForceInputAmount    = float.Parse( forceSettings[1], CultureInfo.InvariantCulture );
 
                             if( forceSettings.Length >= 3 )
                             {
@@ -373,14 +373,14 @@ public class AbilitySlotController : MonoBehaviour
                         ModifyRateOfFireAbility ability = gameObject.AddComponent<ModifyRateOfFireAbility>();
                         // Dividing by potency means higher potency gives a smaller multiplier; a
                         // potency of zero is treated as 1 to avoid dividing by zero.
-                        ability.RateOfFireMultiplier    = ( float.Parse( attribute.Value ) / ( AbilityPotencyMultiplier == 0.0f ? 1.0f : AbilityPotencyMultiplier ) );
+                        ability.RateOfFireMultiplier    = ( float.Parse( attribute.Value, CultureInfo.InvariantCulture ) / ( AbilityPotencyMultiplier == 0.0f ? 1.0f : AbilityPotencyMultiplier ) );
                         _abilityComponents.Add( ability );
                     }
                     break;
                 case Enums.GameItemAttributeTypes.ModifyReloadSpeed:
                     {
                         ModifyReloadSpeedAbility ability    = gameObject.AddComponent<ModifyReloadSpeedAbility>();
-                        ability.ReloadMultiplier            = ( float.Parse( attribute.Value ) / ( AbilityPotencyMultiplier == 0.0f ? 1.0f : AbilityPotencyMultiplier ) );
+                        ability.ReloadMultiplier            = ( float.Parse( attribute.Value, CultureInfo.InvariantCulture ) / ( AbilityPotencyMultiplier == 0.0f ? 1.0f : AbilityPotencyMultiplier ) );
                         _abilityComponents.Add( ability );
                     }
                     break;
@@ -391,7 +391,7 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( fireSettings.Length >= 2 )
                         {
-                            ability.Delay               = float.Parse( fireSettings[0] );
+                            ability.Delay               = float.Parse( fireSettings[0], CultureInfo.InvariantCulture );
                             ability.ParseFireType( fireSettings[1] );
                         }
 
@@ -405,7 +405,7 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( sizeSettings.Length >= 2 )
                         {
-                            ability.SizeMultiplier      = float.Parse( sizeSettings[0] ) * AbilityPotencyMultiplier;
+                            ability.SizeMultiplier      = float.Parse( sizeSettings[0], CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
                             ability.ParseRateOfExpansion( sizeSettings[1] );
                         }
 
@@ -421,7 +421,7 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( modifierSettings.Length >= 2 )
                         {
-                            ability.DamageMultiplier        = float.Parse( modifierSettings[0] ) * AbilityPotencyMultiplier;
+                            ability.DamageMultiplier        = float.Parse( modifierSettings[0], CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
                             ability.ParseEffectsString( modifierSettings[1] );
                             ability.LoadEffects();
                         }
@@ -436,7 +436,7 @@ public class AbilitySlotController : MonoBehaviour
 
                         if( replaceSettings.Length >= 2 )
                         {
-                            ability.WeaponDisabledDuration  = float.Parse( replaceSettings[0] ) * AbilityDurationMultiplier;
+                            ability.WeaponDisabledDuration  = float.Parse( replaceSettings[0], CultureInfo.InvariantCulture ) * AbilityDurationMultiplier;
                             ability.HeldPrefabName          = replaceSettings[1];
                         }
 
@@ -446,7 +446,7 @@ public class AbilitySlotController : MonoBehaviour
                 case Enums.GameItemAttributeTypes.JumpToHeight:
                     {
                         JumpAbility ability = gameObject.AddComponent<JumpAbility>();
-                        ability.JumpHeight  = float.Parse( attribute.Value );
+                        ability.JumpHeight  = float.Parse( attribute.Value, CultureInfo.InvariantCulture );
 
                         _abilityComponents.Add( ability );
                     }
@@ -463,7 +463,7 @@ public class AbilitySlotController : MonoBehaviour
                 case Enums.GameItemAttributeTypes.ModifyProtection:
                     {
                         ShieldAbility ability       = gameObject.AddComponent<ShieldAbility>();
-                        ability.ProtectionPercentage  = float.Parse( attribute.Value ) * AbilityPotencyMultiplier;
+                        ability.ProtectionPercentage  = float.Parse( attribute.Value, CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
                         _abilityComponents.Add( ability );
                     }
                     break;
@@ -478,7 +478,7 @@ public class AbilitySlotController : MonoBehaviour
                 case Enums.GameItemAttributeTypes.ModifyHealthRegen:
                     {
                         ModifyHealthRegenAbility ability    = gameObject.AddComponent<ModifyHealthRegenAbility>();
-                        ability.HealthRegenModifier         = float.Parse( attribute.Value ) * AbilityPotencyMultiplier;
+                        ability.HealthRegenModifier         = float.Parse( attribute.Value, CultureInfo.InvariantCulture ) * AbilityPotencyMultiplier;
 
                         _abilityComponents.Add( ability );
                     }
