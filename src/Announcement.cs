@@ -27,7 +27,7 @@ public class Announcement : UIElement
 
     private string _currentIconName;
     private Queue<string> _messageQueue;
-    private float _outroStartTime;
+    private float _outroStartTime = NULL_TIME;
     private float _endTime;
     private Animation _animation;
     private bool _isAnimating;
@@ -148,13 +148,14 @@ public class Announcement : UIElement
         if (_messageQueue.Count > 0)
         {
             // _endTime starts at 0, so the first queued message shows at once.
-            if (Time.time > _endTime)
+            if (Time.time > _endTime && _outroStartTime == NULL_TIME)
             {
                 DisplayText(_messageQueue.Peek());
                 if (_animation != null && _introAnimation != null)
                 {
                     _animation.Play(_introAnimation.name);
                     _outroStartTime = Time.time + _introAnimation.length + _idleDuration;
+                    _endTime = _outroStartTime;
                     if (_outroAnimation != null)
                     {
                         _endTime = _outroStartTime + _outroAnimation.length;
