@@ -131,9 +131,12 @@ public class AnnouncerManager : MonoBehaviour
         foreach( Enums.AnnouncerEvents e in events )
         {
             AudioClip announcerEventClip = ActiveAnnouncer.GetAudioclipForEvent(e);
+            // A null clip from the pack is skipped, so later announcements still play.
+            if (announcerEventClip == null)
+            {
+                continue;
+            }
             AudioManager.Instance.PlayAudioClip(announcerEventClip, 1f, null);
-            // A null clip from the pack makes this throw and leaves _isPlaying true, which stops
-            // all later announcements.
             yield return new WaitForSeconds(announcerEventClip.length);
         }
         _isPlaying = false;
