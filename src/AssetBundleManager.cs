@@ -159,14 +159,32 @@ public class AssetBundleManager
     {
         _bundleClaims++;
 
-        WWW www = WWW.LoadFromCacheOrDownload(_patch.DownloadURL, _patch.Version);
-        yield return www;
+        // Waits for the constructor's load so the same cached bundle is not loaded twice.
+        while (_www != null && !IsDone && (!_www.isDone || string.IsNullOrEmpty(_www.error)))
+        {
+            yield return null;
+        }
 
-        _bundleHandle.Resource = _bundle = www.assetBundle;
+        if (_bundle == null)
+        {
+            WWW www = WWW.LoadFromCacheOrDownload(_patch.DownloadURL, _patch.Version);
+            yield return www;
+
+            if (string.IsNullOrEmpty(www.error) && www.assetBundle != null)
+            {
+                _bundle = www.assetBundle;
+            }
+            else
+            {
+                Logger.Error("asset bundle failed to load: " + www.error);
+            }
+            www.Dispose();
+        }
+
+        _bundleHandle.Resource = _bundle;
         _bundleHandle.isDone = true;
 
         _bundleClaims--;
-        www.Dispose();
     }
 
     public bool ActiveDispose
@@ -276,6 +294,13 @@ public class AssetBundleManager
             yield return new WaitForSeconds(0.05f);
         }
 
+        if (bundleHandle.Resource == null)
+        {
+            Logger.Error("Failed to load bundle asset: " + name);
+            ReleaseBundleClaim();
+            yield break;
+        }
+
         handle.Request = bundleHandle.Resource.LoadAssetAsync(name, type);
 
         while (!handle.isDone)
@@ -297,6 +322,13 @@ public class AssetBundleManager
         {
             // wait for bundle to be loaded
             yield return new WaitForSeconds(0.05f);
+        }
+
+        if (bundleHandle.Resource == null)
+        {
+            Logger.Error("Failed to load bundle asset: " + name);
+            ReleaseBundleClaim();
+            yield break;
         }
 
         handle.Request = bundleHandle.Resource.LoadAssetAsync(name, typeof(T));
