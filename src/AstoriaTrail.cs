@@ -21,8 +21,8 @@ public class AstoriaTrail : MonoBehaviour
 
             if (!GetComponent<ParticleSystem>().IsAlive())
             {
-                // Destroys only this component, not the GameObject.
-                Destroy(this);
+                // Destroys the detached trail GameObject along with this component.
+                Destroy(gameObject);
             }
         }
     }
