@@ -22,6 +22,8 @@ public class AudioManager : MonoBehaviour
 
     private static float _soundEffectsVolume = 1.0f;
     private static float _musicVolume = 1.0f;
+
+    private bool _isMuted = false;
 	
 	/// <summary>
 	/// Returns a shared Instance of the Audio Manager.  Will create one if there isn't one around
@@ -149,9 +151,9 @@ public class AudioManager : MonoBehaviour
 			audioSource = _soundEffectsAudioSource;
 		}
 
-        // Resets the target source to the global effects volume each call, which also overrides
-        // any volume set on a caller-supplied source.
-        audioSource.volume = _soundEffectsVolume;
+        // Resets the target source to the global effects volume each call (zero for the shared
+        // source while muted), which also overrides any volume set on a caller-supplied source.
+        audioSource.volume = (_isMuted && audioSource == _soundEffectsAudioSource) ? 0 : _soundEffectsVolume;
         
         audioSource.PlayOneShot(audioClip, volumeScale);
 	}
@@ -300,6 +302,8 @@ public class AudioManager : MonoBehaviour
     /// </summary>
     public void Mute()
     {
+        _isMuted = true;
+
         if (_soundEffectsAudioSource != null)
         {
             _soundEffectsAudioSource.volume = 0;
@@ -315,6 +319,8 @@ public class AudioManager : MonoBehaviour
 
     public void Unmute()
     {
+        _isMuted = false;
+
         if (_soundEffectsAudioSource != null)
         {
             _soundEffectsAudioSource.volume = _soundEffectsVolume;
