@@ -200,5 +200,6 @@ public class AugmentManager
     public void ClearAugmentPages()
     {
         _augmentPages.Clear();
+        _currentPageIndex = 0;
     }
 }
