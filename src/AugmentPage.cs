@@ -62,8 +62,9 @@ public class AugmentPage
 	}
 
 	/// <summary>
-	/// A negative index appends when there is room, cloning a profile already in the list so each
-	/// slot holds its own instance. An index inside the list overwrites that slot. An index below
+	/// A negative index appends when there is room, or else fills the first null slot, cloning a
+	/// profile already in the list so each slot holds its own instance. An index inside the list
+	/// overwrites that slot. An index below
 	/// maxAmount pads with nulls up to the index, so index 2 on an empty list gives [null, null,
 	/// profile]. Otherwise nothing is added and false is returned.
 	/// </summary>
@@ -73,14 +74,22 @@ public class AugmentPage
 
 		if (index <= AUGMENT_INDEX_NOT_SPECIFIED)
 		{
-            if (augmentList.Count < maxAmount)
+            int freeSlot = augmentList.IndexOf(null);
+            if (augmentList.Count < maxAmount || freeSlot >= 0)
             {
                 if (augmentList.Contains(profile))
                 {
                     profile = new AugmentProfile(profile);
                 }
 
-                augmentList.Add(profile);
+                if (augmentList.Count < maxAmount)
+                {
+                    augmentList.Add(profile);
+                }
+                else
+                {
+                    augmentList[freeSlot] = profile;
+                }
                 added = true;
             }
 		}
