@@ -28,7 +28,12 @@ public class AwardCurrencyCommand : UnityCommand
 			}
 		}
 		
-		// Reached even when the type failed to parse, where type.Value throws.
+		if(type == null)
+		{
+			return "Could not parse currency type " + options[0];
+		}
+		
+		// Reached only once the type has parsed.
 		return "Added " + options[1] + " of " + ((Enums.CurrencyType)type.Value).ToString();
 	}
 }
