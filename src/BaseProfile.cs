@@ -129,7 +129,7 @@ public class BaseProfile
         this.Type = profile.Type;
 		this.LevelRequirement = profile.LevelRequirement;
         this.Cost = profile.Cost;
-        this.IconName = DEFAULT_PROFILE_ICON_NAME;
+        this.IconName = profile.IconName;
         this.SortOrder = profile.SortOrder;
     }
 

@@ -133,8 +133,7 @@ namespace ObmeLor.Common
 		/// <param name="profile">Other AugmentProfile to create a profile based on.</param>
 		public AugmentProfile(AugmentProfile profile)
 		{
-			// The base copy resets IconName to "Default" and copies neither Type nor IsForSale;
-			// IconName is then set explicitly.
+			// The base copy does not copy IsForSale.
 			LoadBaseProfile(profile);
 			IconName					= profile.IconName;
 			Category 					= profile.Category;
