@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class BoostProfile : BaseProfile
@@ -20,17 +21,17 @@ public class BoostProfile : BaseProfile
             {
                 case Enums.GameItemAttributeTypes.HourLimit:
                     HasTimeLimit = true;
-                    Hours = float.Parse(gameItem.Attributes[i].Value);
+                    Hours = float.Parse(gameItem.Attributes[i].Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.MatchLimit:
                     HasMatchLimit = true;
                     Matches = int.Parse(gameItem.Attributes[i].Value);
                     break;
                 case Enums.GameItemAttributeTypes.SoftCurrencyMultiplier:
-                    GoldMultiplier = float.Parse(gameItem.Attributes[i].Value);
+                    GoldMultiplier = float.Parse(gameItem.Attributes[i].Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.XPMultiplier:
-                    XpMultiplier = float.Parse(gameItem.Attributes[i].Value);
+                    XpMultiplier = float.Parse(gameItem.Attributes[i].Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.PrefabName:
                     PrefabName = gameItem.Attributes[i].Value;
