@@ -193,7 +193,7 @@ public class Bootloader : MonoBehaviour
 
 	private void StartPatchingArena()
 	{
-        PatchingManager.Instance.PatchesLoaded-=PatchesLoaded;
+        PatchingManager.Instance.PatchesLoaded+=PatchesLoaded;
         if (PhotonNetwork.connected)
         {
             // The offline switch waits until the disconnect event fires, so offline mode never
