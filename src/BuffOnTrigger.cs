@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class BuffOnTrigger : MonoBehaviour
@@ -126,34 +127,34 @@ public class BuffOnTrigger : MonoBehaviour
               switch(gameItem.GameItemAttributeType)
               {
                 case Enums.GameItemAttributeTypes.AbilityDuration:
-                    _abilityDuration = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.AbilityDuration]);
+                    _abilityDuration = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.AbilityDuration], CultureInfo.InvariantCulture);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyRateOfFire:
-                    float newRateOfFire = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyRateOfFire]);
+                    float newRateOfFire = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyRateOfFire], CultureInfo.InvariantCulture);
                     _buffValues.Add(Enums.GameItemAttributeTypes.ModifyRateOfFire, newRateOfFire);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyCharacterMovementSpeed:
-                    float newCharacterMovementSpeed = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyCharacterMovementSpeed]);
+                    float newCharacterMovementSpeed = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyCharacterMovementSpeed], CultureInfo.InvariantCulture);
                     _buffValues.Add(Enums.GameItemAttributeTypes.ModifyCharacterMovementSpeed, newCharacterMovementSpeed);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyMovementSpeed:
-                    float newMovementSpeed = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyMovementSpeed]);
+                    float newMovementSpeed = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyMovementSpeed], CultureInfo.InvariantCulture);
                   _buffValues.Add(Enums.GameItemAttributeTypes.ModifyMovementSpeed, newMovementSpeed);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyDamageForDuration:
-                    float damageModifier = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyDamageForDuration]);
+                    float damageModifier = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyDamageForDuration], CultureInfo.InvariantCulture);
                   _buffValues.Add(Enums.GameItemAttributeTypes.ModifyDamageForDuration, damageModifier);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyReloadSpeed:
-                    float newReloadSpeed = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyReloadSpeed]);
+                    float newReloadSpeed = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyReloadSpeed], CultureInfo.InvariantCulture);
                   _buffValues.Add(Enums.GameItemAttributeTypes.ModifyReloadSpeed, newReloadSpeed);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyHealthRegen:
-                    float newHealthRegen = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyHealthRegen]);
+                    float newHealthRegen = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyHealthRegen], CultureInfo.InvariantCulture);
                   _buffValues.Add(Enums.GameItemAttributeTypes.ModifyHealthRegen, newHealthRegen);
                   break;
                 case Enums.GameItemAttributeTypes.ModifyMaxHealth:
-                    float newMaxHealth = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyMaxHealth]);
+                    float newMaxHealth = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.ModifyMaxHealth], CultureInfo.InvariantCulture);
                   _buffValues.Add(Enums.GameItemAttributeTypes.ModifyMaxHealth, newMaxHealth);
                   break;
                 case Enums.GameItemAttributeTypes.ReplaceCharacterMaterial:
