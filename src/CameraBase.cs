@@ -25,7 +25,7 @@ public abstract class CameraBase : MonoBehaviour
 
     //Culling and depth settings
     [SerializeField]
-    protected LayerMask _cullingMask = LayerMask.NameToLayer("Everything");
+    protected LayerMask _cullingMask = ~0;
 
     [SerializeField]
     protected CameraClearFlags _clearFlags = CameraClearFlags.Skybox;
