@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class ChampionProfile : ChampionSpecificProfile
@@ -78,13 +79,13 @@ public class ChampionProfile : ChampionSpecificProfile
             switch (attribute.GameItemAttributeType)
             {
                 case Enums.GameItemAttributeTypes.ForwardSpeed:
-                    ForwardSpeed = float.Parse(attribute.Value);
+                    ForwardSpeed = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.BackwardSpeed:
-                    BackwardSpeed = float.Parse(attribute.Value);
+                    BackwardSpeed = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.SidewaysSpeed:
-                    SidewaysSpeed = float.Parse(attribute.Value);
+                    SidewaysSpeed = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.DefaultAbilitySlot1:
                     DefaultAbilitySlot1Label = attribute.Value;
@@ -96,7 +97,7 @@ public class ChampionProfile : ChampionSpecificProfile
                     DefaultAbilitySlot3Label = attribute.Value;
                     break;
                 case Enums.GameItemAttributeTypes.MaxGroundAcceleration:
-                    MaxGroundAcceleration = float.Parse(attribute.Value);
+                    MaxGroundAcceleration = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.DefaultSkin:
                     DefaultSkin = attribute.Value;
@@ -108,10 +109,10 @@ public class ChampionProfile : ChampionSpecificProfile
                     DefaultSecondaryWeaponLabel = attribute.Value;
                     break;
                 case Enums.GameItemAttributeTypes.MaxHealth:
-                    MaxHealth = float.Parse(attribute.Value);
+                    MaxHealth = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.HealthRegen:
-                    HealthRegen = float.Parse(attribute.Value);
+                    HealthRegen = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.PrefabName:
                     PrefabName = attribute.Value;
