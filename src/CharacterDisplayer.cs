@@ -44,7 +44,7 @@ public class CharacterDisplayer : ObjectDisplayer
     {
         var itemRes = ObmeLorResources.Instance.Load(path);
 
-        if (itemRes != null)
+        if (itemRes != null && _characterModelComponent != null)
         {
             var go = Instantiate(itemRes) as GameObject;
 
@@ -149,8 +149,8 @@ public class CharacterDisplayer : ObjectDisplayer
 	#region changing visuals
 	
 	/// <summary>
-	/// A null profile still reaches SetupChampionModel with a null object, and that throws when it
-	/// reads the component.
+	/// A null profile or a failed load yields a null object, and then the current model is left
+	/// in place.
 	/// </summary>
 	public void CreateChampion(ChampionProfile championProfile)
 	{
@@ -161,7 +161,10 @@ public class CharacterDisplayer : ObjectDisplayer
 			modelGameObject = ChampionModelFromResources(championProfile);
 		}		
 		
-        SetupChampionModel(modelGameObject);
+        if (modelGameObject != null)
+        {
+            SetupChampionModel(modelGameObject);
+        }
 	}
 
 	/// <summary>
@@ -193,6 +196,7 @@ public class CharacterDisplayer : ObjectDisplayer
     /// </summary>
     private void SetupChampionModel(GameObject modelGameObject)
     {
+        _currentBaseProfile = null;
         this.SetupDisplayGameObject(modelGameObject, _characterOffset);
         _characterModelComponent = modelGameObject.GetComponent<CharacterModel>();
         _characterModelComponent.SetScaleToCharacterDisplayScale();
@@ -210,6 +214,7 @@ public class CharacterDisplayer : ObjectDisplayer
         if (characterModelPrefab != null)
         {
             GameObject modelGameObject = Instantiate(characterModelPrefab) as GameObject;
+            _currentBaseProfile = null;
             this.SetupDisplayGameObject(modelGameObject, _characterOffset);
             _characterModelComponent = modelGameObject.GetComponent<CharacterModel>();
             _characterModelComponent.SetScaleToCharacterDisplayScale();
@@ -318,12 +323,12 @@ public class CharacterDisplayer : ObjectDisplayer
         this.ClearCurrentChampionObject();
         _currentBaseProfile = profile;
 
-        if (profile != null)
+        // Without a character model no weapon is created.
+        if (profile != null && _characterModelComponent != null)
         {
             GameObject go = GameObjectManager.Instance.CreateWeapon(profile);
 
-            // Without a character model, the created weapon is not stored or parented.
-            if (go != null && _characterModelComponent != null)
+            if (go != null)
             {
                 _currentChampionDisplayObject = go;
                 this.SetupWeaponRenderers(go);
