@@ -1,6 +1,7 @@
 using Enums;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -156,9 +157,9 @@ public static class ConfigDataManager
     {
         var value = GetConfigData(configKey);
         var num = 0f;
-        // TryParse fails on null and parses with the current culture, so in a comma-decimal locale
-        // "1.5" fails. Either case ends in InvalidCastException, never a default.
-        if (float.TryParse(value, out num))
+        // TryParse fails on null and on non-numeric text, and parses with the invariant culture.
+        // Either case ends in InvalidCastException, never a default.
+        if (float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out num))
         {
             return num;
         }
