@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -422,7 +423,7 @@ public class CongaLine : QuantityBasedChallenge
                 // TryParse assigns only on success, so an unparsable value leaves the wave's
                 // existing value.
                 float delay = 3f;
-                if (float.TryParse(value, out delay))
+                if (float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out delay))
                     wave.Delay = delay;
                 break;
             case ENEMIES_PER_LINE:
@@ -432,12 +433,12 @@ public class CongaLine : QuantityBasedChallenge
                 break;
             case ENEMY_MOVEMENT_SPEED:
                 float enemyMovementSpeed = 3f;
-                if (float.TryParse(value, out enemyMovementSpeed))
+                if (float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out enemyMovementSpeed))
                     wave.MovementSpeed = enemyMovementSpeed;
                 break;
             case SPAWN_RATE_LABEL:
                 float spawnRate = 1f;
-                if (float.TryParse(value, out spawnRate))
+                if (float.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out spawnRate))
                     wave.SpawnRate = spawnRate;
                 break;
             case KILL_BONUS_LABEL:
@@ -497,6 +498,10 @@ public class CongaLine : QuantityBasedChallenge
 
         if (IsComplete())
         {
+            // Stops the wave and line routines; the challenge timer runs on until ChallengeMode stops
+            // it at the checkpoint, as for the other challenges.
+            StopAllCoroutines();
+            StartCoroutine(ChallengeTimer());
             HandleChallengeComplete();
         }
     }
