@@ -67,7 +67,7 @@ public class ConnectionPoint : LevelPartObject<ConnectionPoint>
 	
 	/// <summary>
 	/// Moves the point onto the nearest mesh vertex in the scene. Vertices are read in each mesh's
-	/// local space and compared against this object's world position.
+	/// local space, converted to world space and compared against this object's world position.
 	/// </summary>
 	public void Place()
 	{
@@ -76,8 +76,14 @@ public class ConnectionPoint : LevelPartObject<ConnectionPoint>
 		Vector3 closestPoint = Vector3.zero;
 		foreach(MeshFilter meshFilter in meshFilters)
 		{
-			foreach(Vector3 vertex in meshFilter.sharedMesh.vertices)
+			// The point's own marker sphere is not a snap target.
+			if(meshFilter.gameObject == gameObject)
 			{
+				continue;
+			}
+			foreach(Vector3 localVertex in meshFilter.sharedMesh.vertices)
+			{
+				Vector3 vertex = meshFilter.transform.TransformPoint(localVertex);
 				float distance = Vector3.Distance(transform.position, vertex);
 				if(distance < closestDistance)
 				{
