@@ -94,7 +94,7 @@ public class ConsumableBar : HudListButtonSlider
         {
             if (_currentCurrency >= _consumableButtons[button.ButtonId])
             {
-                SpendCurrency(DEFAULT_CURRENCY_TYPE, -_consumableButtons[button.ButtonId]);
+                SpendCurrency(DEFAULT_CURRENCY_TYPE, _consumableButtons[button.ButtonId]);
                 CloseConsumableBar();
             }
         }
