@@ -29,15 +29,18 @@ public class DamageBoostConsumable : KillCoinConsumableBase
 		if (_equipmentController != null)
 		{
 			_weaponController = _equipmentController.CurrentWeapon;
-			// CurrentWeapon and CurrentMeleeWeapon are not null-checked here, unlike in the other
+			// CurrentWeapon and CurrentMeleeWeapon are null-checked here, as in the other
 			// boosts.
-			_weaponModifierKey = _weaponController.Damage.AddModifier( _profile.Duration, _profile.Amount );
+			if (_weaponController != null)
+				_weaponModifierKey = _weaponController.Damage.AddModifier( _profile.Duration, _profile.Amount );
 			_meleeWeaponController = _equipmentController.CurrentMeleeWeapon;
-			_meleeModifierKey = _meleeWeaponController.Damage.AddModifier( _profile.Duration, _profile.Amount );
+			if (_meleeWeaponController != null)
+				_meleeModifierKey = _meleeWeaponController.Damage.AddModifier( _profile.Duration, _profile.Amount );
 
 			// This modifies the weapon's shared Profile, so every user of that profile sees the
 			// change until Finish removes it.
-			_explosionDamageKey = _weaponController.Profile.ExplosionDamage.AddModifier( _profile.Duration, _profile.Amount );
+			if (_weaponController != null)
+				_explosionDamageKey = _weaponController.Profile.ExplosionDamage.AddModifier( _profile.Duration, _profile.Amount );
 		}
 		else
 		{
