@@ -37,6 +37,7 @@ public class EquipWeaponAbility : AbilityBase
             _equipmentController.UnEquipCurrentWeapon();
             _equipmentController.PickUpLocal(_originalWeaponProfile);
       _equipmentController.LoadCurrentWeaponState();
+            _originalWeaponProfile = null;
         } else {
             Logger.Error("No profile to equip back to after special ability ended!");   
         }
@@ -50,6 +51,7 @@ public class EquipWeaponAbility : AbilityBase
             _equipmentController.UnEquipCurrentWeapon();
             _equipmentController.PickUpLocal(_originalWeaponProfile);
       _equipmentController.LoadCurrentWeaponState();
+            _originalWeaponProfile = null;
         }
     }
 
