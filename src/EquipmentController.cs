@@ -240,8 +240,14 @@ public class EquipmentController : MonoBehaviour
 
             _weaponInventory.RemoveAt(_weaponIndex);
             // Save states are keyed by inventory index, not by weapon, so after RemoveAt the
-            // weapons past the removed slot shift down while their saved states keep the old keys.
+            // saved states past the removed slot are shifted down along with their weapons.
             _equipmentSaveStates.Remove(_weaponIndex);
+            var shiftedStates = new Dictionary<int, EquipmentSaveState>();
+            foreach (var pair in _equipmentSaveStates)
+            {
+                shiftedStates.Add(pair.Key > _weaponIndex ? pair.Key - 1 : pair.Key, pair.Value);
+            }
+            _equipmentSaveStates = shiftedStates;
 
             // The last remaining weapon becomes current; the caller still has to equip it, as this
             // method does not call Equip.
