@@ -126,9 +126,11 @@ public abstract class EventBase : MonoBehaviour
         DisablePhysics();
 
         AnimationClip partSpawn = eventPart.PlayAnimation(AnimationType.Spawn);
-        // Without a spawn clip physics stays disabled and the idle animation never plays.
+        // Without a spawn clip physics and the idle animation start at once.
         if (partSpawn == null)
         {
+            EnablePhysics();
+            eventPart.PlayAnimation(AnimationType.Idle);
             yield break;
         }
         yield return new WaitForSeconds(partSpawn.length);
