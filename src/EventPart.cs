@@ -115,7 +115,10 @@ public class EventPart : MonoBehaviour
     {
         // Serialized reference wins; the component is only looked up when none is assigned, and
         // RequireComponent guarantees it exists.
-        _health = _health ?? GetComponent<Health>();
+        if (_health == null)
+        {
+            _health = GetComponent<Health>();
+        }
 
         // Without an explicit root the part's own object is used, so renderers and colliders are
         // gathered from this object's children.
