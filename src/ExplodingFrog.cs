@@ -15,6 +15,7 @@ public class ExplodingFrog : MonoBehaviour
 	[SerializeField]
 	private AutoPlaySound _autoPlaySound;
 	private PhotonView _photonView;
+	private bool _isExploding;
 	#endregion
 
     #region Private Methods
@@ -40,6 +41,11 @@ public class ExplodingFrog : MonoBehaviour
 
     public IEnumerator DisturbFrog()
     {
+		if (_isExploding)
+		{
+			yield break;
+		}
+		_isExploding = true;
 		if (_animationComponent != null)
 		{
 			AnimationClip explosionAnimation = _animationComponent.PlayAnimation(Enums.AnimationType.Attack);
@@ -85,6 +91,10 @@ public class ExplodingFrog : MonoBehaviour
 
 	public void TriggerExplosion()
 	{
+		if (_isExploding)
+		{
+			return;
+		}
 		// Runs locally and sends the RPC to others only, so each client runs the explosion exactly
 		// once.
 		StartCoroutine(DisturbFrog());
