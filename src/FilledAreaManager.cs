@@ -152,6 +152,7 @@ public class FilledAreaManager : LevelPartObjectManager<FilledArea>
         obj.gameObject.AddComponent<MeshFilter>().sharedMesh = mesh;
         obj.gameObject.AddComponent<MeshRenderer>();
         obj.gameObject.GetComponent<Renderer>().material = tmpMaterial;
+        Object.DestroyImmediate(cube);
 
         obj.gameObject.transform.localScale = new Vector3 (5, 5, 5);
 
