@@ -151,6 +151,14 @@ public class Flag : MonoBehaviour
 
     public void SetPosition(Vector3 position)
     {
+        if (_carrierTransform != null)
+        {
+            Player carrier = _carrierTransform.GetComponent<Player>();
+            if (carrier != null)
+            {
+                carrier.OnChangeVisible -= SetFlagVisibility;
+            }
+        }
         _carrierTransform = null;
         transform.position = position;
     }
@@ -174,7 +182,7 @@ public class Flag : MonoBehaviour
 
     public void PlayerDied(DamageInfo info)
     {
-        GameObject player = GameObjectManager.Instance.Players[info.AttackerId];
+        GameObject player = GameObjectManager.Instance.LocalPlayer;
         if (player != null)
         {
             Health healt = player.GetComponent<Health>();
@@ -185,6 +193,7 @@ public class Flag : MonoBehaviour
                 Player playerComp = player.GetComponent<Player>();
                 if (playerComp != null)
                 {
+                    playerComp.OnDeathEvent -= PlayerDied;
                     playerComp.OnChangeVisible -= SetFlagVisibility;
                 }
             }
