@@ -181,7 +181,7 @@ public class GameMode : MonoBehaviour
 	{
 		get
 		{
-			if(_nextEventId > 0)
+			if(_nextEventId > 0 && _idToEvent.ContainsKey(_nextEventId - 1))
 			{
 				return _idToEvent[_nextEventId - 1];
 			}
