@@ -140,6 +140,11 @@ public class Health : MonoBehaviour
 	[SerializeField] PhotonView _photonView;
 
     ModifiableAttribute _protectionModifier;
+
+    /// <summary>
+    /// True while applying damage already reduced by the owner's protection
+    /// </summary>
+    bool _skipProtection = false;
 	/// <summary>
 	/// 1-0 damage percentage to apply to damage on this player
 	/// </summary>
@@ -311,7 +316,9 @@ public class Health : MonoBehaviour
                 Heal((float)parameters[0], true);
                 break;
             case HealthOperation.Damage:
+                _skipProtection = true;
                 DoDamage((int)parameters[0], (int)parameters[1], (float)parameters[2], (Enums.DamageElement)(int)parameters[3], (bool)parameters[4], (Enums.DamageType)(int)parameters[5], (string)parameters[6]);
+                _skipProtection = false;
                 break;
             case HealthOperation.SetHealth:
                 MaxHealth = (float)parameters[0];
@@ -412,7 +419,10 @@ public class Health : MonoBehaviour
             return;
         }
 
-        info.DamageAmount *= _protectionModifier.ModifiedValue;
+        if (!_skipProtection)
+        {
+            info.DamageAmount *= _protectionModifier.ModifiedValue;
+        }
 
         if (IsAlive)
         {
