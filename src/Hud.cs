@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Action = System.Action;
@@ -207,6 +208,11 @@ public class Hud : MonoBehaviour
         }
 
         BBLGameManager.Instance.PerspectiveModeChanged -= PerspectiveModeChanged;
+
+        if (_announcement != null)
+        {
+            BBLGameManager.Instance.Announcement -= _announcement.QueueMessage;
+        }
     }
 
     private void PerspectiveModeChanged()
@@ -433,6 +439,7 @@ public class Hud : MonoBehaviour
 
         if (_switchWeaponButton != null)
         {
+            _switchWeaponButton.onClick.RemoveListener(HandleSwitchWeapons);
             _switchWeaponButton.onClick.AddListener(HandleSwitchWeapons);
         }
 
@@ -541,7 +548,7 @@ public class Hud : MonoBehaviour
                 {
                     // The cooldown is stored as text in the item's properties and parsed here;
                     // float.Parse throws if that text is not a number.
-                    buttonEntry.Value.CooldownDuration = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.Cooldown]);
+                    buttonEntry.Value.CooldownDuration = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.Cooldown], CultureInfo.InvariantCulture);
                 }
 
                 buttonEntry.Value.ChangeIcon(ability.GetIconPath());
@@ -1035,11 +1042,14 @@ public class Hud : MonoBehaviour
                 health.HealthChanged -= _healthBar.UpdateHealth;
             }
 
-            _playerWeapon.OnWeaponReloadStart -= _reticleReload.DrainBar;
-            _playerWeapon.OnWeaponReloadPause -= _reticleReload.StopInterpolation;
-            _playerWeapon.OnWeaponReloadComplete -= _reticleReload.StopInterpolation;
-            _playerWeapon.OnWeaponReloadResume -= _reticleReload.DrainBar;
-            _playerWeapon.OnWeaponEquip -= _reticleReload.StopInterpolation;                        
+            if (_playerWeapon != null && _reticleReload != null)
+            {
+                _playerWeapon.OnWeaponReloadStart -= _reticleReload.DrainBar;
+                _playerWeapon.OnWeaponReloadPause -= _reticleReload.StopInterpolation;
+                _playerWeapon.OnWeaponReloadComplete -= _reticleReload.StopInterpolation;
+                _playerWeapon.OnWeaponReloadResume -= _reticleReload.DrainBar;
+                _playerWeapon.OnWeaponEquip -= _reticleReload.StopInterpolation;
+            }
         }
 
         BBLGameManager.Instance.OnMatchEnded -= HandleMatchEnded;

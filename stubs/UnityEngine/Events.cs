@@ -17,11 +17,15 @@ namespace UnityEngine.Events {
         }
 
         protected void Add(Delegate call) { _listeners.Add(call); }
+
+        protected void Remove(Delegate call) { _listeners.Remove(call); }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase {
         public void AddListener(UnityAction call) { Add(call); }
+
+        public void RemoveListener(UnityAction call) { Remove(call); }
 
         public void Invoke() {
             foreach (UnityAction call in _listeners.ToArray()) call();
