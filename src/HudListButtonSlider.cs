@@ -204,13 +204,16 @@ public class HudListButtonSlider : HudListButtonBase
 
 		float position = 0;
 		Vector3 pos = Vector3.zero;
-		// pos is never changed from zero, so each step adds zero and the slide always goes to
-		// position 0.
+		// Each button before elementIndex adds the length of its size projected on _direction,
+		// as in CalculateSize.
 		for(int i = 0;i < elementIndex;++i)
 		{
 			if(_subButtons[i] == null){
 				continue;
 			}
+			pos.x = _subButtons[i].ElementTransform.rect.width * _direction.x;
+			pos.y = _subButtons[i].ElementTransform.rect.height * _direction.y;
+			pos.z = 0 * _direction.z;
 			position += Vector3.Distance(pos,Vector3.zero);
 		}
 
