@@ -78,6 +78,10 @@ public class HudManager
             Logger.Warning("Overriding Local player " + hudOwner + "s hud");
             _huds[hudIndex] = hud;
         }
+        else if (hudIndex < _huds.Count)
+        {
+            _huds[hudIndex] = hud;
+        }
         else
         {
             // The new HUD is appended to the end. It sits at its owner's index only when the list
@@ -97,7 +101,7 @@ public class HudManager
         if (DoesHudExist(hudOwner, out hudIndex))
         {
             Hud currentHud = _huds[hudIndex];
-            _huds.Remove(currentHud);
+            _huds[hudIndex] = null;
             // Destruction goes through GameObjectManager, so a networked HUD is destroyed only by
             // its owning client.
             GameObjectManager.Instance.DestroyGameObject(currentHud.gameObject);
