@@ -20,8 +20,8 @@ public class Huggabones : MonoBehaviour {
 	
 	private void Start() {
 		// Update uses the animation component without a null check, so one must be found here.
-		_animationComponent = _animationComponent ?? GetComponentInChildren<AnimationComponent>();
-		_audioComponent = _audioComponent ?? GetComponentInChildren<AudioComponent>();
+		_animationComponent = _animationComponent != null ? _animationComponent : GetComponentInChildren<AnimationComponent>();
+		_audioComponent = _audioComponent != null ? _audioComponent : GetComponentInChildren<AudioComponent>();
 	}
 	
 	private void Update() {
