@@ -145,6 +145,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 		if (_navMeshAgent != null)
 		{
 			_navMeshAgent.SetDestination(_destination);
+			_navMeshAgent.Resume();
 		}
 		Transform transform = FindTarget(_threatRadius);
 		if (transform != null)
@@ -178,6 +179,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 			if (_navMeshAgent != null)
 			{
 				_navMeshAgent.SetDestination(_target.transform.position);
+				_navMeshAgent.Resume();
 			}
 			// Turns 20% of the remaining angle each frame, so the turn rate depends on frame rate.
 			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, base.transform.rotation * Quaternion.FromToRotation(base.transform.forward, _target.transform.position - base.transform.position), 0.2f);
@@ -192,8 +194,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 			Melee = false;
 			ChangeState(AIPlayerState.Walking);
 		}
-		// Within 4 units the agent stops. Only Stop is called here, but SetDestination runs again
-		// next frame while the chase goes on.
+		// Within 4 units the agent stops; the next chasing frame resumes it.
 		if (num < 4f && _navMeshAgent != null)
 		{
 			_movement = new Vector2(0f, 0f);
