@@ -388,6 +388,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		}
 		else if (currentTouch.phase == TouchPhase.Ended || currentTouch.phase == TouchPhase.Canceled)
 		{
+			_currentButton.RaiseButtonReleased(Vector2.one * -1f);
 			if (_currentButton.Action == 2)
 			{
 				base.Fire = false;
