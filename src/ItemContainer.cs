@@ -22,14 +22,14 @@ public class ItemContainer : MonoBehaviour
     private Boolean _containerIsOpen;
 
     /// <summary>
-    /// Shows the open pose without playing it: start the clip, jump to its last frame, sample that
+    /// Shows the open or closed pose without playing it: start the clip, jump to its last or first frame, sample that
     /// pose, then stop, so no sound plays and no animation runs.
     /// </summary>
     public void SetOpen(Boolean isOpen)
     {
         _containerIsOpen = isOpen;
         _animation.Play(_openAnimationClip.name);
-        _animation[_openAnimationClip.name].time = _openAnimationClip.length;
+        _animation[_openAnimationClip.name].time = isOpen ? _openAnimationClip.length : 0.0f;
         _animation.Sample();
         _animation.Stop();
         return;
