@@ -79,7 +79,8 @@ public class JoyStick : UIElement
             _nub.gameObject.SetActive(isShown);
             ScreenPosition = screenPosition;
             _dimmer.ScreenPosition = screenPosition;
-            _centerNubPosition = screenPosition;
+            _nub.ScreenPosition = screenPosition;
+            _centerNubPosition = _nub.AnchoredPosition;
         }
     }
 
