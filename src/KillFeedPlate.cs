@@ -102,6 +102,7 @@ public class KillFeedPlate : MonoBehaviour {
 		default:
 			throw new System.NotImplementedException("Type not implemented: " + info.TypeOfDamage);
 		}
+		StopAllCoroutines();
 		StartCoroutine(ShowFadeEffect());
 	}
 
