@@ -114,9 +114,9 @@ namespace LanvaVia
 				SplitForceVariationType.Quantified
 			};
 			
-			// Uses the KEY_MENU test name, not ITEM_COLLECTION_TEST, so this shares its variation
-			// with KeyMenuTest.
-			ItemCollectionTest newTest = new ItemCollectionTest (SplitForceConstants.TestNames.KEY_MENU, tempFieldNames, tempGoalNames, tempGoalTypes);
+			// Uses the ITEM_COLLECTION_TEST test name, so this keeps its own variation
+			// apart from KeyMenuTest.
+			ItemCollectionTest newTest = new ItemCollectionTest (SplitForceConstants.TestNames.ITEM_COLLECTION_TEST, tempFieldNames, tempGoalNames, tempGoalTypes);
 			return newTest;
 		}
 	}
