@@ -165,18 +165,44 @@ public class LevelPart : MonoBehaviour
 			arr[0] = char.ToUpper(arr[0]);
 			val = new string(arr);
 
+			bool matched = false;
 			for(int i = 0; i < LevelPartEditorConfig.ObjectTypes.Count; i++)
 			{
 				if (val == _config.groups[LevelPartEditorConfig.ObjectTypes[i]].groupName)
 				{
-					// A key with no matching group is not consumed here, so its value tokens are
-					// then read as keys by the loop.
+					// A key with no matching group has its value skipped below.
+					matched = true;
 					_managers[LevelPartEditorConfig.ObjectTypes[i]].Populate(reader);
 				}
+			}
+
+			if (!matched)
+			{
+				SkipValue(reader);
 			}
 		}
 		
 		return true;
+	}
+
+	private void SkipValue(JsonReader reader)
+	{
+		int depth = 0;
+		do
+		{
+			if (!reader.Read())
+			{
+				return;
+			}
+			if (reader.Token == JsonToken.ObjectStart || reader.Token == JsonToken.ArrayStart)
+			{
+				depth++;
+			}
+			else if (reader.Token == JsonToken.ObjectEnd || reader.Token == JsonToken.ArrayEnd)
+			{
+				depth--;
+			}
+		} while (depth > 0);
 	}
 
 	private string StripUnusedCharacters(string json)
