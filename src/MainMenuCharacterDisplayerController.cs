@@ -213,6 +213,8 @@ public class MainMenuCharacterDisplayerController
             }
             else
             {
+                _displayedSkin = ProfileManager.Instance.GetSkinProfile(champion.DefaultSkin);
+                _displayedWeapon = ProfileManager.Instance.GetWeaponProfile(champion.DefaultPrimaryWeaponLabel);
                 ShowChampion(champion);
             }
         }
