@@ -15,6 +15,7 @@ public class MenuInput : MonoBehaviour
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			Debug.DrawRay(ray.origin, ray.direction * 10);
 			RaycastHit hit;
+			_guiButton = null;
 			if(Physics.Raycast(ray.origin, ray.direction,out hit, 10))
 			{
 				_guiButton = hit.collider.gameObject.GetComponent<UIButton>();
