@@ -74,10 +74,10 @@ public class MessageController : MonoBehaviour
 	    _replyButton.TrySetActive(true);
 
         if(_subjectInput != null)
-             _subjectInput.gameObject.SetActive(false);
+             _subjectInput.enabled = false;
 
         if (_messageBodyInput != null)
-            _messageBodyInput.gameObject.SetActive(false);
+            _messageBodyInput.enabled = false;
 
 	    ToUserId = message.From.ToString();
 		SetBlockButtonStates();
