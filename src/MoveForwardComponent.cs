@@ -12,8 +12,8 @@ public class MoveForwardComponent : MonoBehaviour {
 	
 	
 	private void Update () {
-		// The step is per frame, not scaled by time. At 10 and 60 frames per second it covers 600
-		// units a second.
-		_transform.position = _transform.position + (_transform.forward * _moveForwardSpeed);
+		// The step is scaled by frame time. At 10 it covers 10 units a second at any frame
+		// rate.
+		_transform.position = _transform.position + (_transform.forward * _moveForwardSpeed * Time.deltaTime);
 	}
 }
