@@ -302,12 +302,14 @@ public partial class NetworkPlayerComponent : Photon.MonoBehaviour
 			TransformState lastPositionPacket = _transformHistory[closestTransformIndex - 1];
 			TransformState nextPositionPacket = _transformHistory[closestTransformIndex];
 
+			double packetInterval = nextPositionPacket.serverTime - lastPositionPacket.serverTime;
+
 			transform.position = Vector3.Lerp( lastPositionPacket.position, 
 													   						 nextPositionPacket.position, 
-													   						 (float) ( ( renderingTime - lastPositionPacket.serverTime ) / INTERPOLATION_PERIOD ) );
+													   						 (float) ( ( renderingTime - lastPositionPacket.serverTime ) / packetInterval ) );
 			transform.rotation = Quaternion.Lerp( lastPositionPacket.rotation, 
 														   					  nextPositionPacket.rotation, 
-														   					  (float) ( ( renderingTime - lastPositionPacket.serverTime ) / INTERPOLATION_PERIOD ) );
+														   					  (float) ( ( renderingTime - lastPositionPacket.serverTime ) / packetInterval ) );
 			interpolated = true;
 		}
 
