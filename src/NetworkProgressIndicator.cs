@@ -112,6 +112,14 @@ public static class NetworkProgressIndicator
     {
         IsShowing = false;
         _progressPopup.TrySetActive(false);
+        // Once hidden no show is pending, so pending timeouts are dropped.
+        if (_progressPopup != null)
+        {
+            foreach (var invoker in _progressPopup.GetComponents<DelayedDelegateInvoker>())
+            {
+                UnityEngine.Object.Destroy(invoker);
+            }
+        }
 
         if (_onIndicatorDismissed != null)
         {
