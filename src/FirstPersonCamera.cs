@@ -63,8 +63,6 @@ public class FirstPersonCamera : NoClippingCamera
             _cameraGameObject.transform.localPosition = _targetOffset;
         }
 
-        // With _boom null, the base Start measures the default position from _playerTopPosition.
-        // That is still zero then.
         _boom = null; //first person camera has no boom
     }
 

@@ -109,7 +109,7 @@ public class NoClippingCamera : CameraBase
                     }
                     else
                     {
-                        _defaultCameraPosition = CameraComponent.transform.position - _playerTopPosition;
+                        _defaultCameraPosition = _playerTransform.InverseTransformPoint(CameraComponent.transform.position);
                     }
                 }
             }
@@ -229,7 +229,7 @@ public class NoClippingCamera : CameraBase
         {
             return _boom.TransformPoint(_defaultCameraPosition);
         }
-        return _playerTransform.InverseTransformPoint(_defaultCameraPosition);
+        return _playerTransform.TransformPoint(_defaultCameraPosition);
     }
 
     /// <summary>
