@@ -119,6 +119,11 @@ public class ObjectDisplayer : MonoBehaviour
     {
         GameObject gameObject = SpawnCharacterGameObject(skinProfile);
 
+        if (gameObject == null)
+        {
+            return null;
+        }
+
         CharacterModel model = gameObject.GetComponent<CharacterModel>();
 
         if (model != null)
