@@ -155,7 +155,9 @@ public class ObmeLorResources : MonoBehaviour {
 			// Plain prefix match, so the directory "UI" also matches paths under "UIExtra".
 			if(pair.Key.StartsWith(directory))
 			{
-				assets.Add(pair.Value.Load(pair.Key));
+				Object obj = pair.Value.Load(pair.Key);
+				if(obj != null && type.IsInstanceOfType(obj))
+					assets.Add(obj);
 			}
 		}
 		
