@@ -116,7 +116,7 @@ public class PathObjectManager : LevelPartObjectManager<PathObject>
     {
         // Unity's == null is true for destroyed objects, so points deleted in the editor drop out.
         // This removes them from the passed list itself.
-        list.RemoveAll(n => n.gameObject == null);
+        list.RemoveAll(n => n == null);
         List<PathObject> returnList = new List<PathObject>();
 
         for ( int i = 0 ; i < list.Count ; i++ )
@@ -129,7 +129,7 @@ public class PathObjectManager : LevelPartObjectManager<PathObject>
 
     private List<Transform> PathToTransform(List<PathObject> list)
     {
-        list.RemoveAll(n => n.gameObject == null);
+        list.RemoveAll(n => n == null);
         List<Transform> returnList = new List<Transform>();
 
         for ( int i = 0 ; i < list.Count ; i++ )
