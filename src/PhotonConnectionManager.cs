@@ -531,6 +531,7 @@ public class PhotonConnectionManager : MonoBehaviour
 
     protected void OnPhotonCreateRoomFailed()
 	{
+        _joinRoomFailed = true;
         if(OnPhotonCreateRoomFailedEvent != null)
             OnPhotonCreateRoomFailedEvent();
     }
