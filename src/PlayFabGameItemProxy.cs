@@ -126,18 +126,17 @@ public class PlayFabGameItemProxy : NetworkGameItemProxy {
                 {
                     //Try to parse the key into an int
                     int currencyTypeInt;
-                    // A numeric key is cast straight to CurrencyType with no range check; any
-                    // non-numeric key is filed as RM, so two such keys on one item would collide
-                    // and Add would throw.
+                    // A numeric key is cast straight to CurrencyType with no range check; a
+                    // non-numeric key is filed as RM, and an "RM" key wins over any other one.
                     if(Int32.TryParse(cost.Key, out currencyTypeInt))
                     {
                         //If we can, add it to our model as the item price in this currency
                         gameItem.Cost.Add((Enums.CurrencyType)currencyTypeInt, cost.Value);
                     }
-                    else
+                    else if (cost.Key == "RM" || !gameItem.Cost.ContainsKey(Enums.CurrencyType.RM))
                     {
                         //Otherwise, we assume this is a price in real money
-                        gameItem.Cost.Add(Enums.CurrencyType.RM, cost.Value);
+                        gameItem.Cost[Enums.CurrencyType.RM] = cost.Value;
                     }
                 }
             }
