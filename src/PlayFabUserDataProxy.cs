@@ -223,12 +223,12 @@ public class PlayFabUserDataProxy : OwrNetworkUserDataProxy
     }
 
     private void UpdateCustomPublisherData(Dictionary<string, string> customData, bool isPublic) {
-        var request = new UpdateSharedGroupDataRequest() {
+        var request = new UpdateUserDataRequest() {
             Data = customData,
             Permission = isPublic ? UserDataPermission.Public : UserDataPermission.Private
         };
 
-        PlayFabClientAPI.UpdateSharedGroupData(request, 
+        PlayFabClientAPI.UpdateUserPublisherData(request, 
             (result) => HandleUpdateCustomData(),
             HandleUpdateCustomDataError);
     }

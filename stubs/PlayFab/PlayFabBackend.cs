@@ -51,7 +51,7 @@ namespace PlayFab.Internal
             public List<ItemInstance> Inventory = new List<ItemInstance>();
             public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
             public Dictionary<string, UserDataRecord> ReadOnlyData = new Dictionary<string, UserDataRecord>();
-            public Dictionary<string, UserDataRecord> SharedGroupData = new Dictionary<string, UserDataRecord>();
+            public Dictionary<string, UserDataRecord> PublisherData = new Dictionary<string, UserDataRecord>();
             public Dictionary<string, int> Statistics = new Dictionary<string, int>();
             public List<Character> Characters = new List<Character>();
         }
@@ -368,10 +368,10 @@ namespace PlayFab.Internal
             return new UpdateUserDataResult();
         }
 
-        public static UpdateSharedGroupDataResult UpdateSharedGroupData(string playFabId, UpdateSharedGroupDataRequest request)
+        public static UpdateUserDataResult UpdateUserPublisherData(string playFabId, UpdateUserDataRequest request)
         {
-            WriteData(GetAccount(playFabId).SharedGroupData, request.Data, request.Permission);
-            return new UpdateSharedGroupDataResult();
+            WriteData(GetAccount(playFabId).PublisherData, request.Data, request.Permission);
+            return new UpdateUserDataResult();
         }
 
         /// <summary>Another player's data shows only its public records.</summary>

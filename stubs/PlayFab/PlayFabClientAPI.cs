@@ -79,9 +79,9 @@ namespace PlayFab
             Send(true, id => PlayFabBackend.UpdateUserData(id, request), null, resultCallback, errorCallback);
         }
 
-        public static void UpdateSharedGroupData(UpdateSharedGroupDataRequest request, Action<UpdateSharedGroupDataResult> resultCallback, ErrorCallback errorCallback)
+        public static void UpdateUserPublisherData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, ErrorCallback errorCallback)
         {
-            Send(true, id => PlayFabBackend.UpdateSharedGroupData(id, request), null, resultCallback, errorCallback);
+            Send(true, id => PlayFabBackend.UpdateUserPublisherData(id, request), null, resultCallback, errorCallback);
         }
 
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, ErrorCallback errorCallback)

@@ -164,14 +164,6 @@ namespace PlayFab.ClientModels
 
     public class UpdateUserDataResult { }
 
-    public class UpdateSharedGroupDataRequest
-    {
-        public Dictionary<string, string> Data { get; set; }
-        public UserDataPermission? Permission { get; set; }
-    }
-
-    public class UpdateSharedGroupDataResult { }
-
     public class GetUserDataRequest
     {
         public List<string> Keys { get; set; }
