@@ -337,6 +337,7 @@ public class Player : MonoBehaviour {
         // Any previous model is destroyed before the new one is created, so repeated calls, such
         // as on perspective change, keep a single model.
         if (_characterModelComponent != null) {
+            _health.OnDamage -= _characterModelComponent.OnDamageHandler;
             Destroy(_characterModelComponent.gameObject);
             _characterModelComponent = null;
         }
@@ -352,8 +353,8 @@ public class Player : MonoBehaviour {
             _characterModelComponent.Populate(this);
             WeaponTransform = _characterModelComponent.HandTransform;
             _animationComponent = _characterModelComponent.CharacterAnimationComponent;
-            // A handler is added on every model setup. The destroyed model's handler is never
-            // removed from _health.OnDamage.
+            // A handler is added on every model setup. The previous model's handler is removed
+            // from _health.OnDamage before that model is destroyed.
             _health.OnDamage += _characterModelComponent.OnDamageHandler;
             _characterModelComponent.SetSkin(skin, _teamColor);
         }
@@ -1116,10 +1117,18 @@ public class Player : MonoBehaviour {
         _animationComponent.Stop();
         AnimationClip tauntAnimation = _animationComponent.PlayAnimation(Enums.AnimationType.Taunt, _selectedTauntIndex, true);
 
-        // Exits without restoring control or camera if no clip is found, so a local player stays
-        // uncontrollable on the taunt camera.
+        // Exits early if no clip is found, first restoring control and camera for a local player.
         if (tauntAnimation == null) {
             Logger.Error("Taunt Error: No Taunt animation found.");
+            if (IsMine) {
+                IsControllable = true;
+                tauntCamera.Disable();
+                CameraManager.Instance.CurrentCamera = currentCamera;
+                if (_changeBackToFPSOnRespawn) {
+                    BBLGameManager.Instance.FirstPersonMode = true;
+                }
+                _changeBackToFPSOnRespawn = false;
+            }
             yield break;
         }
 
