@@ -68,8 +68,8 @@ public class PlayerProfileMenu : PlayerStatsDisplay
         else if (!ObmeLorStringUtils.IsNullOrEmpty(_name))
         {
             _profile = new PlayerStatsProfile();
-            _profile.UserId = UserManager.CurrentUser.UserId.ToString();
-            _profile.GamerTag = UserManager.CurrentUser.GamerTag;
+            _profile.UserId = _userId;
+            _profile.GamerTag = _name;
         }
         
         InitializeButtons();
