@@ -8,7 +8,7 @@ using UnityEngine.UI;
 public class PlayerStatsDisplay : MonoBehaviour 
 {
     private const string RATIO_FORMAT = "{0}:{1}";
-    private const string TOTAL_KILLS_FORMAT = "{0:0,000,000}";
+    private const string TOTAL_KILLS_FORMAT = "0,000,000";
     private const string PERCENT_FORMAT = "{0}%";
     private const string DEFAULT_FORMAT = "{0}";
     private const string GAMERTAG_SUFFIX = " Profile";
