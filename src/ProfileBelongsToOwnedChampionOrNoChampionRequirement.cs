@@ -9,6 +9,15 @@ public class ProfileBelongsToOwnedChampionOrNoChampionRequirement : ProfileRequi
             return true;
         }
 
-        return UserInventoryManager.HasGameItem(ProfileManager.Instance.ChampionsByChampion[MainMenuCharacterDisplayerController.Instance.DisplayedChampion.ChampionOwner].GameItemId);
+        // Any owner will do; an item for every champion is checked for the one on display.
+        foreach (Enums.ChampionType owner in csProfile.ChampionOwners)
+        {
+            Enums.ChampionType champion = owner == Enums.ChampionType.Everyone ? MainMenuCharacterDisplayerController.Instance.DisplayedChampion.ChampionOwner : owner;
+            if (UserInventoryManager.HasGameItem(ProfileManager.Instance.ChampionsByChampion[champion].GameItemId))
+            {
+                return true;
+            }
+        }
+        return false;
     }
 }
