@@ -320,12 +320,18 @@ public class ProfileManager {
 		Announcers = new Dictionary<string, AnnouncerProfile>();
 		Consumables = new Dictionary<string, ConsumableProfile>();
 		Armors = new Dictionary<string, ArmorProfile> ();
+		_weaponsByChampion.Clear();
+		_skinsByChampion.Clear();
+		_armorByChampion.Clear();
+		_abilitiesByChampion.Clear();
+		_championsByChampion.Clear();
+		_weaponsByClass.Clear();
+		_weaponClassesByChampion.Clear();
 	}
 
 	void HandleGameItemsPopulated (List<GameItem> gameItems) {
-		// Only the id-keyed tables and challenge lists are rebuilt here; the by-champion and
-		// by-class tables are never cleared, so a second load adds to them, and their duplicate
-		// checks keep the same id from being listed twice.
+		// The id-keyed tables, challenge lists, by-champion and by-class tables are all cleared
+		// and rebuilt here, so a second load replaces what the first one added.
 		ClearDictionaries ();
 		
 		// Every type this method reads below is pre-seeded in GetGameItemDictionary, so each
@@ -356,6 +362,7 @@ public class ProfileManager {
 		foreach (GameItem gameItem in weapons) {
 			LoadWeaponProfile (gameItem);
 		}
+		LoadWeaponUpgradeProfiles ();
 
 		List<GameItem> meleeWeaponItems = gameItemsByType[Constants.ItemType.melee];
 		foreach (GameItem gameItem in meleeWeaponItems) {
