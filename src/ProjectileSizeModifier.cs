@@ -30,7 +30,7 @@ public class ProjectileSizeModifier : AbilityBase
     {
         float roe;
         // An unparsable value leaves ExpandRate unchanged.
-        bool success = float.TryParse(abilityValue, out roe);
+        bool success = float.TryParse(abilityValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out roe);
         if (success)
         {
             this.ExpandRate = roe;
