@@ -286,18 +286,16 @@ public static class RectTransformExtension
 		Vector2 refPositionOfRectTransZero = AnchorMinReferencePosition(rectTrans);
 		Vector2 refPointOfLowerLeftCorner = new Vector2(refPositionOfRectTransZero.x + rectTrans.offsetMin.x, refPositionOfRectTransZero.y + rectTrans.offsetMin.y);
 		
-		// When scaled, the corner is scaled about the centre of the anchor box rather than the
-		// pivot.
+		// When scaled, the corner is scaled about the pivot.
 		if(rectTrans.localScale != Vector3.one)
 		{ // We then need to fix the positioning that is requested.
 			
 			Vector2 anchorMaxRefPosition = AnchorMaxReferencePosition(rectTrans);
 			Vector2 deltaFromAMinToAMax = new Vector2(anchorMaxRefPosition.x - refPositionOfRectTransZero.x, anchorMaxRefPosition.y - refPositionOfRectTransZero.y);
-			// Centre of the anchor box in reference units; for point anchors it equals the anchor
-			// point.
-			Vector2 centerOfAnchorRectTrans = new Vector2(refPositionOfRectTransZero.x + (deltaFromAMinToAMax.x / 2f), refPositionOfRectTransZero.y + (deltaFromAMinToAMax.y / 2f));
+			// Pivot point in reference units, found from the unscaled lower-left corner.
+			Vector2 centerOfAnchorRectTrans = new Vector2(refPointOfLowerLeftCorner.x + rectTrans.pivot.x * GetWidth(rectTrans), refPointOfLowerLeftCorner.y + rectTrans.pivot.y * GetHeight(rectTrans));
 			Vector2 deltaFromCenterToPosition = new Vector2(refPointOfLowerLeftCorner.x - centerOfAnchorRectTrans.x, refPointOfLowerLeftCorner.y - centerOfAnchorRectTrans.y);
-			// A corner 40 units left of the centre at scale 0.5 ends 20 units left of it.
+			// A corner 40 units left of the pivot at scale 0.5 ends 20 units left of it.
 			refPointOfLowerLeftCorner = new Vector2(centerOfAnchorRectTrans.x + deltaFromCenterToPosition.x * rectTrans.localScale.x, centerOfAnchorRectTrans.y + deltaFromCenterToPosition.y * rectTrans.localScale.y);
 		}
 		
