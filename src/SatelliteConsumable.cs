@@ -16,6 +16,7 @@ public class SatelliteConsumable : KillCoinConsumableBase
     private GameObject _spawnedSatelliteGameObject;
     private Satellite _satelliteComponent;
     private SmoothFollow _smoothFollow;
+    private System.Action _unsubscribeFire;
 
     private void Start()
     {
@@ -63,6 +64,9 @@ public class SatelliteConsumable : KillCoinConsumableBase
 
                         // Add a delegate to the player's weapon. This happens after fired, so no need to _equipmentController.Mobiles.InstantiateProjectile
                         _equipmentController.CurrentWeapon.OnProjectileFired += _satelliteComponent.Fire;
+                        var firingWeapon = _equipmentController.CurrentWeapon;
+                        var satellite = _satelliteComponent;
+                        _unsubscribeFire = () => firingWeapon.OnProjectileFired -= satellite.Fire;
                     }
 
                     BBLGameManager.Instance.PerspectiveModeChanged += SetupSatelliteTarget;
@@ -82,10 +86,11 @@ public class SatelliteConsumable : KillCoinConsumableBase
     protected override void Finish(DamageInfo info)
     {
         // Unsubscribe from projectile firing event before destroying of the object to avoid trying to find a target
-        if (_satelliteComponent != null && _equipmentController != null && _equipmentController.CurrentWeapon != null)
+        if (_unsubscribeFire != null)
         {
             // Unsubscribing first keeps the weapon from calling Fire on a destroyed satellite.
-            _equipmentController.CurrentWeapon.OnProjectileFired -= _satelliteComponent.Fire;
+            _unsubscribeFire();
+            _unsubscribeFire = null;
         }
 
         // Remove the spawned satellite
