@@ -31,10 +31,10 @@ public class ScoreDisplayer : UIElement {
 	/// <param name="scoreOne">Score to the left side</param>
 	/// <param name="scoreTwo">Score to the right side</param>
 	public void UpdateScore(int scoreOne, int scoreTwo) {
-		_leftTextMesh.SetText(scoreTwo.ToString());
+		_leftTextMesh.SetText(scoreOne.ToString());
 		
 		// In free-for-all the right text shows scoreTwo as a rank, e.g. 2 becomes "2ND". Only 1 to
-		// 3 get their own suffix and all others get "TH". Otherwise it shows scoreOne.
+		// 3 get their own suffix and all others get "TH". Otherwise it shows scoreTwo.
 		if(_gameType == Enums.GameModeType.FreeForAll) {
 			string scoreTwoText = scoreTwo.ToString();
 			
@@ -58,7 +58,7 @@ public class ScoreDisplayer : UIElement {
 			_rightTextMesh.SetText(scoreTwoText);
 		}
 		else {	
-			_rightTextMesh.SetText(scoreOne.ToString());
+			_rightTextMesh.SetText(scoreTwo.ToString());
 		}
 	}
 }
