@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 
 /// <summary>
@@ -27,7 +28,7 @@ public class SpawnPrefabAbility : AbilityBase
         // must be an invariant float string.
         if (this.Profile.PropertyValues.ContainsKey(Enums.GameItemAttributeTypes.SpawnDelay))
         {
-            _spawnDelay = float.Parse(this.Profile.PropertyValues[Enums.GameItemAttributeTypes.SpawnDelay]);
+            _spawnDelay = float.Parse(this.Profile.PropertyValues[Enums.GameItemAttributeTypes.SpawnDelay], CultureInfo.InvariantCulture);
         }
 
         if (_spawnDelay > 0f)
@@ -88,7 +89,7 @@ public class SpawnPrefabAbility : AbilityBase
                     // if there's a damage multiplier on spawned object, multiply it by the player's ability potency multiplier
                     if (this.Profile.PropertyValues.ContainsKey(Enums.GameItemAttributeTypes.Damage))
                     {
-                        potencyMultiplier *= float.Parse(this.Profile.PropertyValues[Enums.GameItemAttributeTypes.Damage]);
+                        potencyMultiplier *= float.Parse(this.Profile.PropertyValues[Enums.GameItemAttributeTypes.Damage], CultureInfo.InvariantCulture);
 
                         // Weapon damage is multiplied in only when the flag parses true, and only
                         // inside the Damage branch.
