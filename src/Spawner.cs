@@ -108,6 +108,9 @@ public class Spawner : MonoBehaviour
 		// Set the spawn amount
 		Amount = amount;
 
+		// Reset the spawned count for this run
+		_spawnedEnemyCount = 0;
+
 		// Start the spawning coroutine
 		StartCoroutine(SpawnRandomEnemiesRoutine());
 	}
@@ -144,7 +147,7 @@ public class Spawner : MonoBehaviour
 				{
 					// Get a random spawn point location
 					var spawnPointTransform = SpawnPoints[UnityEngine.Random.Range(0, SpawnPoints.Count)];
-					// A destroyed or null entry ends the whole routine, not just this pass.
+					// A destroyed or null entry is dropped from the list and another point is tried.
 					if(spawnPointTransform != null)
 					{
 						// Check for a spawn point component
@@ -172,8 +175,9 @@ public class Spawner : MonoBehaviour
 					}
 					else
 					{
-						// break out of the loop
-						break;
+						// Drop the unusable point and try again
+						SpawnPoints.RemoveAll(p => p == null);
+						continue;
 					}
 				}
 				else
