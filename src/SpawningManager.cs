@@ -394,9 +394,10 @@ public class SpawningManager : MonoBehaviour
 				spawnPoint = _targetSpawnPoints[UnityEngine.Random.Range(0, _targetSpawnPoints.Count)];
 				break;
 			default:
-				// Needs a team 0 entry; SetPlayerSpawns may have replaced it, and then this lookup
-				// throws.
-				spawnPoint = _playerSpawnPoints[0][UnityEngine.Random.Range(0, _playerSpawnPoints[0].Count)].transform;
+				// Needs a non-empty team 0 entry; SetPlayerSpawns may have replaced it, and then no
+				// spawn point is picked.
+				if (_playerSpawnPoints.ContainsKey(0) && _playerSpawnPoints[0].Count > 0)
+					spawnPoint = _playerSpawnPoints[0][UnityEngine.Random.Range(0, _playerSpawnPoints[0].Count)].transform;
 				break;
 		}
 
@@ -554,8 +555,9 @@ public class SpawningManager : MonoBehaviour
 		else
 		{
 			Logger.Debug("player not in a team");
-			// Throws if team 0 was removed by SetPlayerSpawns; all team 0 points weigh 0, so they
+			// Adds nothing if team 0 was removed by SetPlayerSpawns; all team 0 points weigh 0, so they
 			// tie and one is picked at random.
+			if (_playerSpawnPoints.ContainsKey(0))
 			foreach (TeamSpawn spawnPoint in _playerSpawnPoints[0])
 			{
 				teamSpawnWeights.Add(spawnPoint, 0);
@@ -591,9 +593,9 @@ public class SpawningManager : MonoBehaviour
 			selectedSpawnNode = selectedSpawnNodes[UnityEngine.Random.Range(0, selectedSpawnNodes.Count)];
 		}
 
-		// Throws when no points were scored, e.g. a team that has only neutral spawn points left
+		// Returns null when no points were scored, e.g. a team that has only neutral spawn points left
 		// to add.
-		return selectedSpawnNode.transform;
+		return selectedSpawnNode != null ? selectedSpawnNode.transform : null;
 	}
 
 	/// <summary>
