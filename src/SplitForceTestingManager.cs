@@ -15,15 +15,21 @@ public static class SplitForceTestingManager
 
     private static bool _hasInitialized = false;
 
+    private static bool _isInitializing = false;
+
     private static Dictionary<string, SFVariation> _activedTests = new Dictionary<string, SFVariation>();
 
     public static void Initialize()
     {
-        // The flag is set only by SplitforceInitialized on success. Until then, every call
-        // rebuilds the test instances and calls Init again.
-        if (!_hasInitialized)
+        // The flag is set only by SplitforceInitialized on success. Until then, a call made while
+        // no Init is pending calls Init again; the test instances are created once.
+        if (!_hasInitialized && !_isInitializing)
         {
-            CreateTestInstances();
+            if (_tests == null)
+            {
+                CreateTestInstances();
+            }
+            _isInitializing = true;
 
             System.Collections.Hashtable overrideData = new System.Collections.Hashtable();
             overrideData.Add("skipCache", true);
@@ -139,6 +145,7 @@ public static class SplitForceTestingManager
 
     private static void SplitforceInitialized(bool isFailed, System.Collections.Hashtable additionalData)
     {
+        _isInitializing = false;
         if (isFailed)
         {
             // Leaving the flag false makes the next Initialize call retry Init.
