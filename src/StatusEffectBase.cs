@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using ObmeLorEngine.Core;
 using UnityEngine;
 
@@ -59,7 +60,7 @@ public abstract class StatusEffectBase : MonoBehaviour
         var elapsedTime = 0.01f;
         if(Profile.Properties.ContainsKey(Enums.GameItemAttributeTypes.TickAmount))
         {
-            elapsedTime = float.Parse(Profile.Properties[Enums.GameItemAttributeTypes.TickAmount]);
+            elapsedTime = float.Parse(Profile.Properties[Enums.GameItemAttributeTypes.TickAmount], CultureInfo.InvariantCulture);
         }
 
         // Runs until the component or its object is destroyed.
