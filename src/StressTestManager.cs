@@ -140,6 +140,7 @@ public class StressTestManager : MonoBehaviour
 				_characterIndex++;
 			else
 				_characterIndex = 0;
+			_armorIndex = 0;
 			
             foreach (GameObject player in _players)
             {
