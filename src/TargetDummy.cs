@@ -19,9 +19,9 @@ public class TargetDummy : MonoBehaviour
     {
         // Inspector references take priority, and components found on the same object fill any
         // gaps.
-        _health = _health ?? GetComponent<Health>();
-        _audio = _audio ?? GetComponent<AudioComponent>();
-        _animation = _animation ?? GetComponent<AnimationComponent>();
+        _health = _health != null ? _health : GetComponent<Health>();
+        _audio = _audio != null ? _audio : GetComponent<AudioComponent>();
+        _animation = _animation != null ? _animation : GetComponent<AnimationComponent>();
     }
 
     private void Start()
