@@ -128,17 +128,22 @@ public class Teleporter : LevelPartObject<Teleporter>
                 bool? value = Parsers.ParseBoolean(reader.Value);
                 CheckNullJson(IS_ONE_WAY_PROPERTY, value);
                 _isOneWayDestination = (bool)value;
-                // The destination becomes this teleporter's own transform, so the offsets below
-                // move the teleporter itself.
-                _destination = transform;
+                // The destination is a new transform at the world origin, not a child (the manager
+                // rescales the teleporter), so the values below give its absolute position.
+                _destination = new GameObject("Destination").transform;
+                break;
+
+            case DESTINY_NAME_PROPERTY:
+                reader.Read();
+                // TeleporterManager links the destination to the teleporter with this name.
+                _destination.name = (string)reader.Value;
                 break;
 
             case DESTINY_X_PROPERTY:
                 reader.Read();
                 float? x = Parsers.ParseFloat(reader.Value);
                 CheckNullJson(DESTINY_X_PROPERTY, x);
-                // Values are added, not assigned: a position of (1,0,0) plus destiny.x 3 gives x =
-                // 4.
+                // Added to the origin, so the saved absolute value is the destination's x.
                 _destination.position += Vector3.right * (float)x;
                 break;
 
