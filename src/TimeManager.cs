@@ -86,8 +86,8 @@ public class TimeManager
             {
                 UpdateRealtimeFromServer();
             }
-            // Until server time arrives, the device's local clock is returned.
-            return System.DateTime.Now;
+            // Until server time arrives, the device's clock is returned in UTC.
+            return System.DateTime.UtcNow;
         }
     }
 
