@@ -96,7 +96,10 @@ public class TokenBandit : AIInput
         _timeSinceLastAttack = Time.time;
         // Getting hit only causes a new destination to be chosen once the current wander period
         // has ended.
-        ChooseNewDestination();
+        if (health.IsAlive)
+        {
+            ChooseNewDestination();
+        }
 
         if (!health.IsAlive)
         {
