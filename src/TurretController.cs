@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public class TurretController : MonoBehaviour
 {
@@ -23,6 +24,8 @@ public class TurretController : MonoBehaviour
 	[SerializeField]
 	private float _defaultTurretRange = 20;
 
+	private bool _lifetimeOverridden;
+
 
 	private void Awake()
 	{
@@ -42,7 +45,10 @@ public class TurretController : MonoBehaviour
 			_relayer.Callback = CreateGibs;
 		}
 
-		StartCoroutine("ExitCoroutine", _defaultSecondsToLive);
+		if(!_lifetimeOverridden)
+		{
+			StartCoroutine("ExitCoroutine", _defaultSecondsToLive);
+		}
 	}
 
 	private void OnPhotonInstantiate(PhotonMessageInfo info)
@@ -79,8 +85,9 @@ public class TurretController : MonoBehaviour
 						{
 							//Stop and Start Coroutine ExitCoroutine
 							StopCoroutine("ExitCoroutine");
-							float duration = float.Parse(abilityProfile.PropertyValues[Enums.GameItemAttributeTypes.AbilityDuration]);
+							float duration = float.Parse(abilityProfile.PropertyValues[Enums.GameItemAttributeTypes.AbilityDuration], CultureInfo.InvariantCulture);
 							StartCoroutine("ExitCoroutine", duration > 0 ? duration : _defaultSecondsToLive);
+							_lifetimeOverridden = true;
 						}
 
 						int playerNetworkID = IdManager.Instance.GetPlayerNetworkId((int)_photonView.instantiationData[3]);
@@ -96,7 +103,7 @@ public class TurretController : MonoBehaviour
 							float turretRange = _defaultTurretRange;
 							if(abilityProfile.PropertyValues.ContainsKey(Enums.GameItemAttributeTypes.TurretRange))
 							{
-								turretRange = float.Parse(abilityProfile.PropertyValues[Enums.GameItemAttributeTypes.TurretRange]);
+								turretRange = float.Parse(abilityProfile.PropertyValues[Enums.GameItemAttributeTypes.TurretRange], CultureInfo.InvariantCulture);
 							}
 
 							_turret.Initialize(weaponProfile, turretRange, playerNetworkID, 0, true, isTurretSleeping);
@@ -116,7 +123,7 @@ public class TurretController : MonoBehaviour
 
 								if(abilityProfile.PropertyValues.ContainsKey(Enums.GameItemAttributeTypes.MaxHealth))
 								{
-									float maxHealth = float.Parse(abilityProfile.PropertyValues[Enums.GameItemAttributeTypes.MaxHealth]);
+									float maxHealth = float.Parse(abilityProfile.PropertyValues[Enums.GameItemAttributeTypes.MaxHealth], CultureInfo.InvariantCulture);
 									// Current and max health are both set to the profile value, so
 									// the turret spawns at full health.
 									health.Init(maxHealth, maxHealth, 0f);
@@ -145,7 +152,14 @@ public class TurretController : MonoBehaviour
 			AnimationClip deathAnimation = _animation.PlayAnimation(Enums.AnimationType.Death);
 
 			// Destruction is delayed by the death clip length so the animation can finish.
-			GameObjectManager.Instance.DestroyGameObject(gameObject, deathAnimation.length);
+			if(deathAnimation != null)
+			{
+				GameObjectManager.Instance.DestroyGameObject(gameObject, deathAnimation.length);
+			}
+			else
+			{
+				GameObjectManager.Instance.DestroyGameObject(gameObject, false);
+			}
 		}
 		else
 		{
@@ -171,7 +185,7 @@ public class TurretController : MonoBehaviour
 
 		_turret.SetIsDead(true);
 		
-		AnimationClip clip = _animation.PlayAnimation(Enums.AnimationType.DeathAux);
+		AnimationClip clip = _animation != null ? _animation.PlayAnimation(Enums.AnimationType.DeathAux) : null;
 
 		if(clip != null)
 		{ 
