@@ -15,7 +15,7 @@ public class UIAbilityStatFilledSpriteDisplayer : UIConfigDataBasedStatFilledSpr
         {
             if(abilityProfile.PropertyValues.ContainsKey(_stat))
             {
-                float statValue = float.Parse(abilityProfile.PropertyValues[_stat]);
+                float statValue = float.Parse(abilityProfile.PropertyValues[_stat], System.Globalization.CultureInfo.InvariantCulture);
                 _currentValue = _displayInverse ? _maxValue - statValue : statValue;
             }
             UpdateBar();
