@@ -192,7 +192,7 @@ public class UIAutoScalingGrid : UIBaseComponentController
     /// </summary>
     private void HandleChildrenChanged()
     {
-        int numChildren = MyTransform.GetComponentsInChildren<HorizontalOrVerticalLayoutGroup>().Length;
+        int numChildren = MyTransform.GetComponentsInChildren<HorizontalOrVerticalLayoutGroup>(true).Length;
         Rows = new HorizontalLayoutGroup[numChildren];
         Columns = new VerticalLayoutGroup[numChildren];
         int addedAxes = 0;
