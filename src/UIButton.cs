@@ -95,10 +95,12 @@ public class UIButton : UIElement
 	{
         // These colors are the baseline for dimming. Icon images are added later through
         // AddCurrentIconToWidgetColorPair.
-        _imageOriginalColorPair = new Dictionary<Image, Color>();
+        if (_imageOriginalColorPair == null)
+            _imageOriginalColorPair = new Dictionary<Image, Color>();
 		foreach (var image in _dimmableImages)
 		{
-			_imageOriginalColorPair.Add(image, image.color);
+			if (!_imageOriginalColorPair.ContainsKey(image))
+				_imageOriginalColorPair.Add(image, image.color);
 		}
 	}
 
@@ -119,7 +121,7 @@ public class UIButton : UIElement
         {
             // Forwards the press to the Unity Button so its visual transition follows this
             // button's state.
-            ExecuteEvents.pointerDownHandler(_button, new BaseEventData(EventSystem.current));
+            ExecuteEvents.pointerDownHandler(_button, new PointerEventData(EventSystem.current));
         }
 
         if (_buttonPressed != null)
@@ -141,7 +143,7 @@ public class UIButton : UIElement
 
         if (_button != null)
         {
-            ExecuteEvents.pointerUpHandler(_button, new BaseEventData(EventSystem.current));
+            ExecuteEvents.pointerUpHandler(_button, new PointerEventData(EventSystem.current));
         }
 
         if (_buttonReleased != null)
@@ -181,6 +183,8 @@ public class UIButton : UIElement
 
 	private void AddCurrentIconToWidgetColorPair()
 	{
+		if (_imageOriginalColorPair == null)
+			_imageOriginalColorPair = new Dictionary<Image, Color>();
 		if (ButtonIcon != null && ButtonIcon.CurrentIconImage != null)
 		{
 			var image = ButtonIcon.CurrentIconImage;
@@ -232,7 +236,7 @@ public class UIButton : UIElement
 			// image dims to (0.75, 0.75, 0.75).
 			float colorSourceMultiplier = _dimAmount;
 			if (!_isDimmed)
-				colorSourceMultiplier = 1f / _dimAmount;
+				colorSourceMultiplier = 1f;
 
             AddCurrentIconToWidgetColorPair();
 
