@@ -49,8 +49,7 @@ public class UICreateGamePopup : UIBasePopup {
 	protected override void Awake() {
 		base.Awake();
 
-		// This subscription is never removed in the code shown, so the handler can still fire
-		// after the popup is destroyed.
+		// This subscription is removed in OnDestroy.
 		PhotonConnectionManager.Instance.OnPhotonCreateRoomFailedEvent += CreateRoomFailed;
 		_mapButtonsGrid.CellSelected += HandleMapCellSelected;
 		// Map order follows the dictionary's key enumeration, and grid indices map into this list.
@@ -209,5 +208,6 @@ public class UICreateGamePopup : UIBasePopup {
 	/// </summary>
 	private void OnDestroy() {
 		NetworkProgressIndicator.DismissIndicator(this);
+		PhotonConnectionManager.Instance.OnPhotonCreateRoomFailedEvent -= CreateRoomFailed;
 	}
 }
