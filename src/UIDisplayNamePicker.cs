@@ -16,6 +16,11 @@ public class UIDisplayNamePicker : UIBaseComponentController {
 		_createButton.onClick.AddListener(TryChangeDisplayName);
 	}
 
+	private void OnDestroy() {
+		UserManager.DisplayNameUpdateFailed -= HandleDisplayNameUpdateFailed;
+		UserManager.DisplayNameUnavailable -= HandleDisplayNameUnavailable;
+	}
+
 	private void TryChangeDisplayName() {
 		// Whitespace is normalized in the field itself, so the user sees exactly the text that
 		// gets checked and sent.
