@@ -79,7 +79,7 @@ public class UIElement : MonoBehaviour
         var noCollisionRect = new Rect(-10, -10, 0, 0);
 
         // If we are not enabled or active we can't be touched
-        if (!(this.enabled && gameObject.activeSelf))
+        if (!(this.enabled && gameObject.activeInHierarchy))
         {
             Debug.Log(name + " Not enabled or not active");
             return noCollisionRect;
