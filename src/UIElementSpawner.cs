@@ -76,7 +76,7 @@ public static class UIElementSpawner
     /// <param name="canvas">Canvas.</param>
     public static GameObject CreateElementRenderedBelowSibling(GameObject element, UICanvasType canvas, string siblingName, string parentName = "") {
         UpdateReferencesToCanvases();
-        int index = IndexOfSibling(canvas, siblingName, parentName) - 1;
+        int index = IndexOfSibling(canvas, siblingName, parentName);
         return CreateElementAtSiblingIndex(element, canvas, index, parentName);
     }
 
@@ -181,6 +181,7 @@ public static class UIElementSpawner
         Renderer rendererInElement = createdElement.GetComponentInChildren<Renderer>();
         // The enum member name must match a sorting layer defined in the project.
         rendererInElement.sortingLayerName = _nonUiSortingLayersByCanvasType[canvas].ToString();
+        rendererInElement.sortingOrder = sortingOrder;
 
         var report = createdElement.AddComponent<ReportSortingOrderOnDestroy>();
         report.SortingOrder = sortingOrder;

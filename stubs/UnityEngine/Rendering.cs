@@ -11,6 +11,7 @@ namespace UnityEngine {
         public bool enabled = true;
         public bool useLightProbes = true;
         public string sortingLayerName = "Default";
+        public int sortingOrder;
 
         public Material sharedMaterial {
             get { return _sharedMaterials.Length > 0 ? _sharedMaterials[0] : null; }
