@@ -25,6 +25,7 @@ public class UILoginPopup : UIBaseComponentController
         {
             // The popup is hidden during the automatic login and shown again only by the default
             // case or by a failure.
+            SetupButtonHandlers();
             Hide();
             LoginWithLastUsedMethod();
         }
