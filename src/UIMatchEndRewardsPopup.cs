@@ -49,9 +49,10 @@ public class UIMatchEndRewardsPopup : UIBaseComponentController {
             _matchEndRewardPopup.FillRewardValues();
         } else {
             Debug.LogWarning("MatchEndRewardPopup is Null. Creating default popup");
-            // The fallback popup shows zero gold and stays hidden, because Setup hides it and
-            // FillRewardValues is not called here.
+            // The fallback popup shows zero gold.
             CreatePopup(0);
+            _matchEndRewardPopup.ShowAndEnableInteractionAndRaycasts();
+            _matchEndRewardPopup.FillRewardValues();
         }
     }
 
