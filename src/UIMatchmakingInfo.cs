@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -45,7 +46,7 @@ public class UIMatchmakingInfo : UIBaseComponentController {
         _matchStarting = false;
         _roomIsAged = false;
         // Throws at load if the config value is not a number.
-        _timeToAgeRoom = float.Parse(ConfigDataManager.GetConfigData(Enums.ConfigDataKeys.timeToAgeRoom));
+        _timeToAgeRoom = float.Parse(ConfigDataManager.GetConfigData(Enums.ConfigDataKeys.timeToAgeRoom), CultureInfo.InvariantCulture);
 
         MainMenuSceneController.MainMenuStateChanged += HandleMainMenuStateChanged;
         PhotonConnectionManager.Instance.OnJoinedRoomEvent += HandleJoinedRoom;
@@ -194,6 +195,8 @@ public class UIMatchmakingInfo : UIBaseComponentController {
         _matchPointLimitText.text = string.Empty;
         _countdownTimerText.text = string.Empty;
         _levelImage.enabled = false;
+        _playerCountToStart = DEFAULT_PLAYER_COUNT_TO_START;
+        _roomIsAged = false;
     }
 
     private void HandleStartPressed() {
