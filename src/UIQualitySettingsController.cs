@@ -18,6 +18,12 @@ public class UIQualitySettingsController : MonoBehaviour
 		_savedSettings = new PersistentInteger("QualitySettings", (int)Enums.GameQualitySettings.High);
 		QualitySettings.SetQualityLevel(_savedSettings.Value);
 		
+		// Syncs the toggles to the applied level. This runs before the listeners are attached, so
+		// it does not fire ChangeSettings.
+		_highButton.isOn = QualitySettings.GetQualityLevel() == (int)Enums.GameQualitySettings.High;
+		_mediumButton.isOn = QualitySettings.GetQualityLevel() == (int)Enums.GameQualitySettings.Medium;
+		_lowButton.isOn = QualitySettings.GetQualityLevel() == (int)Enums.GameQualitySettings.Low;
+		
 		// Fires on both check and uncheck, so turning one toggle off also reapplies its level; the
 		// argument is ignored.
 		_highButton.onValueChanged.AddListener((a)=>{
@@ -29,12 +35,6 @@ public class UIQualitySettingsController : MonoBehaviour
 		_lowButton.onValueChanged.AddListener((a)=>{
 			ChangeSettings(Enums.GameQualitySettings.Low);
 		});
-		
-		// Syncs the toggles to the applied level. This runs after the listeners are attached, so
-		// it also fires ChangeSettings.
-		_highButton.isOn = QualitySettings.GetQualityLevel() == (int)Enums.GameQualitySettings.High;
-		_mediumButton.isOn = QualitySettings.GetQualityLevel() == (int)Enums.GameQualitySettings.Medium;
-		_lowButton.isOn = QualitySettings.GetQualityLevel() == (int)Enums.GameQualitySettings.Low;
 	}
 	
 	private void ChangeSettings(Enums.GameQualitySettings settings)
