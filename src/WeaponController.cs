@@ -99,7 +99,10 @@ public class WeaponController : MonoBehaviour
         {
             _lockOnAllowed = value;
             // Sticky aiming runs only when lock-on is allowed and the profile enables it.
-            this._stickyAiming.Enabled = _lockOnAllowed && _profile.StickyAimingEnabled;
+            if (this._stickyAiming != null)
+            {
+                this._stickyAiming.Enabled = _lockOnAllowed && _profile.StickyAimingEnabled;
+            }
         }
     }
 
@@ -908,7 +911,7 @@ public class WeaponController : MonoBehaviour
         // 10, 50 and 100 with 60 currency select 50.
         foreach (var thresholdPair in sortedDictionary)
         {
-            if (keyToUse == 0)
+            if (thresholdPair.Key == sortedKeys[0])
             {
                 keyToUse = thresholdPair.Key;
             }
@@ -951,7 +954,7 @@ public class WeaponController : MonoBehaviour
     {
         // An empty weapon reloads on its own unless the equipment controller has reloading turned
         // off.
-        if (this.CurrentAmmo == 0 && !this.IsReloading && !_player.EquipmentControllerComponent.ReloadDisabled)
+        if (this.CurrentAmmo == 0 && !this.IsReloading && (_player == null || !_player.EquipmentControllerComponent.ReloadDisabled))
         {
             this.StartReloading();            
         }
