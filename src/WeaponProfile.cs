@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using ObmeLor.Common;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
@@ -101,6 +102,7 @@ public class WeaponProfile : ChampionSpecificProfile
         ZoomDistance = profile.ZoomDistance;
         HasTargeting = profile.HasTargeting;
         ExplosionPrefabName = profile.ExplosionPrefabName;
+        ExplosionDuration = profile.ExplosionDuration;
         TargetDuration = profile.TargetDuration;
         ExtraWeaponProfiles = profile.ExtraWeaponProfiles;
         ActivationDelay = profile.ActivationDelay;
@@ -160,19 +162,19 @@ public class WeaponProfile : ChampionSpecificProfile
                     Class = (Enums.WeaponClass)Enum.Parse(typeof(Enums.WeaponClass), att.Value);
                     break;
                 case Enums.GameItemAttributeTypes.Damage:
-                    Damage = float.Parse(att.Value);
+                    Damage = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.DamageType:
                     damageType = att.Value;
                     break;
                 case Enums.GameItemAttributeTypes.RateOfFire:
-                    FireRate = float.Parse(att.Value);
+                    FireRate = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.FiringMode:
                     fireType = att.Value;
                     break;
                 case Enums.GameItemAttributeTypes.ProjectileSpeed:
-                    ProjectileSpeed = float.Parse(att.Value);
+                    ProjectileSpeed = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.ProjectilePrefab:
                     ProjectilePrefabName = att.Value;
@@ -184,10 +186,10 @@ public class WeaponProfile : ChampionSpecificProfile
                     WeaponPrefabName = att.Value;
                     break;
                 case Enums.GameItemAttributeTypes.ReloadSpeed:
-                    ReloadTime = float.Parse(att.Value);
+                    ReloadTime = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.ZoomAmount:
-                    ZoomDistance = float.Parse(att.Value);
+                    ZoomDistance = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     Zoom = true;
                     break;
                 case Enums.GameItemAttributeTypes.StatusEffect:
@@ -207,13 +209,13 @@ public class WeaponProfile : ChampionSpecificProfile
                     ExtraWeaponProfiles = new List<string>(array);
                     break;
                 case Enums.GameItemAttributeTypes.AoeDuration:
-                    ExplosionDuration = float.Parse(att.Value);
+                    ExplosionDuration = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.AoePrefab:
                     ExplosionPrefabName = att.Value;
                     break;
                 case Enums.GameItemAttributeTypes.AoeMaxDamage:
-                    ExplosionDamage.BaseValue = float.Parse(att.Value);
+                    ExplosionDamage.BaseValue = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.Penetration:
                     PenetrationAmount = int.Parse(att.Value);
@@ -223,10 +225,10 @@ public class WeaponProfile : ChampionSpecificProfile
                     break;
                 case Enums.GameItemAttributeTypes.LockOnSpeed:
                     HasTargeting = true;
-                    TargetDuration = float.Parse(att.Value);
+                    TargetDuration = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.Accuracy:
-                    Accuracy = float.Parse(att.Value);
+                    Accuracy = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.StickyAimingRange:
                     // An unparsable range is skipped and sticky aiming stays disabled. A valid
@@ -239,13 +241,13 @@ public class WeaponProfile : ChampionSpecificProfile
                     }
                     break;
                 case Enums.GameItemAttributeTypes.StickyAimingRadius:
-                    StickyAimingRadius = float.Parse(att.Value);
+                    StickyAimingRadius = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.CriticalStrikeDamage:
-                    CriticalStrikeBonus = float.Parse(att.Value);
+                    CriticalStrikeBonus = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.CriticalStrikeChance:
-                    CriticalStrikeChance = float.Parse(att.Value);
+                    CriticalStrikeChance = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.AmmoUsedPerShot:
                     BurstCount = int.Parse(att.Value);
@@ -309,7 +311,7 @@ public class WeaponProfile : ChampionSpecificProfile
                     // string is still handed to float.Parse.
                     if (projectileModifierValues.Length >= 2)
                     {
-                        ProjectileMovementSpeedModifier = float.Parse(att.Value);
+                        ProjectileMovementSpeedModifier = float.Parse(att.Value, CultureInfo.InvariantCulture);
                     }
                     break;
                 case Enums.GameItemAttributeTypes.WeaponSlot:
