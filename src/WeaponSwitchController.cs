@@ -137,6 +137,11 @@ public class WeaponSwitchController : UIElement
 			}
 		}
 
+		if( _currentIconIndex >= _iconAnimators.Count )
+		{
+			_currentIconIndex = 0;
+		}
+
 		// The current icon is put in place straight away, so it shows without playing an intro.
 		if( _iconAnimators.Count > _currentIconIndex )
 		{
