@@ -283,13 +283,21 @@ public class WeeklyChallengeMode : GameMode
 	}
 
 	/// <summary>
-	/// The new component is appended, so index matches its list position only when challenges are
-	/// created in order from an empty list.
+	/// The new component replaces the one at index, or is appended when index is past the list end.
 	/// </summary>
 	private void SetupChallenge(int index)
 	{
 		print("Setup: " + index);
-		_challenges.Add(CreateChallenge(index));
+		ChallengeBase challenge = CreateChallenge(index);
+		if (index < _challenges.Count)
+		{
+			Destroy(_challenges[index]);
+			_challenges[index] = challenge;
+		}
+		else
+		{
+			_challenges.Add(challenge);
+		}
 		_challenges[index].SetCallbacks(() => { HandleChallengeComplete(index); }, null, TimeWarning);
 		_challenges[index].Populate(_challengeProfile);
 		_challenges[index].StartChallenge();
