@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +24,7 @@ public class AbilityChildedDamageDealer : AbilityPrefabComponent
             // Keeps the prefab's serialized damage when the profile has no Damage attribute.
             if( _profile != null && _profile.PropertyValues.ContainsKey( Enums.GameItemAttributeTypes.Damage ) )
             {
-                _damageDealer.Damage = float.Parse( _profile.PropertyValues[Enums.GameItemAttributeTypes.Damage] );
+                _damageDealer.Damage = float.Parse( _profile.PropertyValues[Enums.GameItemAttributeTypes.Damage], CultureInfo.InvariantCulture );
             }
 
             if( _profile != null )
@@ -35,7 +36,7 @@ public class AbilityChildedDamageDealer : AbilityPrefabComponent
 
                 if( periodicDamageDealer != null && _profile.PropertyValues.ContainsKey( Enums.GameItemAttributeTypes.TickAmount ) )
                 {
-                    periodicDamageDealer.PeriodicDamageTick = float.Parse( _profile.PropertyValues[Enums.GameItemAttributeTypes.TickAmount] );
+                    periodicDamageDealer.PeriodicDamageTick = float.Parse( _profile.PropertyValues[Enums.GameItemAttributeTypes.TickAmount], CultureInfo.InvariantCulture );
                 }
             }
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using ObmeLor.Common;
 
@@ -56,7 +57,7 @@ public class AbilityProjectileComponent : DamageDealer
             {
                 // Format "speed" or "speed,lobSpeed"; the lob is an extra upward impulse.
                 string[] speedSettings  = _profile.PropertyValues[Enums.GameItemAttributeTypes.ProjectileSpeed].Split( ',' );
-                _projectileSpeed        = float.Parse( speedSettings[0] );
+                _projectileSpeed        = float.Parse( speedSettings[0], CultureInfo.InvariantCulture );
 
                 if( speedSettings.Length >= 2 )
                 {

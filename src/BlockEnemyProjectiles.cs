@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 
@@ -38,7 +39,7 @@ public class BlockEnemyProjectiles : MonoBehaviour
           AbilityProfile ability;
           if ((ability = ProfileManager.Instance.GetAbilityProfile((string)_photonView.instantiationData[0])) != null) {
             if (ability.PropertyValues.ContainsKey(Enums.GameItemAttributeTypes.AbilityDuration)) {
-              _destroyScript.TimeToLive = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.AbilityDuration]);
+              _destroyScript.TimeToLive = float.Parse(ability.PropertyValues[Enums.GameItemAttributeTypes.AbilityDuration], CultureInfo.InvariantCulture);
               _destroyScript.StopTimedDestroy();
               _destroyScript.Start();
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 
@@ -46,7 +47,7 @@ public class DamageDealerAbilityExplosion : DamageDealer
                         string[] prefabArray = ability.PropertyValues[Enums.GameItemAttributeTypes.ProjectileImpactPrefab].Split(',');
                         if (prefabArray.Length >= 2)
                         {
-                            gameObject.GetComponent<SphereCollider>().radius = float.Parse(prefabArray[0]);
+                            gameObject.GetComponent<SphereCollider>().radius = float.Parse(prefabArray[0], CultureInfo.InvariantCulture);
                         }
                     }
                 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using ObmeLor.Common;
 using UnityEngine;
 
@@ -80,7 +81,7 @@ public class ExplodeAfterAmount : StatusEffectBase
 
             case Enums.GameItemAttributeTypes.AppliedEffectDuration:
                 // float.Parse throws on bad text, which aborts reading the remaining attributes.
-                _durationToExplode = float.Parse(attributeValue);
+                _durationToExplode = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 break;
 
             case Enums.GameItemAttributeTypes.TimesToExplode:

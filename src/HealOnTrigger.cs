@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 
 public class HealOnTrigger : MonoBehaviour
@@ -59,7 +60,7 @@ public class HealOnTrigger : MonoBehaviour
           string[] prefabArray = ability.PropertyValues[Enums.GameItemAttributeTypes.ProjectileImpactPrefab].Split(',');
           if (prefabArray.Length >= 2)
           {
-            gameObject.GetComponent<SphereCollider>().radius = float.Parse(prefabArray[0]);
+            gameObject.GetComponent<SphereCollider>().radius = float.Parse(prefabArray[0], CultureInfo.InvariantCulture);
           }
         }
       }

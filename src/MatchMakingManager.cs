@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ObmeLor.Common;
@@ -155,7 +156,7 @@ public static class MatchMakingManager {
 
     // Server uses seconds for match length.
     GameSettingsManager.Instance.MatchLength =
-      (float.Parse(ConfigDataManager.GetConfigData(Enums.ConfigDataKeys.roomMatchLength)) *
+      (float.Parse(ConfigDataManager.GetConfigData(Enums.ConfigDataKeys.roomMatchLength), CultureInfo.InvariantCulture) *
         60f);
     // The random number and GUID keep casual room names distinct, so no collision check is done
     // here.

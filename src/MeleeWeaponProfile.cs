@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class MeleeWeaponProfile : BaseProfile
@@ -52,12 +53,12 @@ public class MeleeWeaponProfile : BaseProfile
             switch (attribute.GameItemAttributeType)
             {
                 case Enums.GameItemAttributeTypes.Damage:
-                    Damage = float.Parse(attribute.Value);
+                    Damage = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.RateOfFire:
                     // RateOfFire is stored as the attack duration, in the same units the catalog
                     // uses.
-                    AttackDuration = float.Parse(attribute.Value);
+                    AttackDuration = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                     break;
                 case Enums.GameItemAttributeTypes.PrefabName:
                     // PrefabName sets WeaponName, which is the value matched against meshes or

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -165,9 +166,9 @@ public class Projectile : DamageDealer
 					var player = otherGameObject.GetComponent<Player>();
 					if (player != null && player.IsMine)
 					{
-						float duration = float.Parse(effect.Value.Properties[Enums.GameItemAttributeTypes.AppliedEffectDuration]);
-						float speedChange = float.Parse(effect.Value.Properties[Enums.GameItemAttributeTypes.EffectAmount]);
-						float maxSpeedChange = float.Parse(effect.Value.Properties[Enums.GameItemAttributeTypes.MaxEffectAmount]);
+						float duration = float.Parse(effect.Value.Properties[Enums.GameItemAttributeTypes.AppliedEffectDuration], CultureInfo.InvariantCulture);
+						float speedChange = float.Parse(effect.Value.Properties[Enums.GameItemAttributeTypes.EffectAmount], CultureInfo.InvariantCulture);
+						float maxSpeedChange = float.Parse(effect.Value.Properties[Enums.GameItemAttributeTypes.MaxEffectAmount], CultureInfo.InvariantCulture);
 
 						var maxSlowDown = player.MovementSpeed.BaseValue * maxSpeedChange;
 						if ((player.MovementSpeed.ModifiedValue - (1f - speedChange)) > maxSlowDown)

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -115,14 +116,14 @@ public class TrapComponent : MonoBehaviour
                     switch (att.GameItemAttributeType)
                     {
                         case Enums.GameItemAttributeTypes.AbilityDuration:
-                            this._activeDuration = float.Parse(att.Value);
+                            this._activeDuration = float.Parse(att.Value, CultureInfo.InvariantCulture);
                             break;
 
                         case Enums.GameItemAttributeTypes.Damage:
                             if (this._damageDealer != null)
                             {
                                 this._damageDealer.DamagingItemProfileLabel = itemLabel;
-                                this._damageDealer.Damage = float.Parse(att.Value);
+                                this._damageDealer.Damage = float.Parse(att.Value, CultureInfo.InvariantCulture);
                             }
                             break;
 
@@ -139,7 +140,7 @@ public class TrapComponent : MonoBehaviour
                                 // Expected as "percent,bool", for example "50,true"; fewer than
                                 // two fields throws.
                                 string[] values = att.Value.Split(',');
-                                this._movementModifier.MovementSpeedPercent = float.Parse(values[0]);
+                                this._movementModifier.MovementSpeedPercent = float.Parse(values[0], CultureInfo.InvariantCulture);
                                 this._movementModifier.ConstantTrigger = bool.Parse(values[1]);
                             }
                             break;
@@ -147,7 +148,7 @@ public class TrapComponent : MonoBehaviour
                         case Enums.GameItemAttributeTypes.AppliedEffectDuration:
                             if (this._movementModifier != null)
                             {
-                                this._movementModifier.SecondsModified = float.Parse(att.Value);
+                                this._movementModifier.SecondsModified = float.Parse(att.Value, CultureInfo.InvariantCulture);
                             }
                             break;
 

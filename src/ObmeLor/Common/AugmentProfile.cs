@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace ObmeLor.Common
 {
@@ -39,69 +40,67 @@ namespace ObmeLor.Common
                     case global::Enums.GameItemAttributeTypes.MoveSpeed:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.MoveSpeed;
-                        // float.Parse follows the current culture, so a value like "1.5" depends
-                        // on the decimal separator.
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.MaxHealth:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.Health;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.HealthRegen:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.HealthRegen;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.HealthRegenAfterKill:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.HealthRegenAfterKill;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.AbilityPotency:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.AbilityPotency;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.AbilityCooldown:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.AbilityCooldown;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.Damage:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.Damage;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.RateOfFire:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.FireRate;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.MagazineSize:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.AmmoAmount;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.CriticalStrikeChance:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.CriticalStrike;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     case global::Enums.GameItemAttributeTypes.ReloadSpeed:
                         stat = new AugmentStat();
                         stat.AugmentType = global::Enums.AugmentType.ReloadSpeed;
-                        stat.StatIncrease = float.Parse(attribute.Value);
+                        stat.StatIncrease = float.Parse(attribute.Value, CultureInfo.InvariantCulture);
                         break;
 
                     // The level requirement is already taken by LoadBaseProfile, so it is skipped
