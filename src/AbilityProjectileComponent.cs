@@ -38,8 +38,7 @@ public class AbilityProjectileComponent : DamageDealer
     {
         PlaySound( Enums.AudioEventType.Activate );
 
-        // Unity's overloaded == is bypassed by ??, so a destroyed reference is kept.
-        _photonView = _photonView ?? GetComponent<PhotonView>();
+        _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
         // The check only guarantees 3 entries, but index 3 is read too, so the data must carry at
         // least 4.

@@ -90,10 +90,9 @@ public class AbilitySlotController : MonoBehaviour
 
     private void Start()
     {
-        // Unity's overloaded == is bypassed by ??, so a destroyed but non-null serialized
-        // reference is not replaced here.
-        _photonView = _photonView ?? transform.root.GetComponent<PhotonView>();
-        _player     = _player ?? transform.root.GetComponent<Player>();
+        // An empty or destroyed serialized reference falls back to the root object's component.
+        _photonView = _photonView != null ? _photonView : transform.root.GetComponent<PhotonView>();
+        _player     = _player != null ? _player : transform.root.GetComponent<Player>();
 
         // Defaults used when the profile lacks duration, cast or cooldown attributes. They are not
         // reset on later Setup calls, so values from a previous profile carry over.

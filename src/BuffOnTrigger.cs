@@ -111,7 +111,7 @@ public class BuffOnTrigger : MonoBehaviour
 
     void OnPhotonInstantiate(PhotonMessageInfo info)
     {
-      _photonView = _photonView ?? GetComponent<PhotonView>();
+      _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
       _playerTeamId = _photonView.owner.TeamId();
 
       if (_photonView.instantiationData != null && _photonView.instantiationData.Length > 0)

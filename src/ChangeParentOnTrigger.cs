@@ -20,7 +20,7 @@ public class ChangeParentOnTrigger : MonoBehaviour
     {
         _parent = transform;
 
-        _photonView = _photonView ?? GetComponent<PhotonView>();
+        _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
         _triggerHandler.TriggerEnter += OnTriggerEnter;
         _triggerHandler.TriggerExit += OnTriggerExit;

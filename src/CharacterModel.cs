@@ -96,11 +96,11 @@ public class CharacterModel : MonoBehaviour
     void Awake()
     {
         IsVisible = true;
-        _audioComponent = _audioComponent ?? GetComponent<AudioComponent>();
-        _animationComponent = _animationComponent ?? GetComponent<AnimationComponent>();
+        _audioComponent = _audioComponent != null ? _audioComponent : GetComponent<AudioComponent>();
+        _animationComponent = _animationComponent != null ? _animationComponent : GetComponent<AnimationComponent>();
         _modelGameObject = gameObject;
 
-        _characterSkinRenderer = _characterSkinRenderer ?? GetComponentInChildren<SkinnedMeshRenderer>();
+        _characterSkinRenderer = _characterSkinRenderer != null ? _characterSkinRenderer : GetComponentInChildren<SkinnedMeshRenderer>();
 
 
         if (_reloadPrefab != null)

@@ -12,7 +12,7 @@ public class DamageDealerAbilityExplosion : DamageDealer
 
     void OnPhotonInstantiate(PhotonMessageInfo info)
     {
-        _photonView = _photonView ?? GetComponent<PhotonView>();
+        _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
         if (_photonView != null)
         {

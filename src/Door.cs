@@ -92,8 +92,8 @@ public class Door : MonoBehaviour
 
 	private void Awake()
 	{
-		_audioComponent = _audioComponent ?? GetComponent<AudioComponent>();
-		_animationComponent = _animationComponent ?? GetComponent<AnimationComponent>();
+		_audioComponent = _audioComponent != null ? _audioComponent : GetComponent<AudioComponent>();
+		_animationComponent = _animationComponent != null ? _animationComponent : GetComponent<AnimationComponent>();
 		
 		_transform = transform;
 

@@ -306,7 +306,7 @@ public class EquipmentController : MonoBehaviour
         _photonView = _photonView ?? GetComponent<PhotonView>();
         _health = _health ?? GetComponent<Health>();
         _player = _player ?? GetComponent<Player>();
-        _weaponController = _weaponController ?? GetComponent<WeaponController>();
+        _weaponController = _weaponController != null ? _weaponController : GetComponent<WeaponController>();
 
         // The melee controller is always added at runtime, never taken from the inspector.
         _meleeWeaponController = gameObject.AddComponent<MeleeWeaponController>();

@@ -23,8 +23,8 @@ public class ExplodingFrog : MonoBehaviour
     private void Awake()
 	{
 		_photonView = gameObject.GetComponent<PhotonView>();
-		_animationComponent = _animationComponent ?? gameObject.GetComponent<AnimationComponent>();
-		_autoPlaySound = _autoPlaySound ?? gameObject.GetComponent<AutoPlaySound>();
+		_animationComponent = _animationComponent != null ? _animationComponent : gameObject.GetComponent<AnimationComponent>();
+		_autoPlaySound = _autoPlaySound != null ? _autoPlaySound : gameObject.GetComponent<AutoPlaySound>();
 	}
 
 	/// <summary>

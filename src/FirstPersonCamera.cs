@@ -46,7 +46,7 @@ public class FirstPersonCamera : NoClippingCamera
         base.BuildCamera(cameraName);
 
         // Any serialized player reference takes priority over the one on this object.
-        _player = _player ?? GetComponent<Player>();
+        _player = _player != null ? _player : GetComponent<Player>();
         if (_player != null)
         {
             _angleTransformGameObject = new GameObject(ANGLE_TRANSFORM_NAME);

@@ -42,7 +42,7 @@ public class HealOnTrigger : MonoBehaviour
 
   void OnPhotonInstantiate(PhotonMessageInfo info)
   {
-    _photonView = _photonView ?? GetComponent<PhotonView>();
+    _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
     if (_photonView.instantiationData != null && _photonView.instantiationData.Length > 1)
     {

@@ -199,8 +199,8 @@ public class Health : MonoBehaviour
         HealthRegen = new ModifiableAttribute(0);
         _attackerHistory = new List<int>();
         _damageHistory = new Dictionary<int, float>();
-		_damageReceiver = _damageReceiver ?? GetComponent<DamageReceiver>();
-		_photonView = _photonView ?? GetComponent<PhotonView>();
+		_damageReceiver = _damageReceiver != null ? _damageReceiver : GetComponent<DamageReceiver>();
+		_photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
         _protectionModifier = new ModifiableAttribute(0);
        
 		_damageReceiver.OnDamage += DoDamage;

@@ -33,7 +33,7 @@ public class JumpPad : MonoBehaviour {
 
 		PlayParticleEffect(_idleParticleEffect);
 		InitializeTriggers();
-		_audioComponent = _audioComponent ?? GetComponent<AudioComponent>();	
+		_audioComponent = _audioComponent != null ? _audioComponent : GetComponent<AudioComponent>();	
 		
 		// A mask value of 0 selects no layers.
 		if (_collisionLayers.value == 0) {

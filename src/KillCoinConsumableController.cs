@@ -41,9 +41,9 @@ public class KillCoinConsumableController : MonoBehaviour
 
     void Awake()
     {
-        _photonView         = _photonView ?? GetComponent<PhotonView>();
-        _playerComponent    = _playerComponent ?? GetComponent<Player>();
-        _equipmentController= _equipmentController ?? GetComponent<EquipmentController>();
+        _photonView         = _photonView != null ? _photonView : GetComponent<PhotonView>();
+        _playerComponent    = _playerComponent != null ? _playerComponent : GetComponent<Player>();
+        _equipmentController= _equipmentController != null ? _equipmentController : GetComponent<EquipmentController>();
 
         _activeKillCoinConsumableTypes = new Dictionary<Enums.ConsumableType, float>();
     }

@@ -48,9 +48,9 @@ public class KillCoinDropper : MonoBehaviour
             Destroy(this);
         }
 
-        _health = _health ?? GetComponent<Health>();
-        _player = _player ?? GetComponent<Player>();
-        _photonView = _photonView ?? GetComponent<PhotonView>();
+        _health = _health != null ? _health : GetComponent<Health>();
+        _player = _player != null ? _player : GetComponent<Player>();
+        _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
     }
 
     private void Start()

@@ -10,7 +10,7 @@ public partial class NetworkAnimatedObject : Photon.MonoBehaviour
 
     private void Awake()
     {
-        _photonView = _photonView ?? GetComponent<PhotonView>();
+        _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
     }
 
     private void Update()

@@ -90,10 +90,10 @@ public partial class NetworkPlayerComponent : Photon.MonoBehaviour
 
 	private void Awake()
 	{
-		_characterController = _characterController ?? GetComponent<CharacterController>();
-		_equipmentController = _equipmentController ?? GetComponent<EquipmentController>();
-		_playerScript = _playerScript ?? GetComponent<Player>();
-		_photonView = _photonView ?? GetComponent<PhotonView>();
+		_characterController = _characterController != null ? _characterController : GetComponent<CharacterController>();
+		_equipmentController = _equipmentController != null ? _equipmentController : GetComponent<EquipmentController>();
+		_playerScript = _playerScript != null ? _playerScript : GetComponent<Player>();
+		_photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
 		// We need to be notified when photon players connect, this event
 		// is registered to occur whenever we connect to a new player.
@@ -415,13 +415,13 @@ public partial class NetworkPlayerComponent : Photon.MonoBehaviour
 	/// <param name="info">Photon constructed info object.</param>
 	private void OnPhotonInstantiate(PhotonMessageInfo info)
 	{	
-		_equipmentController = _equipmentController ?? GetComponent<EquipmentController>();
+		_equipmentController = _equipmentController != null ? _equipmentController : GetComponent<EquipmentController>();
 		if (info != null && info.sender != null)
 		{
 			_equipmentController.PlayerId = info.sender.ID;
 		}
 
-		_photonView = _photonView ?? GetComponent<PhotonView>();
+		_photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
 		if (_photonView.instantiationData != null)
 		{
@@ -519,7 +519,7 @@ public partial class NetworkPlayerComponent : Photon.MonoBehaviour
 		var playerProfile = ProfileManager.Instance.GetPlayerProfile( playerProfileLabel );
 		if (playerProfile != null) 
 		{
-			_playerScript = _playerScript ?? GetComponent<Player>();
+			_playerScript = _playerScript != null ? _playerScript : GetComponent<Player>();
 
 			if (_playerScript != null) 
 			{

@@ -82,7 +82,7 @@ public class NoClippingCamera : CameraBase
         base.Start();
         ZoomSensitivity = 1f;
 
-        _player = _player ?? GetComponent<Player>();
+        _player = _player != null ? _player : GetComponent<Player>();
         if (_player != null)
         {
             _weaponController = GetComponentInChildren<WeaponController>();

@@ -64,9 +64,9 @@ public abstract class Pickupable : MonoBehaviour
 
     protected virtual void Awake()
     {
-        _photonView = _photonView ?? GetComponent<PhotonView>();
+        _photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
         // Falls back to the first child as the model, which throws if there are no children.
-        _model = _model ?? transform.GetChild(0);
+        _model = _model != null ? _model : transform.GetChild(0);
     }
 
     protected virtual void Start()

@@ -252,12 +252,12 @@ public class Player : MonoBehaviour {
         // OwnerId holds then.
         OwnerId = -1;
         IsMine = true;
-        _health = _health ?? GetComponent<Health>();
-        _equipmentController = _equipmentController ?? GetComponent<EquipmentController>();
-        _killCoinConsumableController = _killCoinConsumableController ?? GetComponent<KillCoinConsumableController>();
-        _killCoinDropper = _killCoinDropper ?? GetComponent<KillCoinDropper>();
+        _health = _health != null ? _health : GetComponent<Health>();
+        _equipmentController = _equipmentController != null ? _equipmentController : GetComponent<EquipmentController>();
+        _killCoinConsumableController = _killCoinConsumableController != null ? _killCoinConsumableController : GetComponent<KillCoinConsumableController>();
+        _killCoinDropper = _killCoinDropper != null ? _killCoinDropper : GetComponent<KillCoinDropper>();
         _landingPointsFromJumpPads = new List<RaycastHit>();
-        _characterMotor = _characterMotor ?? GetComponent<CharacterMotor>();
+        _characterMotor = _characterMotor != null ? _characterMotor : GetComponent<CharacterMotor>();
         _characterController = GetComponent<CharacterController>();
 
         _characterMotor.JumpEvent += JumpEventHandler;
@@ -415,8 +415,8 @@ public class Player : MonoBehaviour {
     /// </summary>
     private void SetupCameras() {
         DeathCamera deathCamera = GetComponent<DeathCamera>();
-        _fpsCamera = _fpsCamera ?? GetComponent<FirstPersonCamera>();
-        _tpsCamera = _tpsCamera ?? GetComponent<ThirdPersonCamera>();
+        _fpsCamera = _fpsCamera != null ? _fpsCamera : GetComponent<FirstPersonCamera>();
+        _tpsCamera = _tpsCamera != null ? _tpsCamera : GetComponent<ThirdPersonCamera>();
         if (_fpsCamera != null) {
             _fpsCamera.enabled = false;
         }

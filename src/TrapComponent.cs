@@ -102,7 +102,7 @@ public class TrapComponent : MonoBehaviour
     /// </summary>
     private void OnPhotonInstantiate(PhotonMessageInfo info)
     {
-        this._photonView = _photonView ?? GetComponent<PhotonView>();
+        this._photonView = _photonView != null ? _photonView : GetComponent<PhotonView>();
 
         if (this._photonView.instantiationData != null && this._photonView.instantiationData.Length > 0)
         {

@@ -702,7 +702,7 @@ public class WeaponController : MonoBehaviour
         this._currentExtraProfileIndex = 0;
         ReloadOffSetTime = 0;
 
-        this._playerRadiusComponent = this._playerRadiusComponent ?? GetComponent<PlayersWithinRadius>();
+        this._playerRadiusComponent = this._playerRadiusComponent != null ? this._playerRadiusComponent : GetComponent<PlayersWithinRadius>();
 
         this._player = this.GetComponent<Player>();
 

@@ -54,8 +54,8 @@ public class WeaponModel : DisintegrateComponent
 
     protected void Awake()
     {
-        _audioComponent = _audioComponent ?? GetComponent<AudioComponent>();
-        _animationComponent = _animationComponent ?? GetComponentInChildren<AnimationComponent>();
+        _audioComponent = _audioComponent != null ? _audioComponent : GetComponent<AudioComponent>();
+        _animationComponent = _animationComponent != null ? _animationComponent : GetComponentInChildren<AnimationComponent>();
 
         _localScale = transform.localScale;
     }
