@@ -26,7 +26,7 @@ public class UIEquipMenuAbilityGridController : UIEquipMenuChampionSpecificProfi
 
     protected override void HandleCellSelectedAtIndex(int index)
     {
-        if (_abilitySelected != null)
+        if (_abilitySelected != null && _profiles.Length > index)
         {
             // The cast gives null if the loader returned a profile that is not an AbilityProfile.
             _abilitySelected(_profiles[index] as AbilityProfile);
