@@ -10,7 +10,7 @@ public class ExplosiveBarrier : MonoBehaviour
 
     private void Update()
     {
-        // The speed is added per frame, not per second, so the spin rate depends on frame rate.
-        transform.Rotate(Vector3.up * _spinSpeed);
+        // The speed is in degrees per second, so the spin rate does not depend on frame rate.
+        transform.Rotate(Vector3.up * _spinSpeed * Time.deltaTime);
     }
 }

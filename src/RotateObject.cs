@@ -19,7 +19,7 @@ public class RotateObject : MonoBehaviour {
 
 	void Update ()
     {
-        // Applied per frame, so the rate varies with frame rate.
-        transform.Rotate(_rotationDirection * _spinSpeed);
+        // Scaled by frame time, so the spin speed is in degrees per second.
+        transform.Rotate(_rotationDirection * _spinSpeed * Time.deltaTime);
 	}
 }
