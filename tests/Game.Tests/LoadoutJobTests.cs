@@ -87,6 +87,24 @@ public class LoadoutJobTests
     }
 
     [Fact]
+    public void CatalogNumbersReadTheSameOnADeviceThatWritesDecimalsWithAComma()
+    {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            TestGame.LogInAsGuest();
+
+            Assert.Equal(4.5f, ProfileManager.Instance.GetPlayerProfile("astoria").ForwardSpeed);
+            Assert.Equal(0.15f, ProfileManager.Instance.GetWeaponProfile("wp0AssaultRifle").FireRate);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void AnItemOfUnknownTypeAbortsTheProfileLoad()
     {
         TestGame.LogInAsGuest();
@@ -164,6 +182,28 @@ public class LoadoutJobTests
             Assert.Equal(Enums.ChampionType.oliver, Loadouts.GetCurrentPlayerProfile().ChampionOwner);
             Assert.Equal(DEFAULT_OLIVER_LOADOUT, Loadouts.SerializeCurrentLoadout());
             Assert.True(EngineHost.RunUntil(() => UserManager.CustomDataValue("lastPlayedCharacter") == "oliver", TestGame.TIMEOUT_SECONDS));
+        }
+        finally
+        {
+            DropCharacterDisplayer();
+        }
+    }
+
+    [Fact]
+    public void TheOwnedChampionRequirementAsksAboutTheItemsOwnChampions()
+    {
+        TestGame.LogInAsGuest(); // a new player owns oliver only
+        MainMenuCharacterDisplayerController.Init();
+        try
+        {
+            var requirement = new GameObject("Requirement").AddComponent<ProfileBelongsToOwnedChampionOrNoChampionRequirement>();
+            Assert.False(requirement.ProfileMeetsRequirement(ProfileManager.Instance.GetSkinProfile("sk0Astoria")));
+            Assert.True(requirement.ProfileMeetsRequirement(ProfileManager.Instance.GetSkinProfile("sk0Oliver")));
+            Assert.True(requirement.ProfileMeetsRequirement(ProfileManager.Instance.GetWeaponProfile("wp0Shotgun")));
+            // An item for everyone asks about the champion on display.
+            Assert.True(requirement.ProfileMeetsRequirement(ProfileManager.Instance.GetWeaponProfile("wp0AssaultRifle")));
+            SelectChampion("astoria");
+            Assert.False(requirement.ProfileMeetsRequirement(ProfileManager.Instance.GetWeaponProfile("wp0AssaultRifle")));
         }
         finally
         {

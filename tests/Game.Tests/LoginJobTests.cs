@@ -382,6 +382,26 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
+    public void LoginPopup_AfterTheSavedLoginFails_TheGuestButtonLogsIn()
+    {
+        TestGame.Reset();
+        NetworkInitializationManager.Init();
+        PlayerPrefs.SetString("LastLoginMethod", "Facebook");
+        Button skip = null;
+        UILoginPopup popup = TestGame.CreateSceneObject<UILoginPopup>("UI_LoginPopup", p =>
+        {
+            p.gameObject.AddComponent<CanvasGroup>();
+            TestGame.SetField(p, "_loginButton", TestGame.AddChild<Button>(p.gameObject, "Login"));
+            TestGame.SetField(p, "_skipButton", skip = TestGame.AddChild<Button>(p.gameObject, "Skip"));
+        });
+        Assert.True(EngineHost.RunUntil(() => popup.gameObject.activeSelf, TIMEOUT), "the popup was not shown again");
+        Assert.False(LoginManager.IsLoggedIn);
+
+        skip.onClick.Invoke();
+        Assert.True(EngineHost.RunUntil(() => LoginManager.IsLoggedIn, TIMEOUT), "the guest button did nothing");
+    }
+
+    [Fact]
     public void B2_TheGuestButtonLogsInOnce_AndRemembersTheDeviceLogin()
     {
         TestGame.Reset();

@@ -263,6 +263,47 @@ public class MatchJobTests
         RunUntilRewardsArrive();
     }
 
+    // ---- hits on a remote copy, the flag carrier's death ----
+
+    [Fact]
+    public void ARemoteCopyLosesTheDamageItsOwnerSentEvenWithArmor()
+    {
+        EngineHost.Reset();
+        var player = new GameObject("RemotePlayer");
+        player.AddComponent<DamageReceiver>();
+        Health health = player.AddComponent<Health>();
+        health.Init(100f, 100f);
+        EngineHost.Step();
+        // Armor adds its protection on every copy of the player; the owner has already applied it.
+        health.ProtectionModifier.AddModifier(-1f, 0.5f);
+
+        // The owner's UpdateRemoteHealth for 40 damage, already reduced by its protection.
+        var sent = new Hashtable { { 0, 7 }, { 1, 8 }, { 2, 40f }, { 3, (int)Enums.DamageElement.Physical }, { 4, false }, { 5, 0 }, { 6, "" } };
+        typeof(Health).GetMethod("UpdateRemoteHealth", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(health, new object[] { 1, sent });
+
+        Assert.Equal(60f, health.CurrentHealth);
+    }
+
+    [Fact]
+    public void AFlagCarrierKilledByTheLevelLetsGoOfTheFlag()
+    {
+        EngineHost.Reset();
+        var carrier = new GameObject("Player");
+        carrier.AddComponent<DamageReceiver>();
+        Health health = carrier.AddComponent<Health>();
+        health.Init(100f, 100f);
+        typeof(GameObjectManager).GetProperty("LocalPlayer").SetValue(GameObjectManager.Instance, carrier);
+        Flag flag = new GameObject("Flag").AddComponent<Flag>();
+        EngineHost.Step();
+        health.OnDeath += flag.PlayerDied; // as Flag.AddOnDeathHandler does through Player.OnDeathEvent
+
+        health.DoDamage(new DamageInfo { AttackerId = -1, DamageAmount = 200f });
+
+        Assert.False(health.IsAlive);
+        var onDeath = (System.Delegate)typeof(Health).GetField("OnDeath", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(health);
+        Assert.True(onDeath == null || System.Array.TrueForAll(onDeath.GetInvocationList(), d => d.Target != flag));
+    }
+
     // ---- I2 match clock ----
 
     [Fact]

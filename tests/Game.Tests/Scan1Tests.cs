@@ -43,4 +43,36 @@ public class Scan1Tests
         Assert.Equal(1, spawn.GetComponent<TeamSpawn>().Team);
         Assert.Equal(json, level.LevelPart.Serialize());
     }
+
+    [Fact]
+    public void LevelDataWithAKeyTheGameDoesNotKnowStillLoadsItsObjects()
+    {
+        EngineHost.Reset();
+        Level made = TestGame.LoadLevel("{}");
+        made.LevelPart.GetManager(typeof(TeamSpawn)).AddAtPosition(new Vector3(1f, 0f, 2f)).GetComponent<TeamSpawn>().Team = 1;
+        string json = made.LevelPart.Serialize();
+
+        EngineHost.Reset();
+        Level level = TestGame.LoadLevel("{\"editorNote\":{\"tags\":[1,2]},\"version\":3," + json.Substring(1));
+
+        Transform spawn = Assert.Single(level.GetMapObjects(typeof(TeamSpawn)));
+        Assert.Equal(1, spawn.GetComponent<TeamSpawn>().Team);
+    }
+
+    [Fact]
+    public void TeleportersLoadedFromASavedLevelStayPutAndLinkToEachOther()
+    {
+        EngineHost.Reset();
+        new LevelPartEditorConfig().Initialize();
+        var manager = new TeleporterManager();
+        string json = "[{\"name\":\"A\",\"position.x\":0,\"position.y\":0,\"position.z\":0,\"isOneWay\":false,\"destiny.name\":\"B\",\"destiny.x\":10,\"destiny.y\":0,\"destiny.z\":5},"
+            + "{\"name\":\"B\",\"position.x\":10,\"position.y\":0,\"position.z\":5,\"isOneWay\":false,\"destiny.name\":\"A\",\"destiny.x\":0,\"destiny.y\":0,\"destiny.z\":0}]";
+        manager.Populate(new ObmeLor.Common.JsonParser.JsonReader(json));
+
+        var teleporters = (System.Collections.Generic.List<Teleporter>)manager.Objects;
+        Assert.Equal(Vector3.zero, teleporters[0].transform.position);
+        Assert.Equal(new Vector3(10f, 0f, 5f), teleporters[1].transform.position);
+        Assert.Same(teleporters[1].transform, teleporters[0].Destination);
+        Assert.Same(teleporters[0].transform, teleporters[1].Destination);
+    }
 }
