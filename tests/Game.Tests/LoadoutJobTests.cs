@@ -10,8 +10,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Jobs D1-D8 (catalog to profiles, loadouts at start, champion selection, equipping, saving) and C4/C5 (the profile
-/// page in the side bar) through the game's own code after the guest login, as NetworkInitializationManager joins it.
+/// Catalog to profiles, loadouts at start, champion selection, equipping, saving and the profile page in the side
+/// bar through the game's own code after the guest login, as NetworkInitializationManager joins it.
 /// A selection in an equip grid is the grid's static event, raised as the grid raises it when a cell is picked (the
 /// grids are prefabs); the side bar is built as its prefab held it, from plain placeholders.
 /// </summary>
@@ -316,7 +316,7 @@ public class LoadoutJobTests
         e.RemoveEventHandler(null, Delegate.CreateDelegate(e.EventHandlerType, target, method));
     }
 
-    #region Profile side bar (C4, C5)
+    #region Profile side bar
 
     private static string Text(UIProfilePage page, string field)
     {

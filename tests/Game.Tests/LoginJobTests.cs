@@ -9,8 +9,8 @@ using Xunit;
 using Step = Enums.OnboardingStep;
 
 /// <summary>
-/// Jobs A2–A6 (network start, version gate, account version update, new-user setup, server time) and
-/// B1–B12 (login, account creation, onboarding steps, rename) and B14 (push registration) through the Login scene's own controllers,
+/// The network start, version gate, account version update, new-user setup and server time, and the login, account
+/// creation, onboarding steps, rename and push registration, through the Login scene's own controllers,
 /// with plain placeholders for the step prefabs and popups the scene held.
 /// </summary>
 public class LoginJobTests : IDisposable

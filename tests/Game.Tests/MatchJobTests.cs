@@ -5,9 +5,9 @@ using Xunit;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
 /// <summary>
-/// Game modes and the match (jobs I1, I2, I7–I10, J1, J2, J5–J7, J15–J17, M3): a Team DeathMatch joined by quick play on
+/// Game modes and the match: a Team DeathMatch joined by quick play on
 /// the in-process Photon server, with a rival that joins the room; its score, clock, end and rewards; player stats, team
-/// assignment and kill coins; the local player's spawn, its jump, its abilities (J6), melee through one (J5) and the
+/// assignment and kill coins; the local player's spawn, its jump, its abilities, melee through one and the
 /// weapon editor on it; the daily challenges' parameters and goals where they run without a level.
 /// </summary>
 public class MatchJobTests
@@ -147,7 +147,7 @@ public class MatchJobTests
         flag.SetValue(player.GetComponent<InputStrategyBase>(), false);
     }
 
-    // ---- J1 local player spawn, J2 jump ----
+    // ---- local player spawn, jump ----
 
     [Fact]
     public void LocalPlayerSpawnsWithItsModelAndRunsFramesWithoutAnException()
@@ -179,7 +179,7 @@ public class MatchJobTests
         Assert.Equal(floorY, player.transform.position.y, 3);
     }
 
-    // ---- M3 weapon editor ----
+    // ---- weapon editor ----
 
     [Fact]
     public void WeaponEditorCreateEquipsAWeaponWithTheTypedStats()
@@ -206,7 +206,7 @@ public class MatchJobTests
     private static Team Blue { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Blue]; } }
     private static Team Red { get { return BBLGameManager.Instance.Teams[(int)Enums.TeamColors.Red]; } }
 
-    // ---- I1 Team DeathMatch ----
+    // ---- Team DeathMatch ----
 
     [Fact]
     public void TeamDeathMatchScoresKillsForTheAttackersTeamWarnsOneKillBeforeTheLimitAndEndsWithTheWinner()
@@ -304,7 +304,7 @@ public class MatchJobTests
         Assert.True(onDeath == null || System.Array.TrueForAll(onDeath.GetInvocationList(), d => d.Target != flag));
     }
 
-    // ---- I2 match clock ----
+    // ---- match clock ----
 
     [Fact]
     public void MatchClockCountsDownAnnouncesTheListedTimesMarksHalfTimeAndEndsTheMatchAtTimeUp()
@@ -337,7 +337,7 @@ public class MatchJobTests
         RunUntilRewardsArrive();
     }
 
-    // ---- J6 abilities ----
+    // ---- abilities ----
 
     [Fact]
     public void SprintAndShieldChangeSpeedAndDamageByTheirFactors()
@@ -366,7 +366,7 @@ public class MatchJobTests
         Assert.False(equipment.WeaponDisabled);
     }
 
-    // ---- J15 match end & rewards ----
+    // ---- match end & rewards ----
 
     [Fact]
     public void MatchEndReportsTheResultKillsDeathsAndStreakToCloudScriptAndCountsTheWin()
@@ -404,7 +404,7 @@ public class MatchJobTests
         Assert.Equal(1, PlayerInfoManager.Instance.LocalPlayerStats.GamesLost);
     }
 
-    // ---- J16 player stats ----
+    // ---- player stats ----
 
     [Fact]
     public void PlayerStatsCountKillsStreaksAndTheMostValuablePlayerAndASuicideAddsNoLifetimeKill()
@@ -466,7 +466,7 @@ public class MatchJobTests
         Assert.Equal(2, stats.LocalPlayerStats.GamesLost);
     }
 
-    // ---- J17 team assignment ----
+    // ---- team assignment ----
 
     [Fact]
     public void TeamAssignmentPutsEachJoinerOnTheSmallerTeam()
@@ -492,7 +492,7 @@ public class MatchJobTests
         Assert.Equal(new[] { third }, Red.Teammates);
     }
 
-    // ---- J11 announcer ----
+    // ---- announcer ----
 
     [Fact]
     public void TheFirstMatchAnnouncesTheLead()
@@ -512,7 +512,7 @@ public class MatchJobTests
             e => System.Array.IndexOf(e.events, Enums.AnnouncerEvents.TakeTheLead) >= 0);
     }
 
-    // ---- J7 kill coins ----
+    // ---- kill coins ----
 
     [Fact]
     public void KillCoinsAddUpForTheMatchAndPickedUpCoinsGoOnlyToThePickersTeam()
@@ -537,7 +537,7 @@ public class MatchJobTests
         Assert.Equal(8, BBLGameManager.Instance.KillCoins);
     }
 
-    // ---- I7–I10 daily challenge types ----
+    // ---- daily challenge types ----
 
     /// <summary>As ChallengeMode.SetupNextChallenge does: the challenge on the mode's object, its callbacks, its profile.</summary>
     private static T SetUpChallenge<T>(string challengeData, System.Collections.Hashtable parameters, List<string> calls) where T : ChallengeBase

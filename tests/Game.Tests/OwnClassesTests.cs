@@ -12,7 +12,7 @@ using Xunit;
 /// The project's own classes with rules of their own (Parsers, the JSON reader and
 /// writer, ExperienceManager, ObmeLorMath.Modulus), each driven through the
 /// first-commit code that uses it. The Persistent values are the settings' and the login method's
-/// (SettingsJobTests, LoginJobTests.B2).
+/// (SettingsJobTests, LoginJobTests.TheGuestButtonLogsInOnce_AndRemembersTheDeviceLogin).
 /// </summary>
 public class OwnClassesTests
 {

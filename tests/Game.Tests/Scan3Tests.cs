@@ -22,7 +22,7 @@ public class Scan3Tests
         return script;
     }
 
-    #region account icon grid (B10)
+    #region account icon grid
 
     /// <summary>
     /// An owned account icon the catalog could hold, with its sort order; the inventory holds it as a fetch leaves it.

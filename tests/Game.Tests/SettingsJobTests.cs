@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The settings jobs through the game's own settings popup (UISettingsBase) and quality controller:
-/// camera perspective (K1), inverted aim (K2), sensitivity (K3) and quality level (K5), each kept in
+/// The settings through the game's own settings popup (UISettingsBase) and quality controller:
+/// camera perspective, inverted aim, sensitivity and quality level, each kept in
 /// PlayerPrefs under the key the rest of the game reads.
 /// </summary>
 public class SettingsJobTests

@@ -9,10 +9,10 @@ using ObmeLor.Common;
 using Xunit;
 
 /// <summary>
-/// The store jobs through the game's own code after a guest login: currency balances (E1), buying with
-/// virtual currency through the purchase popup (E2), also an ability listed for the champion (D7) and an armor reroll
-/// token (D10), a paid gem pack (E3), the chest store page's free chest (E5), buying a chest (E6), opening one (E7),
-/// using a consumable (E9), the analytics events (L1), ad rewards (L4) and the chest reminders (L5). The UI is built as
+/// The store through the game's own code after a guest login: currency balances, buying with virtual currency
+/// through the purchase popup, also an ability listed for the champion and an armor reroll token, a paid gem pack,
+/// the chest store page's free chest, buying a chest, opening one, using a consumable, the analytics events, ad
+/// rewards and the chest reminders. The UI is built as
 /// the game's prefabs held it: plain placeholders with the components and references the scripts look up.
 /// </summary>
 public class StoreJobTests
