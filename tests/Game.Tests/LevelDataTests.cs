@@ -2,12 +2,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Faults found reading src/Enums/DamageElement.cs .. src/MeleeWeaponProfile.cs, each through the game's own code:
-/// level data with a filled area (LevelPart, FilledAreaManager, FilledArea). (Quick play passing over a room past half
-/// time is MatchmakingJobTests.QuickPlayJoinsTheFullestRoomTheRulesLeaveOpen, whose rooms list the game's lobby
-/// properties.)
+/// Level data saved and loaded through the game's own code: a filled area with its props (LevelPart, FilledAreaManager,
+/// FilledArea), a key the game does not know, and teleporters linked to each other (TeleporterManager).
 /// </summary>
-public class Scan1Tests
+public class LevelDataTests
 {
     [Fact]
     public void AFilledAreaSavedWithTheLevelLoadsBackWithItsPropsAndTheGroupsAfterIt()
