@@ -7,9 +7,10 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Faults found reading src/ThirdPersonCamera.cs .. src/boost.cs, each through the game's own code after the guest login.
+/// The account icon grid (UIAccountIconGridController, filled by UIBaseProfileGridPopulator) through the game's own code
+/// after the guest login: picking a cell equips the icon that cell shows.
 /// </summary>
-public class Scan3Tests
+public class AccountIconGridTests
 {
     /// <summary>A new UI object in the scene with its script, references set before it wakes.</summary>
     private static T SceneObject<T>(string name, System.Action<GameObject, T> wire) where T : MonoBehaviour
