@@ -141,7 +141,7 @@ public class LoginJobTests : IDisposable
     #region A: start
 
     [Fact]
-    public void A2_NetworkIsFullyInitializedOnlyAfterAllTenParts_ThenServerTimeIsFetched()
+    public void NetworkIsFullyInitializedOnlyAfterAllTenParts_ThenServerTimeIsFetched()
     {
         TestGame.Reset();
         List<Enums.CloudCodeFunctionNames> scripts = RecordCloudScripts();
@@ -167,7 +167,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A2_B1_FailedLoginShowsTheConnectionError_AndRetryReloadsTheLoginScene()
+    public void FailedLoginShowsTheConnectionError_AndRetryReloadsTheLoginScene()
     {
         TestGame.Reset();
         TestGame.AddConfirmPopupPrefabs();
@@ -186,7 +186,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A3_AnOlderBuildIsAskedToUpdate_AndTheNetworkDoesNotFinishStarting()
+    public void AnOlderBuildIsAskedToUpdate_AndTheNetworkDoesNotFinishStarting()
     {
         TestGame.Reset();
         TestGame.AddConfirmPopupPrefabs();
@@ -211,7 +211,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A3_ANewerTitleVersionReportedAfterAMatch_LeavingTheGameDisconnects()
+    public void ANewerTitleVersionReportedAfterAMatch_LeavingTheGameDisconnects()
     {
         TestGame.LogInAsGuest();
         Assert.True(EngineHost.RunUntil(() => PhotonNetwork.connected, TIMEOUT), "not connected to Photon");
@@ -227,7 +227,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A4_ANewAccountRunsTheUpdateScriptAndRecordsTheVersion_ALaterStartSkipsIt()
+    public void ANewAccountRunsTheUpdateScriptAndRecordsTheVersion_ALaterStartSkipsIt()
     {
         TestGame.Reset();
         TestGame.AddConfirmPopupPrefabs();
@@ -256,7 +256,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A4_AFailedUpdateScriptAsksToReinitialize_AndReturnsToLogin()
+    public void AFailedUpdateScriptAsksToReinitialize_AndReturnsToLogin()
     {
         TestGame.Reset();
         TestGame.AddConfirmPopupPrefabs();
@@ -291,7 +291,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A5_ANewUserIsSetUpByTheServerScriptOnce_LaterLoginsAreSetUpWithoutIt()
+    public void ANewUserIsSetUpByTheServerScriptOnce_LaterLoginsAreSetUpWithoutIt()
     {
         TestGame.Reset();
         List<Enums.CloudCodeFunctionNames> scripts = RecordCloudScripts();
@@ -316,7 +316,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void A6_AfterStartTheClockIsTheServersPlusElapsedTime_AndTheWeekIdFollowsIt()
+    public void AfterStartTheClockIsTheServersPlusElapsedTime_AndTheWeekIdFollowsIt()
     {
         typeof(TimeManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         TestGame.Reset();
@@ -338,7 +338,7 @@ public class LoginJobTests : IDisposable
     #region B: login and onboarding
 
     [Fact]
-    public void B1_TheLastMethodEmail_LogsIntoThatAccountWithTheStoredEmailAndPassword()
+    public void TheLastMethodEmail_LogsIntoThatAccountWithTheStoredEmailAndPassword()
     {
         TestGame.Reset();
         string id = RegisterEmailAccount("player@example.com", "secret1");
@@ -359,7 +359,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B1_EmailWithoutAStoredPasswordShowsTheChoiceOfUser()
+    public void EmailWithoutAStoredPasswordShowsTheChoiceOfUser()
     {
         TestGame.Reset();
         PlayerPrefs.SetString("LastLoginMethod", "Email");
@@ -371,7 +371,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B1_FacebookLastUsedIsRefused_AndShowsTheChoiceOfUser()
+    public void FacebookLastUsedIsRefused_AndShowsTheChoiceOfUser()
     {
         TestGame.Reset();
         PlayerPrefs.SetString("LastLoginMethod", "Facebook");
@@ -402,7 +402,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B2_TheGuestButtonLogsInOnce_AndRemembersTheDeviceLogin()
+    public void TheGuestButtonLogsInOnce_AndRemembersTheDeviceLogin()
     {
         TestGame.Reset();
         NetworkInitializationManager.Init();
@@ -434,7 +434,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B3_EmailLoginStep_LogsInStoresTheEntriesAndMovesOn_EmptyEntriesSendNothing()
+    public void EmailLoginStep_LogsInStoresTheEntriesAndMovesOn_EmptyEntriesSendNothing()
     {
         TestGame.Reset();
         string id = RegisterEmailAccount("player@example.com", "secret1");
@@ -469,7 +469,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B3_EmailLoginStep_AWrongPasswordShowsTheServersError()
+    public void EmailLoginStep_AWrongPasswordShowsTheServersError()
     {
         TestGame.Reset();
         TestGame.AddConfirmPopupPrefabs();
@@ -514,7 +514,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B6_CreateEmailAccount_RegistersTheAccountStoresTheEntriesAndAsksForAUsername()
+    public void CreateEmailAccount_RegistersTheAccountStoresTheEntriesAndAsksForAUsername()
     {
         TestGame.Reset();
         var form = new AccountCreationStep();
@@ -530,7 +530,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B6_CreateEmailAccount_InvalidEntriesAreNamedAndNothingIsSent()
+    public void CreateEmailAccount_InvalidEntriesAreNamedAndNothingIsSent()
     {
         TestGame.Reset();
         var form = new AccountCreationStep();
@@ -556,7 +556,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B6_CreateEmailAccount_ATakenEmailShowsTheServersError()
+    public void CreateEmailAccount_ATakenEmailShowsTheServersError()
     {
         TestGame.Reset();
         TestGame.AddConfirmPopupPrefabs();
@@ -572,7 +572,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B8_PullStep_FillsTheBarAsTheDataArrives_AsksANewUserForAName_ThenLoadsTheMainMenu()
+    public void PullStep_FillsTheBarAsTheDataArrives_AsksANewUserForAName_ThenLoadsTheMainMenu()
     {
         TestGame.Reset();
         TestGame.AddMenuLoadingPopupPrefab();
@@ -603,7 +603,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B9_ANewUsersChosenNameIsTidiedAndSet_ThenTheProfileIconStepShows()
+    public void ANewUsersChosenNameIsTidiedAndSet_ThenTheProfileIconStepShows()
     {
         TestGame.Reset();
         PlayerPrefs.SetString("LastLoginMethod", "DeviceID");
@@ -625,7 +625,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B9_NamesTheCheckerRefusesShowItsReason_AndAreNotSent()
+    public void NamesTheCheckerRefusesShowItsReason_AndAreNotSent()
     {
         TestGame.Reset();
         InputField name;
@@ -660,7 +660,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B9_ANameAnotherPlayerHasIsUnavailable()
+    public void ANameAnotherPlayerHasIsUnavailable()
     {
         TestGame.Reset();
         RegisterEmailAccount("first@example.com", "secret1");
@@ -680,7 +680,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B12_RenamingFromTheProfilePageSpendsANameChangeToken()
+    public void RenamingFromTheProfilePageSpendsANameChangeToken()
     {
         TestGame.LogInAsGuest("Tester");
         TestGame.AddConfirmPopupPrefabs();
@@ -706,7 +706,7 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
-    public void B14_ADeviceWithAPushTokenRegistersItAtTheFirstLogin_TheNextStartDoesNotRegisterAgain()
+    public void ADeviceWithAPushTokenRegistersItAtTheFirstLogin_TheNextStartDoesNotRegisterAgain()
     {
         TestGame.Reset();
         PlayFab.PlayFabGoogleCloudMessaging.TestGiveToken("first token");
