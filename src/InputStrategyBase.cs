@@ -25,7 +25,7 @@ public abstract class InputStrategyBase : MonoBehaviour
 
 	public const float DEFAULT_SENSITIVITY = 0.5f;
 
-	private const float SENSITIVITY_THRESHOLD = 1.5f;
+	private const float SENSITIVITY_SCALE = 1.5f;
 
 	protected Vector2 _movement;
 

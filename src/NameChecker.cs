@@ -62,22 +62,22 @@ public static class NameChecker
     {
         // The minimum is measured in UTF-8 bytes and the maximum in UTF-16 chars. A single
         // non-ASCII letter such as "é" is 2 bytes, so it passes the minimum.
-        Int32 length = new UTF8Encoding().GetByteCount(name);
-        var fails = (length < MIN_BYTE_LENGTH);
-        var more = (name.Length > MAX_CHARACTER_LENGTH);
+        Int32 byteLength = new UTF8Encoding().GetByteCount(name);
+        var tooShort = (byteLength < MIN_BYTE_LENGTH);
+        var tooLong = (name.Length > MAX_CHARACTER_LENGTH);
 
-        if (fails)
+        if (tooShort)
         {
             _nameError = USERNAME_TOO_SHORT;
         }
 
         // When both limits fail, the too-long message overwrites the too-short one.
-        if (more)
+        if (tooLong)
         {
             _nameError = USERNAME_TOO_LONG + MAX_CHARACTER_LENGTH.ToString();
         }
 
-        return (fails || more);
+        return (tooShort || tooLong);
     }
 
     /// <summary>

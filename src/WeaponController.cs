@@ -261,7 +261,7 @@ public class WeaponController : MonoBehaviour
         this._baseProfile = new WeaponProfile(profile);
         // When the base profile lists extra profiles, the active profile comes from that list;
         // otherwise the given profile is used directly.
-        if (!this.SetRandomProfile(false))
+        if (!this.SetNextExtraProfile(false))
         {
             this.InitializeProfile(profile);
         }
@@ -532,7 +532,7 @@ public class WeaponController : MonoBehaviour
         {
             // Each reload moves to the next extra profile, which also refills ammo to capacity
             // before the reload finishes.
-            this.SetRandomProfile(true);
+            this.SetNextExtraProfile(true);
 
             this._reloadBegan = Time.time;
             if (this.OnWeaponReloadStart != null)
@@ -1373,7 +1373,7 @@ public class WeaponController : MonoBehaviour
     /// Picks the active profile from the base profile's extra list, moving to the next entry on
     /// each reload and wrapping to the first; returns false when there is no list.
     /// </summary>
-    private bool SetRandomProfile(bool isReloading)
+    private bool SetNextExtraProfile(bool isReloading)
     {
         if (_baseProfile == null || _baseProfile.ExtraWeaponProfiles.Count <= 0)
         {
