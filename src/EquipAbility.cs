@@ -20,13 +20,13 @@ public class EquipAbility : UnityCommand
         if (GameObjectManager.Instance.LocalPlayer != null)
         {
             GameObject player = GameObjectManager.Instance.LocalPlayer;
-            AbilitySlotController ch = player.GetComponent<AbilitySlotController>();
+            AbilitySlotController slotController = player.GetComponent<AbilitySlotController>();
 
-            if (ch != null)
+            if (slotController != null)
             {
                 // The returned text says only that an equip was attempted; Setup's outcome is not
                 // checked.
-                ch.Setup(options[0]);
+                slotController.Setup(options[0]);
                 
                 return "attempting to equip ability label: " + options[0];
             }

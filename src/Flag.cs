@@ -185,10 +185,10 @@ public class Flag : MonoBehaviour
         GameObject player = GameObjectManager.Instance.LocalPlayer;
         if (player != null)
         {
-            Health healt = player.GetComponent<Health>();
-            if (healt != null)
+            Health health = player.GetComponent<Health>();
+            if (health != null)
             {
-                healt.OnDeath -= PlayerDied;
+                health.OnDeath -= PlayerDied;
 
                 Player playerComp = player.GetComponent<Player>();
                 if (playerComp != null)
@@ -205,11 +205,11 @@ public class Flag : MonoBehaviour
             if (info.TypeOfDamage != Enums.DamageType.BySuicide)
             {
                 // Drop the flag
-                Player player1 = GameObjectManager.Instance.LocalPlayer.GetComponent<Player>();
+                Player localPlayer = GameObjectManager.Instance.LocalPlayer.GetComponent<Player>();
                 Vector3 dropPosition = GameObjectManager.Instance.LocalPlayer.transform.position +
-                    new Vector3(0, player1.Height, 0);
+                    new Vector3(0, localPlayer.Height, 0);
 
-                string playerName = player1.GetComponent<PhotonView>().owner.name;
+                string playerName = localPlayer.GetComponent<PhotonView>().owner.name;
 
                 _photonView.RPC(DROP_FLAG_RPC, PhotonTargets.All, dropPosition, playerName);
             }

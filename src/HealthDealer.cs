@@ -50,9 +50,9 @@ public class HealthDealer : MonoBehaviour
 
     private void Heal(Collider other)
     {
-        var photn = other.GetComponent<PhotonView>();
+        var photonView = other.GetComponent<PhotonView>();
 
-        if (photn != null && photn.isMine)
+        if (photonView != null && photonView.isMine)
         {
             var health = other.GetComponent<Health>();
 

@@ -108,18 +108,18 @@ public class InputStrategyAIPlayer : InputStrategyBase
 	{
 		// Prefers "Player"-tagged objects and only looks at "Enemy" ones when no player is in
 		// range. It returns the first match in scene order, not the nearest one.
-		Transform[] array = (from go in GameObject.FindGameObjectsWithTag("Player")
+		Transform[] candidates = (from go in GameObject.FindGameObjectsWithTag("Player")
 			select go.transform into t
 			where Vector3.Distance(t.position, base.transform.position) < distance && t != base.gameObject.transform
 			select t).ToArray();
-		if (array.Length <= 0)
+		if (candidates.Length <= 0)
 		{
-			array = (from go in GameObject.FindGameObjectsWithTag("Enemy")
+			candidates = (from go in GameObject.FindGameObjectsWithTag("Enemy")
 				select go.transform into t
 				where Vector3.Distance(t.position, base.transform.position) < distance && t != base.gameObject.transform
 				select t).ToArray();
 		}
-		return (array.Length != 0) ? array[0] : null;
+		return (candidates.Length != 0) ? candidates[0] : null;
 	}
 
 	private void PerformWalking()
@@ -147,10 +147,10 @@ public class InputStrategyAIPlayer : InputStrategyBase
 			_navMeshAgent.SetDestination(_destination);
 			_navMeshAgent.Resume();
 		}
-		Transform transform = FindTarget(_threatRadius);
-		if (transform != null)
+		Transform target = FindTarget(_threatRadius);
+		if (target != null)
 		{
-			_target = transform.gameObject;
+			_target = target.gameObject;
 			_targetHealth = _target.GetComponent<Health>();
 			ChangeState(AIPlayerState.Chasing);
 		}
@@ -171,10 +171,10 @@ public class InputStrategyAIPlayer : InputStrategyBase
 			ChangeState(AIPlayerState.Walking);
 			return;
 		}
-		float num = Vector3.Distance(_target.transform.position, base.transform.position);
+		float distanceToTarget = Vector3.Distance(_target.transform.position, base.transform.position);
 		// The same 20-unit radius that started the chase also ends it, so a target that keeps its
 		// distance near 20 can flip the state every frame.
-		if (num < _threatRadius)
+		if (distanceToTarget < _threatRadius)
 		{
 			if (_navMeshAgent != null)
 			{
@@ -195,7 +195,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 			ChangeState(AIPlayerState.Walking);
 		}
 		// Within 4 units the agent stops; the next chasing frame resumes it.
-		if (num < 4f && _navMeshAgent != null)
+		if (distanceToTarget < 4f && _navMeshAgent != null)
 		{
 			_movement = new Vector2(0f, 0f);
 			_navMeshAgent.Stop();

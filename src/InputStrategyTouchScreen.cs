@@ -225,35 +225,35 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		// Curve is 0 inside ±1/radius and rises to ±1 at ±1. With radius 18, inputs below about
 		// 0.056 give 0.
-		Keyframe key = new Keyframe(1f / _deadZoneRadius, 0f);
-		Keyframe key2 = new Keyframe(1f, 1f);
-		Keyframe key3 = new Keyframe(-1f / _deadZoneRadius, 0f);
-		Keyframe key4 = new Keyframe(-1f, -1f);
-		key.inTangent = 0f;
-		key.outTangent = 0f;
-		key2.inTangent = 1f;
-		key3.inTangent = 0f;
-		key3.outTangent = 0f;
-		key4.outTangent = 1f;
-		_exponintalDeadZoneDamp = new AnimationCurve(new Keyframe[4] { key2, key, key3, key4 });
+		Keyframe deadZoneEnd = new Keyframe(1f / _deadZoneRadius, 0f);
+		Keyframe fullPositive = new Keyframe(1f, 1f);
+		Keyframe deadZoneStartNegative = new Keyframe(-1f / _deadZoneRadius, 0f);
+		Keyframe fullNegative = new Keyframe(-1f, -1f);
+		deadZoneEnd.inTangent = 0f;
+		deadZoneEnd.outTangent = 0f;
+		fullPositive.inTangent = 1f;
+		deadZoneStartNegative.inTangent = 0f;
+		deadZoneStartNegative.outTangent = 0f;
+		fullNegative.outTangent = 1f;
+		_exponintalDeadZoneDamp = new AnimationCurve(new Keyframe[4] { fullPositive, deadZoneEnd, deadZoneStartNegative, fullNegative });
 	}
 
 	private void SetupPanAcceleration()
 	{
-		Keyframe key = new Keyframe(0f, 0f);
-		Keyframe key2 = new Keyframe(120f, 2500f);
-		Keyframe key3 = new Keyframe(-120f, -2500f);
-		Keyframe key4 = new Keyframe(-15f, -250f);
-		Keyframe key5 = new Keyframe(15f, 250f);
-		key.inTangent = 10f;
-		key.outTangent = 10f;
-		key2.inTangent = 20f;
-		key3.outTangent = 20f;
-		key4.inTangent = 0f;
-		key4.outTangent = 25f;
-		key5.inTangent = 25f;
-		key5.outTangent = 0f;
-		_panAcceleration = new AnimationCurve(new Keyframe[5] { key2, key5, key, key4, key3 });
+		Keyframe rest = new Keyframe(0f, 0f);
+		Keyframe fastPositive = new Keyframe(120f, 2500f);
+		Keyframe fastNegative = new Keyframe(-120f, -2500f);
+		Keyframe slowNegative = new Keyframe(-15f, -250f);
+		Keyframe slowPositive = new Keyframe(15f, 250f);
+		rest.inTangent = 10f;
+		rest.outTangent = 10f;
+		fastPositive.inTangent = 20f;
+		fastNegative.outTangent = 20f;
+		slowNegative.inTangent = 0f;
+		slowNegative.outTangent = 25f;
+		slowPositive.inTangent = 25f;
+		slowPositive.outTangent = 0f;
+		_panAcceleration = new AnimationCurve(new Keyframe[5] { fastPositive, slowPositive, rest, slowNegative, fastNegative });
 	}
 
 	protected override void Update()
@@ -593,15 +593,15 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		{
 			Aiming = ClampJoystick(aimingTouch.position, _initialAimTouchPosition, FireBox.rect.width * 0.5f) - _initialAimTouchPosition;
 			// Android uses 0.85 times the base factors: 0.32 becomes 0.272 and 0.3 becomes 0.255.
-			float num = ((Application.platform == RuntimePlatform.Android) ? 0.272f : 0.32f);
-			float num2 = ((Application.platform == RuntimePlatform.Android) ? 0.25500003f : 0.3f);
+			float xAimFactor = ((Application.platform == RuntimePlatform.Android) ? 0.272f : 0.32f);
+			float yAimFactor = ((Application.platform == RuntimePlatform.Android) ? 0.25500003f : 0.3f);
 			if (base.InvertedAim)
 			{
-				num2 = 0f - num2;
+				yAimFactor = 0f - yAimFactor;
 			}
 			// Offset is normalised by the half-size, passed through the dead-zone curve and scaled
 			// by DPI. Full tilt at 326 dpi and sensitivity 0.75 gives about 78 on x.
-			Aiming = new Vector2(_exponintalDeadZoneDamp.Evaluate(Aiming.x / (FireBox.rect.width * 0.5f)) * num * _currentDpi * base.Sensitivity, _exponintalDeadZoneDamp.Evaluate(Aiming.y / (FireBox.rect.height * 0.5f)) * num2 * _currentDpi * base.Sensitivity);
+			Aiming = new Vector2(_exponintalDeadZoneDamp.Evaluate(Aiming.x / (FireBox.rect.width * 0.5f)) * xAimFactor * _currentDpi * base.Sensitivity, _exponintalDeadZoneDamp.Evaluate(Aiming.y / (FireBox.rect.height * 0.5f)) * yAimFactor * _currentDpi * base.Sensitivity);
 		}
 		else
 		{
@@ -616,10 +616,10 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		if (Vector2.Distance(center, touchPos) > radius)
 		{
-			float num = Vector2.Distance(center, touchPos) - radius;
-			Vector2 vector = touchPos - center;
-			vector.Normalize();
-			touchPos -= vector * num;
+			float overshoot = Vector2.Distance(center, touchPos) - radius;
+			Vector2 direction = touchPos - center;
+			direction.Normalize();
+			touchPos -= direction * overshoot;
 		}
 		return touchPos;
 	}

@@ -1446,19 +1446,19 @@ public class WeaponController : MonoBehaviour
 
                 if(playerComponent != null && playerComponent.IsAlive)
                 {
-                    int playerNetworkId2 = IdManager.Instance.GetPlayerNetworkId(playerComponent.OwnerId);
+                    int otherNetworkId = IdManager.Instance.GetPlayerNetworkId(playerComponent.OwnerId);
                 
-                    Team team2 = BBLGameManager.Instance.GetPlayerTeam(playerNetworkId2);
+                    Team otherTeam = BBLGameManager.Instance.GetPlayerTeam(otherNetworkId);
                 
-                    if (team2 != null)
+                    if (otherTeam != null)
                     {
                         if(_profile.RadialBoostPlayerType == Enums.GeneralPlayerType.Friendly)
                         {
-                            return !(team2.TeamId == teamId);
+                            return !(otherTeam.TeamId == teamId);
                         }
                         else
                         {
-                            return (team2.TeamId == teamId);
+                            return (otherTeam.TeamId == teamId);
                         }
                     }
                 }

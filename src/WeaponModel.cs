@@ -154,7 +154,7 @@ public class WeaponModel : DisintegrateComponent
         }
     }
 
-    private void HandleWeaponReloadResumed(float arg1, float arg2)
+    private void HandleWeaponReloadResumed(float remainingFraction, float remainingSeconds)
     {
         if (_muzzleFlashController != null)
         {
