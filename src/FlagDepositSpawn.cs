@@ -41,20 +41,20 @@ public class FlagDepositSpawn : LevelPartObject<FlagDepositSpawn>
 
 		_team = newTeam;
 
-		if (flagDeposits[0] != null)
+		if (flagDeposits[TEAM_TWO_DEPOSIT_LOAD] != null)
 		{
 			switch(_team)
 			{
 				case 1:
-					depositInstance = Instantiate(flagDeposits[2]) as GameObject;	
+					depositInstance = Instantiate(flagDeposits[TEAM_ONE_DEPOSIT_LOAD]) as GameObject;	
 					break;
 
 				case 0:
-					depositInstance = Instantiate(flagDeposits[0]) as GameObject;
+					depositInstance = Instantiate(flagDeposits[TEAM_TWO_DEPOSIT_LOAD]) as GameObject;
 					break;
 
 				default:
-					depositInstance = Instantiate(flagDeposits[2]) as GameObject;	
+					depositInstance = Instantiate(flagDeposits[TEAM_ONE_DEPOSIT_LOAD]) as GameObject;	
 					break;
 			}
 

@@ -131,12 +131,12 @@ public class InputStrategyAIPlayer : InputStrategyBase
 		}
 		// A new wander point is picked after the wait time or when within 2 units of the current
 		// point, whichever comes first.
-		if (_lastMoveUpdateTime + _timeToWaitForUpdate < Time.time || base.transform.position.AlmostEquals(_destination, 2f))
+		if (_lastMoveUpdateTime + _timeToWaitForUpdate < Time.time || base.transform.position.AlmostEquals(_destination, CLOSE_ENOUGH_MAGNITUDE))
 		{
 			_lastMoveUpdateTime = Time.time;
 			// This point is within 25 units of the world origin, not of this player, and is kept
 			// at our current height.
-			Vector3 destination = Random.insideUnitSphere * 25f;
+			Vector3 destination = Random.insideUnitSphere * WANDER_RADIUS;
 			destination.y = base.transform.position.y;
 			_destination = destination;
 		}
@@ -182,7 +182,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 				_navMeshAgent.Resume();
 			}
 			// Turns 20% of the remaining angle each frame, so the turn rate depends on frame rate.
-			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, base.transform.rotation * Quaternion.FromToRotation(base.transform.forward, _target.transform.position - base.transform.position), 0.2f);
+			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, base.transform.rotation * Quaternion.FromToRotation(base.transform.forward, _target.transform.position - base.transform.position), AIMING_TURN_SPEED);
 			Melee = ShouldMelee();
 			// Melee wins over firing: within 1.3 units only Melee is set, and within 6 units only
 			// Fire is set.
@@ -195,7 +195,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 			ChangeState(AIPlayerState.Walking);
 		}
 		// Within 4 units the agent stops; the next chasing frame resumes it.
-		if (distanceToTarget < 4f && _navMeshAgent != null)
+		if (distanceToTarget < STOPPING_DISTANCE_FROM_TARGET && _navMeshAgent != null)
 		{
 			_movement = new Vector2(0f, 0f);
 			_navMeshAgent.Stop();
@@ -213,7 +213,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 
 	private bool ShouldFire()
 	{
-		if (Vector3.Distance(_target.transform.position, base.transform.position) > 6f)
+		if (Vector3.Distance(_target.transform.position, base.transform.position) > FIRE_RADIUS)
 		{
 			return false;
 		}
@@ -222,7 +222,7 @@ public class InputStrategyAIPlayer : InputStrategyBase
 
 	private bool ShouldMelee()
 	{
-		if (Vector3.Distance(_target.transform.position, base.transform.position) > 1.3f)
+		if (Vector3.Distance(_target.transform.position, base.transform.position) > MELEE_RADIUS)
 		{
 			return false;
 		}

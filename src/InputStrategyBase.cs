@@ -80,7 +80,7 @@ public abstract class InputStrategyBase : MonoBehaviour
 		{
 			// The stored preference defaults to 0.5 and is scaled by 1.5, so the default gives
 			// 0.75.
-			return PlayerPrefs.GetFloat("Sensitivity", 0.5f) * 1.5f;
+			return PlayerPrefs.GetFloat("Sensitivity", DEFAULT_SENSITIVITY) * SENSITIVITY_SCALE;
 		}
 	}
 

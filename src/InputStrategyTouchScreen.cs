@@ -195,14 +195,14 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		// Stays off until something outside this class enables it.
 		DisableAllInput = true;
 		// Screen.dpi reports 0 when unknown, so 326 is used instead.
-		_currentDpi = ((Screen.dpi != 0f) ? Screen.dpi : 326f);
+		_currentDpi = ((Screen.dpi != 0f) ? Screen.dpi : DEFAULT_DPI);
 		// Forces this preference to 1 right before it is read, so pan aiming is always chosen over
 		// the aim joystick.
 		PlayerPrefs.SetInt("FireButton", 1);
 		InputType = Enums.InputStrategyType.Touchscreen;
-		_movementFingerId = -1;
-		_aimingFingerId = -1;
-		_buttonFingerId = -1;
+		_movementFingerId = NULL_FINGERID;
+		_aimingFingerId = NULL_FINGERID;
+		_buttonFingerId = NULL_FINGERID;
 		_initialAimTouchPosition = Vector2.zero;
 		_initialMoveTouchPosition = Vector2.zero;
 		// The right half of the screen; the width runs past the screen edge, which does no harm.
@@ -276,7 +276,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		{
 			// The order matters: fingers already claimed come first, then buttons, then sticks. An
 			// unclaimed touch on the right half becomes the aim finger.
-			if (!CheckFingerIDs(touch) && !CheckButtons(touch) && !CheckJoysticks(touch) && _aimingBox.Contains(touch.position) && _aimingFingerId == -1)
+			if (!CheckFingerIDs(touch) && !CheckButtons(touch) && !CheckJoysticks(touch) && _aimingBox.Contains(touch.position) && _aimingFingerId == NULL_FINGERID)
 			{
 				_aimingFingerId = touch.fingerId;
 				UpdateAiming(touch, false);
@@ -308,7 +308,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	protected virtual bool CheckJoysticks(Touch currentTouch)
 	{
 		// A finger already owning the stick keeps it even after it leaves the box.
-		if ((RectTransformUtility.RectangleContainsScreenPoint(_movementBox, currentTouch.position) && _movementFingerId == -1) || _movementFingerId == currentTouch.fingerId)
+		if ((RectTransformUtility.RectangleContainsScreenPoint(_movementBox, currentTouch.position) && _movementFingerId == NULL_FINGERID) || _movementFingerId == currentTouch.fingerId)
 		{
 			if (DisableJoystick)
 			{
@@ -319,7 +319,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 			CloseExtendedButtons();
 			return true;
 		}
-		if ((RectTransformUtility.RectangleContainsScreenPoint(_fireBox, currentTouch.position) && _aimingFingerId == -1) || _aimingFingerId == currentTouch.fingerId)
+		if ((RectTransformUtility.RectangleContainsScreenPoint(_fireBox, currentTouch.position) && _aimingFingerId == NULL_FINGERID) || _aimingFingerId == currentTouch.fingerId)
 		{
 			if (DisableFiring)
 			{
@@ -343,7 +343,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		}
 		bool result = false;
 		// While a button is held, other fingers are ignored here.
-		if (_buttonFingerId != -1 && currentTouch.fingerId != _buttonFingerId)
+		if (_buttonFingerId != NULL_FINGERID && currentTouch.fingerId != _buttonFingerId)
 		{
 			return result;
 		}
@@ -374,7 +374,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 			{
 				_currentButton.RaiseButtonReleased(currentTouch.position);
 				// Action 2 is the fire action, so releasing it stops firing.
-				if (_currentButton.Action == 2)
+				if (_currentButton.Action == Actions.Fire)
 				{
 					base.Fire = false;
 				}
@@ -389,7 +389,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		else if (currentTouch.phase == TouchPhase.Ended || currentTouch.phase == TouchPhase.Canceled)
 		{
 			_currentButton.RaiseButtonReleased(Vector2.one * -1f);
-			if (_currentButton.Action == 2)
+			if (_currentButton.Action == Actions.Fire)
 			{
 				base.Fire = false;
 			}
@@ -408,13 +408,13 @@ public class InputStrategyTouchScreen : InputStrategyBase
 			if (_currentButton != null)
 			{
 				_currentButton.RaiseButtonReleased(Vector2.one * -1f);
-				if (_currentButton.Action == 2)
+				if (_currentButton.Action == Actions.Fire)
 				{
 					base.Fire = false;
 				}
 				_currentButton = null;
 			}
-			_buttonFingerId = -1;
+			_buttonFingerId = NULL_FINGERID;
 		}
 		return result;
 	}
@@ -497,7 +497,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		if (movementTouch.phase == TouchPhase.Ended || movementTouch.phase == TouchPhase.Canceled)
 		{
 			_movement = Vector2.zero;
-			_movementFingerId = -1;
+			_movementFingerId = NULL_FINGERID;
 			if (_movementTouchEnded != null)
 			{
 				_movementTouchEnded();
@@ -558,7 +558,7 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		{
 			base.Fire = false;
 			Aiming = Vector2.zero;
-			_aimingFingerId = -1;
+			_aimingFingerId = NULL_FINGERID;
 			if (_aimingEnded != null)
 			{
 				_aimingEnded();
@@ -593,8 +593,8 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		{
 			Aiming = ClampJoystick(aimingTouch.position, _initialAimTouchPosition, FireBox.rect.width * 0.5f) - _initialAimTouchPosition;
 			// Android uses 0.85 times the base factors: 0.32 becomes 0.272 and 0.3 becomes 0.255.
-			float xAimFactor = ((Application.platform == RuntimePlatform.Android) ? 0.272f : 0.32f);
-			float yAimFactor = ((Application.platform == RuntimePlatform.Android) ? 0.25500003f : 0.3f);
+			float xAimFactor = ((Application.platform == RuntimePlatform.Android) ? (AIMING_X_DPI_FACTOR * ANDROID_DPI_SCALE_FACTOR) : AIMING_X_DPI_FACTOR);
+			float yAimFactor = ((Application.platform == RuntimePlatform.Android) ? (AIMING_Y_DPI_FACTOR * ANDROID_DPI_SCALE_FACTOR) : AIMING_Y_DPI_FACTOR);
 			if (base.InvertedAim)
 			{
 				yAimFactor = 0f - yAimFactor;
@@ -635,8 +635,8 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	public override void ResetInput()
 	{
 		base.ResetInput();
-		_aimingFingerId = -1;
-		_movementFingerId = -1;
+		_aimingFingerId = NULL_FINGERID;
+		_movementFingerId = NULL_FINGERID;
 		_movement = Vector2.zero;
 		Aiming = Vector2.zero;
 		base.Fire = false;

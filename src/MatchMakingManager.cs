@@ -620,12 +620,12 @@ public static class MatchMakingManager {
     // Generic game settings
     GameSettingsManager.Instance.ResetGameSettings();
     // Ranked matches use fixed limits, not the config values used by casual rooms.
-    GameSettingsManager.Instance.PointLimit = 25;
-    GameSettingsManager.Instance.MatchLength = 300.0f; //match end in 5 minutes
+    GameSettingsManager.Instance.PointLimit = GameMode.RANKED_POINT_LIMIT;
+    GameSettingsManager.Instance.MatchLength = GameMode.RANKED_TIME_LIMIT; //match end in 5 minutes
     GameSettingsManager.Instance.RoomName = GetUniqueMatchName(Guid.NewGuid().ToString());
-    GameSettingsManager.Instance.NumberOfTeams = 2;
-    GameSettingsManager.Instance.CurrentGameMode = Enums.GameModeType.DeathMatch;
-    GameSettingsManager.Instance.FriendlyFire = false;
+    GameSettingsManager.Instance.NumberOfTeams = GameMode.RANKED_TEAM_COUNT;
+    GameSettingsManager.Instance.CurrentGameMode = GameMode.RANKED_GAME_MODE;
+    GameSettingsManager.Instance.FriendlyFire = GameMode.RANKED_FRIENDLY_FIRE;
     GameSettingsManager.Instance.GameStarted = false;
     GameSettingsManager.Instance.LevelName = levelNames[UnityEngine.Random.Range(0, levelNames.Count)];
     // The creator's rank becomes the room's Rank, which searchers compare against their own range.
@@ -659,7 +659,7 @@ public static class MatchMakingManager {
         }
       }
 
-      if(allPlayers.Count == 8) {
+      if(allPlayers.Count == GameMode.RANKED_PLAYER_COUNT) {
         for(int i = 0; i < allPlayers.Count; i++) {
           BBLGameManager.Instance.AssignTeam(allPlayers[i].ID, (int)_teamsColorOrder[i]);
         }

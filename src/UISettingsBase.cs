@@ -73,7 +73,7 @@ public class UISettingsBase : UIBasePopup
 		
 		_musicSlider.normalizedValue = AudioManager.Instance.MusicVolume;
 		_soundSlider.normalizedValue = AudioManager.Instance.SoundEffectsVolume;
-		_sensitivity = new PersistentFloat("Sensitivity", 0.5f);
+		_sensitivity = new PersistentFloat("Sensitivity", InputStrategyBase.DEFAULT_SENSITIVITY);
 		_sensitivitySlider.normalizedValue = _sensitivity.Value;
 	}
 
