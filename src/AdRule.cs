@@ -84,7 +84,7 @@ public class AdRule {
     {
         // Whole days elapsed, truncated: 47 hours gives 1. The stored purchase date is assumed to
         // be UTC because it is subtracted from UTC now.
-        int numDaysSinceLastPurchase = (lastPurchaseDate != null) ? ((TimeSpan)(DateTime.Now.ToUniversalTime() - (DateTime)lastPurchaseDate)).Days : -1;
+        int numDaysSinceLastPurchase = (lastPurchaseDate != null) ? (DateTime.Now.ToUniversalTime() - lastPurchaseDate.Value).Days : -1;
         
         foreach (Enums.AdRuleType rule in _rules.Keys)
         {

@@ -184,7 +184,7 @@ public class BBLGameManager : GameManager
     
     public bool EveryPlayEnabled
     {
-        get { return PlayerPrefs.GetInt("EveryplayEnabled", 0) == 0 ? false : true; }
+        get { return PlayerPrefs.GetInt("EveryplayEnabled", 0) != 0; }
         set { PlayerPrefs.SetInt("EveryplayEnabled", value ? 1 : 0); }
     }
 	
@@ -192,7 +192,7 @@ public class BBLGameManager : GameManager
     {
         get
         {
-            bool isInverted = PlayerPrefs.GetInt("InvertControl") > 0 ? true : false;
+            bool isInverted = PlayerPrefs.GetInt("InvertControl") > 0;
 
             return isInverted;
         }

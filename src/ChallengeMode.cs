@@ -185,8 +185,8 @@ public class ChallengeMode : GameMode
 
         ChallengeProfile challenge = _challengeProfiles[_challengeIndex];
 
-        Level.Instance.SetEntrance((int)challenge.EntranceIndex);
-        Level.Instance.SetExit((int)challenge.ExitIndex);
+        Level.Instance.SetEntrance(challenge.EntranceIndex);
+        Level.Instance.SetExit(challenge.ExitIndex);
         Level.Instance.RegisterDoorCallbacks(HandleReachCheckpoint, NextSectionActivated);
 
         AudioClip music = ObmeLorResources.Instance.Load("Sounds/" + CHALLENGE_MUSIC) as AudioClip;

@@ -341,7 +341,7 @@ public class GameSettingsManager
 
                 foreach ( string item in items )
                 {
-                    list.Add ((string) item);
+                    list.Add (item);
                 }
 
                 FilterLevel = list;

@@ -158,7 +158,7 @@ public class GenericAwardsPopup : MonoBehaviour
 		// The prefab is loaded once and kept in a static field for every later popup.
 		if( _prefab == null )
 		{
-			_prefab = Resources.Load<GameObject>( PREFAB_LOCATION ) as GameObject;
+			_prefab = Resources.Load<GameObject>( PREFAB_LOCATION );
 		}
 
 		GameObject menuInstance = Instantiate(_prefab) as GameObject;

@@ -72,11 +72,11 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		add
 		{
-			_moveJoystickEvent = (Action<Vector2>)Delegate.Combine(_moveJoystickEvent, value);
+			_moveJoystickEvent += value;
 		}
 		remove
 		{
-			_moveJoystickEvent = (Action<Vector2>)Delegate.Remove(_moveJoystickEvent, value);
+			_moveJoystickEvent -= value;
 		}
 	}
 
@@ -84,11 +84,11 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		add
 		{
-			_aimJoystickEvent = (Action<Vector2>)Delegate.Combine(_aimJoystickEvent, value);
+			_aimJoystickEvent += value;
 		}
 		remove
 		{
-			_aimJoystickEvent = (Action<Vector2>)Delegate.Remove(_aimJoystickEvent, value);
+			_aimJoystickEvent -= value;
 		}
 	}
 
@@ -96,11 +96,11 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		add
 		{
-			_aimingEnded = (Action)Delegate.Combine(_aimingEnded, value);
+			_aimingEnded += value;
 		}
 		remove
 		{
-			_aimingEnded = (Action)Delegate.Remove(_aimingEnded, value);
+			_aimingEnded -= value;
 		}
 	}
 
@@ -108,11 +108,11 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		add
 		{
-			_movementJoystickPlacement = (Action<Vector2, bool>)Delegate.Combine(_movementJoystickPlacement, value);
+			_movementJoystickPlacement += value;
 		}
 		remove
 		{
-			_movementJoystickPlacement = (Action<Vector2, bool>)Delegate.Remove(_movementJoystickPlacement, value);
+			_movementJoystickPlacement -= value;
 		}
 	}
 
@@ -120,11 +120,11 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		add
 		{
-			_movementTouchEnded = (Action)Delegate.Combine(_movementTouchEnded, value);
+			_movementTouchEnded += value;
 		}
 		remove
 		{
-			_movementTouchEnded = (Action)Delegate.Remove(_movementTouchEnded, value);
+			_movementTouchEnded -= value;
 		}
 	}
 
@@ -132,11 +132,11 @@ public class InputStrategyTouchScreen : InputStrategyBase
 	{
 		add
 		{
-			_extendedButtonClose = (Action)Delegate.Combine(_extendedButtonClose, value);
+			_extendedButtonClose += value;
 		}
 		remove
 		{
-			_extendedButtonClose = (Action)Delegate.Remove(_extendedButtonClose, value);
+			_extendedButtonClose -= value;
 		}
 	}
 

@@ -155,7 +155,7 @@ public class LevelPart : MonoBehaviour
 		{
 			// Keys are turned from camel case into spaced title case to match the group names,
 			// e.g. "enemySpawn" becomes "Enemy Spawn". An empty key throws at arr[0].
-			string val = (string)reader.Value as string;
+			string val = (string)reader.Value;
 
 			// E.g. "FilledArea" -> "Filled Area"
  			val = Regex.Replace(val, "([a-z])([A-Z])", "$1 $2");

@@ -47,7 +47,7 @@ public class ProfileManager {
 				// whole week and the list cycles; for example with 4 profiles, week id 10 selects
 				// index 2.
 				int challengeId = TimeManager.Instance.GetWeeklyId() % WeeklyChallengeProfiles.Count;
-				return (WeeklyChallengeProfile)WeeklyChallengeProfiles[ challengeId ];
+				return WeeklyChallengeProfiles[ challengeId ];
 			}
 			return null; // challenges not loaded
 		}}

@@ -178,7 +178,7 @@ public class UIMatchmakingInfo : UIBaseComponentController {
 
         if (hashtable.ContainsKey(Constants.ObmeLorPhotonProperties.Room.MATCH_LENGTH)) {
             // The stored length is divided by 60 for display, e.g. 300 shows as 5.
-            float matchLength = (float)float.Parse(hashtable[Constants.ObmeLorPhotonProperties.Room.MATCH_LENGTH].ToString()) / 60f;
+            float matchLength = float.Parse(hashtable[Constants.ObmeLorPhotonProperties.Room.MATCH_LENGTH].ToString()) / 60f;
             _matchTimeLimitText.text = matchLength.ToString();
        }
 

@@ -221,7 +221,7 @@ public class WeaponProfile : ChampionSpecificProfile
                     PenetrationAmount = int.Parse(att.Value);
                     // A penetration of 0 means the projectile stops at its first hit. Any other
                     // value lets it hit more than once.
-                    ShouldOnlyHitOnce = PenetrationAmount == 0 ? true : false;
+                    ShouldOnlyHitOnce = PenetrationAmount == 0;
                     break;
                 case Enums.GameItemAttributeTypes.LockOnSpeed:
                     HasTargeting = true;
