@@ -63,10 +63,9 @@ public class JumpPad : MonoBehaviour {
 	
 	private void LaunchPlayer(Player player) {
 		Vector3 directedJumpPower = transform.TransformDirection(Vector3.forward + _jumpPower);
-		Vector3 position = player.transform.position;
 		
 		//Make sure player is in line with this object
-		position = transform.position;
+		Vector3 position = transform.position;
 		// The player is moved to the pad's centre, raised by _jumpPadVertOffset. Where they
 		// touched the trigger is ignored, so every launch starts from the same point.
 		position.y += _jumpPadVertOffset;

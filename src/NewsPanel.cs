@@ -43,9 +43,7 @@ public class NewsPanel : MonoBehaviour
 	{
         _newsFeedText.text = LOADING_MESSAGE;
 
-        List<NewsFeedEntity> tempNewsFeed = new List<NewsFeedEntity>();
-        if (tempNewsFeed != null)
-            _newsFeeds = new List<NewsFeedEntity>(tempNewsFeed);
+        _newsFeeds = new List<NewsFeedEntity>();
 
 	    if (_newsFeeds == null || _newsFeeds.Count <= 0)
 	    {

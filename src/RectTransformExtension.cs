@@ -290,8 +290,6 @@ public static class RectTransformExtension
 		if(rectTrans.localScale != Vector3.one)
 		{ // We then need to fix the positioning that is requested.
 			
-			Vector2 anchorMaxRefPosition = AnchorMaxReferencePosition(rectTrans);
-			Vector2 deltaFromAMinToAMax = new Vector2(anchorMaxRefPosition.x - refPositionOfRectTransZero.x, anchorMaxRefPosition.y - refPositionOfRectTransZero.y);
 			// Pivot point in reference units, found from the unscaled lower-left corner.
 			Vector2 centerOfAnchorRectTrans = new Vector2(refPointOfLowerLeftCorner.x + rectTrans.pivot.x * GetWidth(rectTrans), refPointOfLowerLeftCorner.y + rectTrans.pivot.y * GetHeight(rectTrans));
 			Vector2 deltaFromCenterToPosition = new Vector2(refPointOfLowerLeftCorner.x - centerOfAnchorRectTrans.x, refPointOfLowerLeftCorner.y - centerOfAnchorRectTrans.y);

@@ -28,8 +28,8 @@ public class UIWeaponClassLabelAtIndexDisplayer : ChampionProfileHandler
 		List<Enums.WeaponClass> classesForChampion = ProfileManager.Instance.WeaponClassesByChampion[championProfile.ChampionOwner];
 		// The index must be below the champion's class count; index 2, for example, needs at least
 		// 3 classes. Otherwise the label hides itself and refreshes only when it is enabled again.
-		if (ProfileManager.Instance.WeaponClassesByChampion[championProfile.ChampionOwner].Count > _indexOfWeaponClass)
-			_weaponClassLabel.text = ProfileManager.Instance.WeaponClassesByChampion[championProfile.ChampionOwner][_indexOfWeaponClass].ToString();
+		if (classesForChampion.Count > _indexOfWeaponClass)
+			_weaponClassLabel.text = classesForChampion[_indexOfWeaponClass].ToString();
 		else
 			gameObject.TrySetActive(false);
 

@@ -60,7 +60,6 @@ public class WeaponLevelsPopup : MonoBehaviour
                 // Can only rise to the last level in the chain.
                 if (kvp.Value.ownedLevel < kvp.Value.levels.Count - 1)
                 {
-                    WeaponProfile add = kvp.Value.levels[kvp.Value.ownedLevel + 1];
                     kvp.Value.ownedLevel++;
                     
                     UpdateWeaponLists();
