@@ -214,12 +214,7 @@ public class CharacterDisplayer : ObjectDisplayer
         if (characterModelPrefab != null)
         {
             GameObject modelGameObject = Instantiate(characterModelPrefab) as GameObject;
-            _currentBaseProfile = null;
-            this.SetupDisplayGameObject(modelGameObject, _characterOffset);
-            _characterModelComponent = modelGameObject.GetComponent<CharacterModel>();
-            _characterModelComponent.SetScaleToCharacterDisplayScale();
-            PlayAnimation(Enums.AnimationType.Idle, -1, Enums.AnimationListType.UpperBody);
-            this.MakeVisible();
+            SetupChampionModel(modelGameObject);
         }
     }
 
