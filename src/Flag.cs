@@ -193,7 +193,6 @@ public class Flag : MonoBehaviour
                 Player playerComp = player.GetComponent<Player>();
                 if (playerComp != null)
                 {
-                    playerComp.OnDeathEvent -= PlayerDied;
                     playerComp.OnChangeVisible -= SetFlagVisibility;
                 }
             }
