@@ -74,7 +74,7 @@ public class UIButton : UIElement
 	private float _dimAmount = 0.75f;
 	private bool _isDimmed;
 
-	private Dictionary<Image, Color> _imageOriginalColorPair;
+	private Dictionary<Image, Color> _imageOriginalColorPair = new Dictionary<Image, Color>();
 	#endregion
 
     protected override void Awake()
@@ -95,8 +95,6 @@ public class UIButton : UIElement
 	{
         // These colors are the baseline for dimming. Icon images are added later through
         // AddCurrentIconToWidgetColorPair.
-        if (_imageOriginalColorPair == null)
-            _imageOriginalColorPair = new Dictionary<Image, Color>();
 		foreach (var image in _dimmableImages)
 		{
 			if (!_imageOriginalColorPair.ContainsKey(image))
@@ -183,8 +181,6 @@ public class UIButton : UIElement
 
 	private void AddCurrentIconToWidgetColorPair()
 	{
-		if (_imageOriginalColorPair == null)
-			_imageOriginalColorPair = new Dictionary<Image, Color>();
 		if (ButtonIcon != null && ButtonIcon.CurrentIconImage != null)
 		{
 			var image = ButtonIcon.CurrentIconImage;
