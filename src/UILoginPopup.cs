@@ -21,17 +21,13 @@ public class UILoginPopup : UIBaseComponentController
     private void Awake()
     {
         _lastLoginMethod = PlayerPrefs.GetString("LastLoginMethod", string.Empty);
+        SetupButtonHandlers();
         if(!string.IsNullOrEmpty(_lastLoginMethod))
         {
             // The popup is hidden during the automatic login and shown again only by the default
             // case or by a failure.
-            SetupButtonHandlers();
             Hide();
             LoginWithLastUsedMethod();
-        }
-        else
-        {
-            SetupButtonHandlers();
         }
     }
 
