@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Linq;
 
 /// <summary>
 /// Grid of skins for the displayed hero.
@@ -23,7 +22,7 @@ public class UIEquipMenuSkinGridController : UIEquipMenuChampionSpecificProfileG
 
     protected override void HandleCellSelectedAtIndex(int index)
     {
-        if (_skinSelected != null && index >= 0 && index < _profiles.Count())
+        if (_skinSelected != null && index >= 0 && index < _profiles.Length)
         {
             // The skin is sent before the cells are redrawn, so listeners can use it right away.
             _skinSelected(_profiles[index] as SkinProfile);
