@@ -291,10 +291,10 @@ public static class RectTransformExtension
 		{ // We then need to fix the positioning that is requested.
 			
 			// Pivot point in reference units, found from the unscaled lower-left corner.
-			Vector2 centerOfAnchorRectTrans = new Vector2(refPointOfLowerLeftCorner.x + rectTrans.pivot.x * GetWidth(rectTrans), refPointOfLowerLeftCorner.y + rectTrans.pivot.y * GetHeight(rectTrans));
-			Vector2 deltaFromCenterToPosition = new Vector2(refPointOfLowerLeftCorner.x - centerOfAnchorRectTrans.x, refPointOfLowerLeftCorner.y - centerOfAnchorRectTrans.y);
+			Vector2 pivotPosition = new Vector2(refPointOfLowerLeftCorner.x + rectTrans.pivot.x * GetWidth(rectTrans), refPointOfLowerLeftCorner.y + rectTrans.pivot.y * GetHeight(rectTrans));
+			Vector2 deltaFromPivotToPosition = new Vector2(refPointOfLowerLeftCorner.x - pivotPosition.x, refPointOfLowerLeftCorner.y - pivotPosition.y);
 			// A corner 40 units left of the pivot at scale 0.5 ends 20 units left of it.
-			refPointOfLowerLeftCorner = new Vector2(centerOfAnchorRectTrans.x + deltaFromCenterToPosition.x * rectTrans.localScale.x, centerOfAnchorRectTrans.y + deltaFromCenterToPosition.y * rectTrans.localScale.y);
+			refPointOfLowerLeftCorner = new Vector2(pivotPosition.x + deltaFromPivotToPosition.x * rectTrans.localScale.x, pivotPosition.y + deltaFromPivotToPosition.y * rectTrans.localScale.y);
 		}
 		
 		return refPointOfLowerLeftCorner;
