@@ -57,7 +57,7 @@ public class DamageReceiver : MonoBehaviour
     {
         if (_photonView != null && !PhotonNetwork.offlineMode)
         {
-            _photonView.RPC(TAKE_DAMAGE_RPC, PhotonTargets.All, info.VictimId, info.AttackerId, info.DamageAmount, (int)info.TypeOfDamage, info.IsCritical, info.DamagingGameItemLabel);
+            _photonView.RPC(TAKE_DAMAGE_RPC, PhotonTargets.All, info.VictimId, info.AttackerId, info.DamageAmount, (int)info.TypeOfDamage, info.IsCritical, info.DamagingGameItemLabel, (int)info.ElementOfDamage);
         }
         else
         {
@@ -66,9 +66,9 @@ public class DamageReceiver : MonoBehaviour
     }
 
     [PunRPC]
-    void TakeDamageRPC(int victimId, int attackerId, float damage, int damageTypeAsInt, bool criticalHit, string weaponLabel)
+    void TakeDamageRPC(int victimId, int attackerId, float damage, int damageTypeAsInt, bool criticalHit, string weaponLabel, int elementAsInt)
     {
-        var damageInfo = new DamageInfo { VictimId = victimId, AttackerId = attackerId, DamageAmount = damage, IsCritical = criticalHit, DamagingGameItemLabel = weaponLabel, TypeOfDamage = (Enums.DamageType)damageTypeAsInt };
+        var damageInfo = new DamageInfo { VictimId = victimId, AttackerId = attackerId, DamageAmount = damage, IsCritical = criticalHit, DamagingGameItemLabel = weaponLabel, TypeOfDamage = (Enums.DamageType)damageTypeAsInt, ElementOfDamage = (Enums.DamageElement)elementAsInt };
         TakeDamage(damageInfo);
     }
 }

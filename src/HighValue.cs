@@ -247,7 +247,7 @@ public class HighValue : QuantityBasedChallenge
         if (_hasEnded)
             return;
 
-        Identification identification = IdManager.Instance.GetPlayerId(info.AttackerId);
+        Identification identification = IdManager.Instance.GetId(info.VictimId);
         if (identification != null)
         {
             foreach (ChampionProfile profile in _highValueTargets)

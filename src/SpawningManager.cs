@@ -664,16 +664,16 @@ public class SpawningManager : MonoBehaviour
 	/// <param name="info">Info.</param>
 	private void HandleEnemyDied(DamageInfo info)
 	{
-		// The lookup is by attacker id, so the removal targets the killer's object rather than the
-		// dead enemy, and the indexer throws for a missing key.
-		var playerGO = GameObjectManager.Instance.Players[info.AttackerId];
+		// Enemies are scene objects of IdManager (AIInput.Start), named by the damage's victim id.
+		Identification victim = IdManager.Instance.GetId(info.VictimId);
+		var playerGO = victim != null ? victim.OwnerGameObject : null;
 		if (playerGO != null)
 		{
 			_spawnedEnemies.Remove(playerGO);
 		}
 		else
 		{
-			Debug.LogWarning("Attacker is null in Spawning Manager");
+			Debug.LogWarning("Dead enemy is null in Spawning Manager");
 		}
 	}
 

@@ -53,10 +53,19 @@ public class WeeklyChallengeMode : GameMode
 		Type = Enums.GameModeType.WeeklyChallenge;
 		_challengeProfile = ProfileManager.Instance.WeeklyChallenge.ChallengeProfile;
 
-		// These handlers are added in Awake and never removed in this class.
+		// These handlers are removed in OnDestroy.
 		PhotonConnectionManager.Instance.OnPhotonPlayerDisconnectedEvent += HandlePlayerDisconnect;
 		PhotonConnectionManager.Instance.OnMasterClientSwitchedEvent += HandleMasterClientSwitch;
 		_instance = this;
+	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+
+		PhotonConnectionManager.Instance.OnPhotonPlayerDisconnectedEvent -= HandlePlayerDisconnect;
+		PhotonConnectionManager.Instance.OnMasterClientSwitchedEvent -= HandleMasterClientSwitch;
+		PhotonConnectionManager.Instance.OnPhotonPlayerSettingsChangedEvent -= HandlePlayerSettingsChanged;
 	}
 
 	protected override void Start()

@@ -285,6 +285,20 @@ public class MatchJobTests
     }
 
     [Fact]
+    public void DamageSentOverTheNetworkKeepsItsElement()
+    {
+        QuickPlay(() => TestGame.AddPrefab("Target", target => { target.AddComponent<PhotonView>(); target.AddComponent<DamageReceiver>(); }));
+        var receiver = PhotonNetwork.Instantiate("Target", Vector3.zero, Quaternion.identity, 0).GetComponent<DamageReceiver>();
+        var elements = new List<Enums.DamageElement>();
+        receiver.OnDamage += info => elements.Add(info.ElementOfDamage);
+
+        receiver.TellReceiverToTakeDamage(new DamageInfo { AttackerId = RIVAL_ID, DamageAmount = 10f, ElementOfDamage = Enums.DamageElement.Fire });
+
+        Assert.True(EngineHost.RunUntil(() => elements.Count > 0, TIMEOUT_SECONDS), "the damage did not arrive");
+        Assert.Equal(Enums.DamageElement.Fire, elements[0]);
+    }
+
+    [Fact]
     public void AFlagCarrierKilledByTheLevelLetsGoOfTheFlag()
     {
         EngineHost.Reset();
@@ -591,6 +605,51 @@ public class MatchJobTests
         HighValue highValue = SetUpChallenge<HighValue>("2,90,15", parameters, calls);
 
         Assert.Equal("0/4 bosses", highValue.GetProgress());
+    }
+
+    [Fact]
+    public void AHighValueTargetKilledByThePlayerCountsForTheChallengeAndLeavesTheSpawnedEnemies()
+    {
+        TestGame.Reset();
+        ProfileManager.Instance.Enemies.Add("ogre", new ChampionProfile { PrefabName = "Ogre" });
+        var calls = new List<string>();
+        HighValue highValue = new GameObject("ChallengeMode").AddComponent<HighValue>();
+        highValue.SetCallbacks(() => calls.Add("won"), () => calls.Add("lost"), () => calls.Add("warning"), () => calls.Add("progress"));
+        var profile = new ChallengeProfile("2,90,15");
+        profile.ChallengeSpecificProperties = new System.Collections.Hashtable { { HighValue.HIGH_VALUE_TARGET_PROPERTY, "ogre" }, { HighValue.KILL_AMOUNT_PROPERTY, "2" } };
+        highValue.Populate(profile);
+        TestGame.LoadLevel("{}");
+        highValue.StartChallenge();
+
+        // An ogre the challenge's spawner made, registered as a scene object as AIInput.Start registers it.
+        var ogre = new GameObject("Ogre 0");
+        ogre.AddComponent<DamageReceiver>();
+        Health health = ogre.AddComponent<Health>();
+        health.Init(100f, 100f);
+        int ogreId = IdManager.Instance.AddSceneObject(ogre.name, ogre).UniqueId;
+        typeof(SpawningManager).GetMethod("InitializeEnemy", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(SpawningManager.Instance, new object[] { ogre });
+        EngineHost.Step();
+
+        health.DoDamage(new DamageInfo { VictimId = ogreId, AttackerId = LOCAL_ID, DamageAmount = 200f });
+
+        Assert.Equal("1/2 ", highValue.GetProgress());
+        Assert.Equal(0, SpawningManager.Instance.SpawnedEnemyCount);
+    }
+
+    [Fact]
+    public void AWeeklyChallengeModeDestroyedAfterItsMatchNoLongerHearsTheConnectionManager()
+    {
+        TestGame.LogInAsGuest();
+        ProfileManager.Instance.WeeklyChallengeProfiles.Add(new WeeklyChallengeProfile(string.Empty));
+        WeeklyChallengeMode mode = new GameObject("GameMode").AddComponent<WeeklyChallengeMode>();
+        Object.Destroy(mode.gameObject);
+        EngineHost.Step();
+
+        foreach (string name in new[] { "OnPhotonPlayerDisconnectedEvent", "OnMasterClientSwitchedEvent" })
+        {
+            var handlers = (System.Delegate)typeof(PhotonConnectionManager).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(PhotonConnectionManager.Instance);
+            Assert.True(handlers == null || System.Array.TrueForAll(handlers.GetInvocationList(), d => d.Target != (object)mode), name);
+        }
     }
 
     [Fact]
