@@ -75,8 +75,6 @@ public class PlayFabGameItemProxy : NetworkGameItemProxy {
         //Filter to those available in the current version and then add them to the list
         foreach (var item in gameItems)
         {
-            // An item with no ReleaseVersion makes IncludeInCurrentVersion throw, which stops the
-            // rest of this catalog from being added and the counter has already been bumped.
             if (!IncludeInCurrentVersion(item))
             {
                 continue;
@@ -246,9 +244,9 @@ public class PlayFabGameItemProxy : NetworkGameItemProxy {
             return (releaseNumber <= BBLGameManager.Instance.LocalBinaryVersion) && !(releaseNumber < 0);
         }
         
-        // Thrown rather than returning false, so a catalog entry without ReleaseVersion surfaces
-        // instead of being silently hidden.
-        throw new ArgumentNullException("Catalog item " + gameItem.GameItemId + " has no ReleaseVersion and will never be available to the rest of the code.");
+        // A catalog entry without ReleaseVersion is left out and logged; the rest of its catalog loads.
+        Debug.LogWarning("Catalog item " + gameItem.GameItemId + " has no ReleaseVersion and will never be available to the rest of the code.");
+        return false;
     }
     
     private void HandleGetCatalogItemsError(PlayFabError error) {

@@ -259,11 +259,17 @@ public class PlayFabUserDataProxy : OwrNetworkUserDataProxy
             Keys = keys  // Keys of user data values to return
         };
 
-        PlayFabClientAPI.GetUserData(request, HandleFetchUserCustomData, HandleFetchUserCustomDataError);
+        PlayFabClientAPI.GetUserData(request, result => HandleFetchUserCustomData(result, playfabId), HandleFetchUserCustomDataError);
     }
 
-    private void HandleFetchUserCustomData(GetUserDataResult result) {
+    /// <summary>
+    /// The reply names the player it was asked for under "PFID", unless the server sent one.
+    /// </summary>
+    private void HandleFetchUserCustomData(GetUserDataResult result, string playfabId) {
         Dictionary<string, string> data = KeyValueDictionaryFromUserDataResult(result);
+        if (!data.ContainsKey("PFID")) {
+            data.Add("PFID", playfabId);
+        }
 
          if(_customDataFetchSucceeded != null) {
             _customDataFetchSucceeded(data);

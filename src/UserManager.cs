@@ -433,7 +433,7 @@ public class UserManager
 
     /// <summary>
     /// The incoming dictionary is changed in place. Callers receive it with a PFID entry added when
-    /// the server sent none.
+    /// neither the server nor the proxy gave one.
     /// </summary>
     private static void HandleCustomDataFetchSucceeded(Dictionary<string, string> serverCustomData)
     {
@@ -442,7 +442,8 @@ public class UserManager
             serverCustomData.Add("PFID", _lastRequestedCustomDataPlayfabId);
         }
 
-        if (_lastRequestedCustomDataPlayfabId == CurrentUser.UserId)
+        // The reply's own PFID, as overlapping fetches for other players change the last requested id.
+        if (serverCustomData["PFID"] == CurrentUser.UserId)
         {
             // A full fetch replaces the cache with the server dictionary, so keys missing on the
             // server are dropped. A keyed fetch merges, so keys that were not asked for are kept.

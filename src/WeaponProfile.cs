@@ -307,11 +307,10 @@ public class WeaponProfile : ChampionSpecificProfile
 					break;
                 case Enums.GameItemAttributeTypes.ModifyMovementSpeed:
                     string[] projectileModifierValues = att.Value.Split(Constants.PlayFabConstants.ATTRIBUTE_DELIMITER);
-                    // This only checks that the value splits into two or more fields. The whole
-                    // string is still handed to float.Parse.
+                    // A value of two or more fields gives its first field as the modifier.
                     if (projectileModifierValues.Length >= 2)
                     {
-                        ProjectileMovementSpeedModifier = float.Parse(att.Value, CultureInfo.InvariantCulture);
+                        ProjectileMovementSpeedModifier = float.Parse(projectileModifierValues[0], CultureInfo.InvariantCulture);
                     }
                     break;
                 case Enums.GameItemAttributeTypes.WeaponSlot:

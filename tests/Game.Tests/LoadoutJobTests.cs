@@ -105,6 +105,27 @@ public class LoadoutJobTests
     }
 
     [Fact]
+    public void AWeaponCatalogWithAnItemLackingItsReleaseVersionAndATwoFieldMovementModifierStillLoads()
+    {
+        TestGame.LogInAsGuest("Tester", () =>
+        {
+            PlayFabBackend.GetCatalogItems(new GetCatalogItemsRequest { CatalogVersion = "Weapons" });
+            var catalogs = (Dictionary<string, List<CatalogItem>>)typeof(PlayFabBackend).GetField("_catalogs", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            List<CatalogItem> weapons = catalogs["Weapons"];
+            var rifle = System.Text.Json.JsonSerializer.Deserialize<Dictionary<string, string>>(weapons.Find(i => i.ItemId == "wp0AssaultRifle").CustomData);
+            var unreleased = new Dictionary<string, string>(rifle);
+            unreleased.Remove("ReleaseVersion");
+            var slowing = new Dictionary<string, string>(rifle) { { "ModifyMovementSpeed", "0.5,2" } };
+            weapons.Insert(0, new CatalogItem { ItemId = "wp1Unreleased", ItemClass = "weapon", DisplayName = "Unreleased", CustomData = System.Text.Json.JsonSerializer.Serialize(unreleased) });
+            weapons.Add(new CatalogItem { ItemId = "wp1Slowing", ItemClass = "weapon", DisplayName = "Slowing", CustomData = System.Text.Json.JsonSerializer.Serialize(slowing) });
+        });
+
+        Assert.NotNull(ProfileManager.Instance.GetWeaponProfile("wp0AssaultRifle"));
+        Assert.Null(ProfileManager.Instance.GetWeaponProfile("wp1Unreleased"));
+        Assert.Equal(0.5f, ProfileManager.Instance.GetWeaponProfile("wp1Slowing").ProjectileMovementSpeedModifier);
+    }
+
+    [Fact]
     public void AnItemOfUnknownTypeAbortsTheProfileLoad()
     {
         TestGame.LogInAsGuest();
@@ -432,6 +453,32 @@ public class LoadoutJobTests
         Assert.Equal("1", Text(page, "_gamesText"));
         Assert.Equal("9", Text(page, "_killsText"));
         Assert.False(EditButtonsShown(page));
+    }
+
+    [Fact]
+    public void AnotherPlayersDataFetchedWhileTheOwnIsStillOutIsNotTakenForTheOwn()
+    {
+        TestGame.LogInAsGuest("Tester");
+        string rival = OtherPlayer("Rival", true);
+        EngineHost.RunFor(1f);
+        // A value written on another device.
+        PlayFabBackend.UpdateUserData(UserManager.CurrentUser.UserId, new UpdateUserDataRequest
+        {
+            Data = new Dictionary<string, string> { { "note", "from another device" } }
+        });
+        var replies = new List<string>();
+        Action<Dictionary<string, string>> onFetched = data => replies.Add(data["PFID"]);
+        UserManager.CustomDataFetchSucceeded += onFetched;
+
+        // The own data fetched again (as after a save), and the rival's icon fetched by the side bar, before either answers.
+        UserManager.FetchUserCustomData(UserManager.CurrentUser.UserId);
+        UserManager.FetchUserCustomData(rival, new List<string> { "equippedAccountIcon" });
+        bool answered = EngineHost.RunUntil(() => replies.Count == 2, TestGame.TIMEOUT_SECONDS);
+        UserManager.CustomDataFetchSucceeded -= onFetched;
+
+        Assert.True(answered, "the fetches were not answered");
+        Assert.Equal(new[] { UserManager.CurrentUser.UserId, rival }.OrderBy(id => id), replies.OrderBy(id => id));
+        Assert.Equal("from another device", UserManager.CustomDataValue("note"));
     }
 
     [Fact]
