@@ -25,7 +25,10 @@ public static class PlayerAccountUpdateManager
     {
         if(ShouldPerformUpdate())
         {
-            // Both handlers are added on every update attempt and removed when the update answers.
+            // Both handlers are removed when the update answers; removing them first keeps a
+            // second initialization before that answer from attaching them twice.
+            CloudCodeManager.RunCloudScriptSucceeded -= TryPerformLocalUpdate;
+            CloudCodeManager.RunCloudScriptFailed -= ReturnToLogin;
             CloudCodeManager.RunCloudScriptSucceeded += TryPerformLocalUpdate;
 
             CloudCodeManager.RunCloudScriptFailed += ReturnToLogin;

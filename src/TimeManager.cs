@@ -108,14 +108,20 @@ public class TimeManager
         return weekNum;
     }
 
+    /// <summary>
+    /// Time until GetWeeklyId changes: the next day of the year that is a multiple of 7, or the
+    /// first of January, where the id starts again at 0.
+    /// </summary>
     public TimeSpan GetTimeUntilNextWeek()
     {
         GetStartDate();
-        TimeSpan timeFromSinceStartApp = Instance.CurrentTime() - _startDate;
-        TimeSpan timeUntilNextWeek = new TimeSpan((int)(7.0-(timeFromSinceStartApp.TotalDays % 7.0)),
-                              (int)(24-(timeFromSinceStartApp.TotalHours %24)),
-                              (int)(60-(timeFromSinceStartApp.TotalMinutes %60)),
-                              (int)(60 - ((timeFromSinceStartApp.TotalSeconds+1) % 60)));
+        DateTime currentTime = Instance.CurrentTime();
+        DateTime nextWeek = currentTime.Date.AddDays(7 - currentTime.DayOfYear % 7);
+        if (nextWeek.Year != currentTime.Year)
+        {
+            nextWeek = new DateTime(nextWeek.Year, 1, 1);
+        }
+        TimeSpan timeUntilNextWeek = nextWeek - currentTime;
         return timeUntilNextWeek;
     }
 

@@ -256,6 +256,31 @@ public class LoginJobTests : IDisposable
     }
 
     [Fact]
+    public void ALateStartupSuccessWhileTheUpdateScriptIsOutProcessesTheUpdateOnce()
+    {
+        TestGame.Reset();
+        int processed = 0;
+        Action onProcessed = () => processed++;
+        PlayerAccountUpdateManager.PlayerAccountVersionUpdateProcessed += onProcessed;
+        // A startup part's success arriving after the threshold fires the completion event once more.
+        MethodInfo lateSuccess = typeof(NetworkInitializationManager).GetMethod("IncreaseSuccessedCallbacks", BindingFlags.Static | BindingFlags.NonPublic);
+        bool raisedAgain = false;
+        Action again = () => { if (!raisedAgain) { raisedAgain = true; lateSuccess.Invoke(null, new object[] { null }); } };
+        NetworkInitializationManager.NetworkFullyInitialized += again;
+        try
+        {
+            TestGame.StartServicesAndLogIn("Tester");
+            EngineHost.RunFor(2f);
+        }
+        finally
+        {
+            NetworkInitializationManager.NetworkFullyInitialized -= again;
+            PlayerAccountUpdateManager.PlayerAccountVersionUpdateProcessed -= onProcessed;
+        }
+        Assert.Equal(1, processed);
+    }
+
+    [Fact]
     public void AFailedUpdateScriptAsksToReinitialize_AndReturnsToLogin()
     {
         TestGame.Reset();
@@ -331,6 +356,11 @@ public class LoginJobTests : IDisposable
         DateTime now = TimeManager.Instance.CurrentTime();
         Assert.InRange((now - DateTime.UtcNow).TotalDays, 9.9, 10.1);
         Assert.Equal(now.DayOfYear / 7, TimeManager.Instance.GetWeeklyId());
+
+        // The weekly countdown ends where the week id changes.
+        DateTime nextWeek = now + TimeManager.Instance.GetTimeUntilNextWeek();
+        Assert.NotEqual(now.DayOfYear / 7, nextWeek.DayOfYear / 7);
+        Assert.Equal(now.DayOfYear / 7, nextWeek.AddSeconds(-1).DayOfYear / 7);
     }
 
     #endregion
