@@ -58,13 +58,11 @@ public class UIAccountIconGridController : UIBaseComponentController
         // mark as selected if already selected
         var indexOfEquippedItem = IndexOfCurrentlyEquippedProfile();
 
-        // With no owned icons, index 0 is still passed and _profiles[0] throws if anyone listens
-        // to IconSelected.
         if (indexOfEquippedItem >= 0)
         {
             HandleCellSelectedAtIndex(indexOfEquippedItem);
         }
-        else
+        else if (_profiles.Count > 0)
         {
             // if it's not already equipped, default to the first one
             HandleCellSelectedAtIndex(0);

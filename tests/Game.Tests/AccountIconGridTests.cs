@@ -90,5 +90,24 @@ public class AccountIconGridTests
         Assert.Equal("earlyIcon", LoadoutManager.Instance.EquippedAccountIcon.GameItemId);
     }
 
+    [Fact]
+    public void AGridOpenedByAPlayerWhoOwnsNoIconSelectsNone()
+    {
+        TestGame.LogInAsGuest("Tester");
+        var inventory = (List<InventoryItem>)typeof(UserInventoryManager)
+            .GetField("_usersInventory", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        inventory.RemoveAll(item => ProfileManager.Instance.AccountIcons.ContainsKey(item.GameItemId));
+        AccountIconProfile equipped = LoadoutManager.Instance.EquippedAccountIcon;
+
+        string log = TestGame.Log(() =>
+        {
+            CreateAccountIconGrid();
+            EngineHost.Step();
+        });
+
+        Assert.DoesNotContain("Exception", log);
+        Assert.Same(equipped, LoadoutManager.Instance.EquippedAccountIcon);
+    }
+
     #endregion
 }
