@@ -149,8 +149,9 @@ public class InputStrategyTouchScreen : InputStrategyBase
 		set
 		{
 			_movementBox = value;
-			// Stick centre in the box's local rect coordinates, not in screen pixels.
-			_initialMoveTouchPosition = new Vector2(_movementBox.rect.x + _movementBox.rect.width * 0.5f, _movementBox.rect.y + _movementBox.rect.height * 0.5f);
+			// Stick centre in screen pixels, as touches are: the box's rect centre through its
+			// transform (an overlay canvas, as the touch test on the box takes it).
+			_initialMoveTouchPosition = _movementBox.TransformPoint(new Vector2(_movementBox.rect.x + _movementBox.rect.width * 0.5f, _movementBox.rect.y + _movementBox.rect.height * 0.5f));
 		}
 	}
 

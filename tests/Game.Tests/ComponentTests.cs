@@ -5,8 +5,8 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The project's own components UICutoffBar (through HudHealth) and DestroyAfterSeconds, driven
-/// through the engine stand-in's player loop.
+/// The project's own components UICutoffBar (through HudHealth), DestroyAfterSeconds and the touch screen's movement
+/// stick, driven through the engine stand-in's player loop.
 /// </summary>
 public class ComponentTests
 {
@@ -126,5 +126,25 @@ public class ComponentTests
         Assert.False(projectile == null);
         EngineHost.RunFor(0.2f);
         Assert.True(projectile == null);
+    }
+
+    [Fact]
+    public void TouchScreen_AFixedMovementStickPointsFromTheBoxCentreToTheTouch()
+    {
+        EngineHost.Reset();
+        PlayerPrefs.SetInt("DynamicJoystick", 0);
+        var input = new GameObject("Input").AddComponent<InputStrategyTouchScreen>();
+        input.DisableAllInput = false;
+        // The HUD's movement box, 200 pixels wide, its centre at (150, 150) on the screen.
+        RectTransform box = new GameObject("MoveStick", typeof(RectTransform)).GetComponent<RectTransform>();
+        box.sizeDelta = new Vector2(200f, 200f);
+        box.position = new Vector3(150f, 150f, 0f);
+        input.MovementBox = box;
+        input.MovementStickBounds = box;
+
+        EngineHost.SetTouches(new Touch { fingerId = 0, position = new Vector2(150f, 220f), phase = TouchPhase.Began });
+        EngineHost.Step();
+
+        Assert.Equal(new Vector2(0f, 1f), input.Movement);
     }
 }
