@@ -131,6 +131,7 @@ public class BaseProfile
         this.Cost = profile.Cost;
         this.IconName = profile.IconName;
         this.SortOrder = profile.SortOrder;
+        this.IsForSale = profile.IsForSale;
     }
 
     public virtual string GetIconPath()

@@ -71,7 +71,7 @@ public class MainMenuSceneController : MonoBehaviour
     void Reinitialize()
     {
         PlayerInfoManager.Instance.ClearKillHistory();
-        BBLGameManager.Instance.GameState = ObmeLorEngine.Core.Enums.GameState.Preparing;
+        BBLGameManager.Instance.GameState = ObmeLorEngine.Core.Enums.GameState.Menu;
 
         if (GameObjectManager.Instance.LocalPlayer != null)
         {

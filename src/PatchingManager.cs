@@ -458,8 +458,8 @@ public class PatchingManager : MonoBehaviour
         if(Time.time > (this._lastPatchTime + ((this._patcher.LoadProgress >= ONE_HUNDRED_PERCENT) ? TIME_UNTIL_PATCH_REFRESH : TIME_UNTIL_PATCH_REFRESH_WITH_ERROR) )) // Check for patch refresh, with error in mind
         {
             Logger.Debug("--------------------\nRefreshing Patch Data ( " + DateTime.Now.ToLocalTime() + " )");
-            // Clearing SyncComplete signals the patcher that a new sync is wanted.
-            this._patcher.SyncComplete = false;
+            // A new sync starts, which also restarts the refresh wait.
+            StartPatchingProcess();
         }
     }
 }

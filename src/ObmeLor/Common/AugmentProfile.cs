@@ -132,7 +132,6 @@ namespace ObmeLor.Common
 		/// <param name="profile">Other AugmentProfile to create a profile based on.</param>
 		public AugmentProfile(AugmentProfile profile)
 		{
-			// The base copy does not copy IsForSale.
 			LoadBaseProfile(profile);
 			IconName					= profile.IconName;
 			Category 					= profile.Category;
