@@ -621,7 +621,7 @@ public class MatchJobTests
         TestGame.LoadLevel("{}");
         highValue.StartChallenge();
 
-        // An ogre the challenge's spawner made, registered as a scene object as AIInput.Start registers it.
+        // An ogre the challenge's spawner made, registered as a scene object under its name, as Ogre.Start registers it.
         var ogre = new GameObject("Ogre 0");
         ogre.AddComponent<DamageReceiver>();
         Health health = ogre.AddComponent<Health>();
