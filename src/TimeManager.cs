@@ -114,7 +114,6 @@ public class TimeManager
     /// </summary>
     public TimeSpan GetTimeUntilNextWeek()
     {
-        GetStartDate();
         DateTime currentTime = Instance.CurrentTime();
         DateTime nextWeek = currentTime.Date.AddDays(7 - currentTime.DayOfYear % 7);
         if (nextWeek.Year != currentTime.Year)

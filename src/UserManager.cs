@@ -23,10 +23,10 @@ public class UserManager
     private static bool _isFetchingAllCustomData;
     private static bool _isFetchingAllCustomReadOnlyData;
     /// <summary>
-    /// The proxy callbacks carry no player id, so the id from the last request is kept here to tell
-    /// whose data came back. If two requests overlap, the later id is used for both replies.
+    /// The display name and read-only data callbacks carry no player id, so the id from the last
+    /// request is kept here to tell whose data came back. If two requests overlap, the later id is
+    /// used for both replies. A custom data reply names its player under "PFID" (the proxy adds it).
     /// </summary>
-    private static string _lastRequestedCustomDataPlayfabId;
     private static string _lastRequestedDisplayNamePlayfabId;
     private static string _lastRequestedCustomReadOnlyDataPlayfabId;
 
@@ -432,17 +432,11 @@ public class UserManager
     #region Fetch Custom Data
 
     /// <summary>
-    /// The incoming dictionary is changed in place. Callers receive it with a PFID entry added when
-    /// neither the server nor the proxy gave one.
+    /// The incoming dictionary names the player it was fetched for under "PFID", so replies to
+    /// overlapping fetches for other players are told apart.
     /// </summary>
     private static void HandleCustomDataFetchSucceeded(Dictionary<string, string> serverCustomData)
     {
-        if (!serverCustomData.ContainsKey("PFID"))
-        {
-            serverCustomData.Add("PFID", _lastRequestedCustomDataPlayfabId);
-        }
-
-        // The reply's own PFID, as overlapping fetches for other players change the last requested id.
         if (serverCustomData["PFID"] == CurrentUser.UserId)
         {
             // A full fetch replaces the cache with the server dictionary, so keys missing on the
@@ -602,7 +596,6 @@ public class UserManager
 
     public static void FetchUserCustomData(string playfabId, List<string> keys = null)
     {
-        _lastRequestedCustomDataPlayfabId = playfabId;
         // A null key list means a full fetch, and the reply then replaces the cache instead of
         // being merged into it.
         _isFetchingAllCustomData = keys == null;
