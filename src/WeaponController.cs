@@ -1089,16 +1089,14 @@ public class WeaponController : MonoBehaviour
 
         Vector3 eulerAngles = _projectileSpawnPointTransform.eulerAngles;
 
-        // Fans the burst out in steps of 15 degrees. With 3 bullets the first yaw offset is 45 x
-        // 0.5 = -22.5, giving -22.5, -7.5 and 7.5; with 2 it is 30 x 0.33 = -9.9, giving -9.9 and
-        // 5.1.
+        // Fans the burst out in steps of 15 degrees, centred on the muzzle. With 3 bullets the first
+        // yaw offset is 30 x 0.5 = -15, giving -15, 0 and 15; with 2 it is -7.5, giving -7.5 and
+        // 7.5.
         if (bulletsToFire > 1)
         {
-            float paddingPerPair = SPREAD_PADDING_DEGREES * bulletsToFire;
+            float paddingPerPair = SPREAD_PADDING_DEGREES * (bulletsToFire - 1);
 
-            float paddingMultiplier = bulletsToFire % 2 == 0 ? 0.33f : 0.5f;
-
-            eulerAngles.y -= paddingPerPair * paddingMultiplier;
+            eulerAngles.y -= paddingPerPair * 0.5f;
         }
 
         for (int i = 0; i < bulletsToFire; i++)

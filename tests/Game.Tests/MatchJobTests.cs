@@ -380,6 +380,27 @@ public class MatchJobTests
         Assert.False(equipment.WeaponDisabled);
     }
 
+    [Fact]
+    public void ABurstOfThreeFansOutEvenlyAboutTheMuzzle()
+    {
+        Player player = SpawnInAMatch();
+        WeaponController weapon = player.CurrentWeapon;
+        var burst = new WeaponProfile(weapon.Profile) { FireType = Enums.WeaponFireType.Burst, BurstCount = 3, Accuracy = 1f, Deviation = 0f, HasTargeting = false };
+        TestGame.AddPrefab("Projectiles/" + burst.ProjectilePrefabName, projectile => { });
+        weapon.Equip(burst);
+        var yaws = new List<float>();
+        weapon.OnProjectileFired += shot => {
+            var direction = (Vector3)shot.GetComponent<PhotonView>().instantiationData[1];
+            yaws.Add(Mathf.DeltaAngle(shot.transform.eulerAngles.y, Quaternion.LookRotation(direction).eulerAngles.y));
+        };
+        InputStrategyBase input = player.GetComponent<InputStrategyBase>();
+        input.Fire = true;
+        EngineHost.Step();
+        input.Fire = false;
+
+        Assert.Equal(new[] { -15f, 0f, 15f }, yaws.ConvertAll(yaw => (float)System.Math.Round(yaw, 2)));
+    }
+
     // ---- match end & rewards ----
 
     [Fact]
